@@ -1,0 +1,12 @@
+namespace TalnoNo
+{
+	/// <summary>
+	/// Message State
+	/// </summary>
+	public enum MessageState
+	{
+		TransitionOn = 0,
+		Active = 1,
+		TransitionOff = 2
+	}
+}

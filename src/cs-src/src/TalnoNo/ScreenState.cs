@@ -1,0 +1,13 @@
+namespace TalnoNo
+{
+	/// <summary>
+	/// Screen State
+	/// </summary>
+	public enum ScreenState
+	{
+		TransitionOn = 0,
+		Active = 1,
+		TransitionOff = 2,
+		Deactivated = 3
+	}
+}
