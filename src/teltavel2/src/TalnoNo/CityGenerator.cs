@@ -23,7 +23,7 @@ namespace TalnoNo
             height = (int)Helpers.Lerp(minHeight, maxHeight, modifier);
         }
 
-        public static World GenerateCity(int sizeX, int sizeY, int randomSeed, Player.Player player)
+        public static World GenerateCity(int sizeX, int sizeY, int randomSeed, Player player)
         {
             Helpers.random = new Random(randomSeed);
             World world = new World(sizeX, sizeY);
