@@ -163,7 +163,7 @@ namespace TalnoNo
 		}
 
 		#region Sprite Draw
-		public void Draw(SpriteData spriteData, Vector2 position, Color color, float rotation, float size)
+		public void Draw(SpriteData spriteData, Vector2 position, Color color, float rotation = 0f, float size = 1f)
 		{
 			Draw(spriteData, position, color, rotation, size, new Vector2(spriteData.rectangle.Width / 2, spriteData.rectangle.Height / 2), new Vector2(0f, 0f));
 		}
@@ -179,7 +179,7 @@ namespace TalnoNo
 			Draw(spriteData, position, color, rotation, size, TextAlign.leftTop, origin);
 		}
 
-		public void Draw(SpriteData spriteData, Vector2 position, Color color, float rotation, float size, TextAlign textAlign, Vector2 origin)
+		public void Draw(SpriteData spriteData, Vector2 position, Color color, float rotation, float size, TextAlign textAlign, Vector2 origin = default(Vector2))
 		{
 			if(textAlign != TextAlign.leftTop)
 			{
@@ -1171,7 +1171,7 @@ namespace TalnoNo
 		#endregion
 
 		#region SignatureLine
-		public void DrawSignatureLine(Vector2 leftTopPosition, bool isHovering, float signatureTransition, float fadeTransition, string playerName)
+		public void DrawSignatureLine(Vector2 leftTopPosition, bool isHovering, float signatureTransition, float fadeTransition, string playerName = null)
 		{
 
 			Color drawColor = Helpers.fadeColor(Color.Black, fadeTransition);
@@ -1508,7 +1508,7 @@ namespace TalnoNo
 		#endregion
 
 		#region Tooltip
-		public void DrawTooltip(string[] text)
+		public void DrawTooltip(params string[] text)
 		{
 			DrawTooltip(Assets.screenManager.inputmanager.MousePos.X + 14, Assets.screenManager.inputmanager.MousePos.Y + 28, text, null, Constants.TOOLTIPCOLOR, 1f);
 		}

@@ -312,7 +312,7 @@ namespace TalnoNo
 
             base.Draw(isActive);
 
-            if (ZepState != Zep_State.cruising)
+            if (ZepState != ZeppelinState.Orders)
                 return;
 
             for (int i = 0; i < geoscape.Territories.Length; ++i)
@@ -345,7 +345,7 @@ namespace TalnoNo
         #region Drawing     
         private void DrawWaypointLine()
         {
-            if (ZepState != Zep_State.cruising)
+            if (ZepState != ZeppelinState.Orders)
                 return;
 
             if (geoscape.HoverTerritory < 0)
@@ -395,7 +395,7 @@ namespace TalnoNo
             if (geoscape.HoverTerritory < 0)
                 return;
 
-            if (ZepState != Zep_State.cruising)
+            if (ZepState != ZeppelinState.Orders)
                 return;
 
             string message;

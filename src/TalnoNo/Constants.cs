@@ -1036,6 +1036,8 @@ namespace TalnoNo
         /// A size that worked for both 1600 and 1280 width.
         /// </summary>
         public static readonly float FONTSIZE_TINY = 0.51f;        //This worked for both 1280x720 and 1600x900.
+        // text sizes of the contract and list screens: headings and body in the 018 fonts, captions in the 015 fonts
+        public static readonly float HEADING_TEXT_SCALE = 0.6f, CAPTION_TEXT_SCALE = 0.5f, BODY_TEXT_SCALE = 0.6f;
         /// <summary>
         /// The maximum decals allowed on the local city maps. Blood is a decal.
         /// </summary>

@@ -104,7 +104,7 @@ namespace TalnoNo
         /// Set the tooltip to be displayed when hovering over this menu button
         /// </summary>
         /// <param name="tip"></param>
-        public void SetTooltip(string[] tip)
+        public void SetTooltip(params string[] tip)
         {
             this.tooltip = tip;
         }

@@ -10,7 +10,7 @@ namespace TalnoNo
         private string menuTitle;
         private TextBox textBox;
 
-        public NameCustomizer(string title, System.EventHandler<GenericArgs> doneEvent, string defaultString)
+        public NameCustomizer(string title, System.EventHandler<GenericArgs> doneEvent, string defaultString = null)
         {
             onDone = doneEvent;
             menuTitle = title;

@@ -446,7 +446,7 @@ namespace TalnoNo
                 menuButtons[0].PositionX, 
                 menuButtons[0].PositionY,
                 150f,
-                menuButtons[0].IsHovering ? Constants.DONECOLORHOVER : Constants.DONECOLOR);
+                menuButtons[0].IsHovering ? Constants.DONECOLORHOVER : Constants.DONECOLOR, 1f);
 
             Assets.screenManager.drawmanager.DrawString(
                 Assets.Fonts.accid036,

@@ -592,7 +592,7 @@ namespace TalnoNo
             app.Display();
         }
 
-        public void ChangeCursor(MouseCursor cursor, int playerIndex)
+        public void ChangeCursor(MouseCursor cursor, int playerIndex = 0)
         {
             if (cursor == MouseCursor.normal)
             {

@@ -142,7 +142,7 @@ namespace TalnoNo
             if(!isActive)
                 return;
 
-            if(cityscape != null && cityscape.cityState == CityState.exiting)
+            if(cityscape != null && cityscape.cityState == CityScape.CityScapeState.zoomOut)
                 return;
 
             if (!Constants.optionsData.zedtips)

@@ -57,7 +57,7 @@ namespace TalnoNo
 
         public void Activate(Weather weather)
         {
-            if (weather == Weather.precip_none)
+            if (weather == Weather.none)
             {
                 this.isActive = false;
                 return;

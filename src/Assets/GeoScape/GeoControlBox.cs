@@ -11,6 +11,13 @@ namespace TalnoNo
         
         int activeMode = -1;
 
+        // the mode the map starts in: a new campaign at the month's card, a loaded one at the zeppelin
+        public static class Mode
+        {
+            public const int deployZeppelinView = 0;
+            public const int deployAssaultZeppelinView = 3;
+        }
+
         public GeoControlBox(Player player, GeoScape geoscape)
         {
             controlModes = new ControlMode[5];
@@ -58,7 +65,7 @@ namespace TalnoNo
 
         public void UpdateInput(float elapsedTime, InputManager inputManager, int cursorX, int cursorY)
         {
-            controlModes[activeMode].UpdateBaseInput(elapsedTime, true, inputManager, cursorX, cursorY, null);
+            controlModes[activeMode].UpdateBaseInput(elapsedTime, true, inputManager, cursorX, cursorY, null, 0);
         }
 
         public void Draw2D(float elapsedTime)

@@ -164,7 +164,7 @@ namespace TalnoNo
             iconLocation.X += 22;
             iconLocation.Y -= 14;
 
-            Assets.screenManager.drawmanager.DrawTooltip(iconLocation.X, iconLocation.Y, new string[] { name, }, null, Constants.MERCSCOLOR);
+            Assets.screenManager.drawmanager.DrawTooltip(iconLocation.X, iconLocation.Y, new string[] { name, }, null, Constants.MERCSCOLOR, 1f);
             
         }
     }

@@ -317,10 +317,10 @@ namespace TalnoNo
             {
                 //Always draw the back button
                 if (i == 0)
-                    menubuttons[i].Draw(buttonOffset);
+                    menubuttons[i].Draw(buttonOffset, 1f);
                 //Only draw the next button if we have upgrades available
                 else if (ShouldDrawUpgradeButton())
-                    menubuttons[i].Draw(buttonOffset);
+                    menubuttons[i].Draw(buttonOffset, 1f);
             }            
         }
         private bool MouseInCoords(float topLeftX, float topLeftY, int width, int height)
@@ -456,7 +456,7 @@ namespace TalnoNo
             zero.X = Helpers.PopLerp(-300, 30, 0, Transition);
             for (int i = 0; i < squadButtons.Length; i++)
             {
-                squadButtons[i].Draw(zero);
+                squadButtons[i].Draw(zero, 1f);
                 DrawSquadButton(i, zero);
             }
         }
@@ -482,7 +482,7 @@ namespace TalnoNo
                 ScreenManager.drawmanager.Draw(explode, baseLoc, baseColor); //Icon
             }
             baseLoc.X += 19;
-            ScreenManager.drawmanager.DrawString(Assets.Fonts.accid027, loc, baseLoc+new Vector2(0,-5), baseColor, 0, TextAlign.leftCenter);
+            ScreenManager.drawmanager.DrawString(Assets.Fonts.accid027, loc, baseLoc+new Vector2(0,-5), baseColor, 0, TextAlign.leftCenter, 0.9f);
             if (player.controlmodes[index].AvailableUpgradePoints>0)
             {
                 //Draw the plus button if we have points left to distribute

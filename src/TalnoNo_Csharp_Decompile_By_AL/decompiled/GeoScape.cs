@@ -499,7 +499,7 @@ namespace TalnoNo
 				}
 			}
 			territories[num2].SetOwner(Faction.human);
-			territories[num2].SetHumanBase(b: true);
+			territories[num2].SetHumanBase(true);
 			for (int j = 0; j < territories.Length; j++)
 			{
 				territories[j].SetNeighbors(Helpers.GetAllFreeNeighbors(this, j, null));
@@ -861,7 +861,7 @@ namespace TalnoNo
 				geoControlbox.UpdateInput(elapsedTime, inputManager, cursorX, cursorY);
 				break;
 			case GeoscapeState.refugeeSelection:
-				refugeeMode.UpdateBaseInput(elapsedTime, areRefugeesAvailable: true, inputManager, cursorX, cursorY, null, 0);
+				refugeeMode.UpdateBaseInput(elapsedTime, true, inputManager, cursorX, cursorY, null, 0);
 				break;
 			}
 			if (inputManager.PressK && hoverTerritory >= 0 && player.Supplies >= 3 && territories[hoverTerritory].ZombieLevel > 0)
@@ -1133,7 +1133,7 @@ namespace TalnoNo
 					}
 					Color color2 = territories[regions[j, i]].LandColor;
 					color2 = Helpers.Lerp(color2, Color.Black, 0.1f);
-					if (Constants.optionsData.isNetbookMode && territories[regions[j, i]].ZombieLevel <= 0 && territories[regions[j, i]].Owner == Faction.neutral)
+					if (Constants.optionsData.isNetbookMode && territories[regions[j, i]].ZombieLevel <= 0 && territories[regions[j, i]].Owner == Faction.none)
 					{
 						continue;
 					}

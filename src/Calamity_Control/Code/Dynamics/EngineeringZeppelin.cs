@@ -38,7 +38,7 @@ namespace TalnoNo
             if (geoscape.Territories[geoscape.HoverTerritory].ZombieLevel > 0) {
                 return false;
             }
-            if (ZepState != ZeppelinState.neutral) {
+            if (ZepState != ZeppelinState.Orders) {
                 return false;
             }
             Faction owner = geoscape.Territories[geoscape.HoverTerritory].Owner;
@@ -56,7 +56,7 @@ namespace TalnoNo
             if (geoscape.HoverTerritory < 0) {
                 return false;
             }
-            if (ZepState != ZeppelinState.neutral) {
+            if (ZepState != ZeppelinState.Orders) {
                 return false;
             }
             if (geoscape.Territories[geoscape.HoverTerritory].ArtyLocations != null) {
@@ -108,7 +108,7 @@ namespace TalnoNo
 
         void DrawWaypointLine()
         {
-            if (ZepState != ZeppelinState.neutral) {
+            if (ZepState != ZeppelinState.Orders) {
                 return;
             }
             if (geoscape.HoverTerritory < 0) {
@@ -157,7 +157,7 @@ namespace TalnoNo
             if (geoscape.HoverTerritory < 0) {
                 return;
             }
-            if (ZepState != ZeppelinState.neutral) {
+            if (ZepState != ZeppelinState.Orders) {
                 return;
             }
             string helpString;
@@ -171,7 +171,7 @@ namespace TalnoNo
 
         void DrawAvailableTerritoryMarkers()
         {
-            if (ZepState != ZeppelinState.neutral) {
+            if (ZepState != ZeppelinState.Orders) {
                 return;
             }
             for (int i = 0; i < geoscape.Territories.Length; i++) {

@@ -150,7 +150,7 @@ namespace TalnoNo {
         medalAwarded = Medal.Bronze;
       }
 
-      if (victoryState == CityScape.VictoryState.escaped) {
+      if (victoryState == CityScape.VictoryState.allCiviliansGone) {
         mainText = "EVACUATION SUCCESS";
         if (peopleRescued <= 0) {
           subText = "Oh the humanity!";
@@ -195,7 +195,7 @@ namespace TalnoNo {
         CreateContinueButton();
       }
 
-      if (victoryState == CityScape.VictoryState.escaped
+      if (victoryState == CityScape.VictoryState.allCiviliansGone
           || victorystate == CityScape.VictoryState.allZombiesGone
           || victorystate == CityScape.VictoryState.scorchedEarthVictory) {
         maintextColor = Constants.UICOLOR;
@@ -212,7 +212,7 @@ namespace TalnoNo {
     private bool MissionSuccessful(CityScape.VictoryState victoryState) {
       if (victoryState == CityScape.VictoryState.allZombiesGone
         || victoryState == CityScape.VictoryState.scorchedEarthVictory
-        || victorystate == CityScape.VictoryState.escaped) {
+        || victorystate == CityScape.VictoryState.allCiviliansGone) {
         return true;
       }
       return false;

@@ -719,7 +719,7 @@ namespace TalnoNo
             if (humans < CIVGLOW_THRESHOLD)
                 shouldDrawCivGlow = true;
             //MISSION TYPE 0: RESCUE
-            if (missionType == MissionType.rescueMission)
+            if (missionType == MissionType.rescue)
             {
                 if (humans + controlBox.HeliCurrentPassengers() + peopleRescued < rescueThreshold)
                 {
@@ -1196,8 +1196,8 @@ namespace TalnoNo
                     if (world.Buildings[i].IsAlive && world.Buildings[i].isExplosive)
                     {
                         Vector2 pos = Helpers.GetCoordsFromWorld(world.Buildings[i].CenterPoint.X, world.Buildings[i].CenterPoint.Y);
-                        Assets.screenManager.drawmanager.Draw(Sprites.menu.hoverCircle32, pos, new Color(255, 255, 0, 160), Constants.worldTimer * -1, 0.9f + Helpers.Pulse(0.03f, 8), blend: BlendMode.Add);
-                        Assets.screenManager.drawmanager.Draw(Sprites.exclamation, pos, new Color(255, 255, 0, 160), 0, 0.7f + Helpers.Pulse(0.03f, 8), blend: BlendMode.Add);
+                        Assets.screenManager.drawmanager.Draw(Sprites.menu.hoverCircle32, pos, new Color(255, 255, 0, 160), Constants.worldTimer * -1, 0.9f + Helpers.Pulse(0.03f, 8), blendMode: BlendMode.Add);
+                        Assets.screenManager.drawmanager.Draw(Sprites.exclamation, pos, new Color(255, 255, 0, 160), 0, 0.7f + Helpers.Pulse(0.03f, 8), blendMode: BlendMode.Add);
                     }
                 }
             }
