@@ -1,0 +1,11 @@
+{
+Dynamite
+Mercenaries
+1
+zedphoto
+0
+0
+}
+{
+Remote-detonated charges.
+}

@@ -1,0 +1,11 @@
+{
+Arouet
+History
+5
+zedphoto
+0
+0
+}
+{
+A page of the history files.
+}

@@ -1,0 +1,11 @@
+{
+Eighteen
+History
+3
+zedphoto
+0
+0
+}
+{
+A page of the history files.
+}

@@ -1,0 +1,11 @@
+{
+Hyperborea
+History
+4
+zedphoto
+0
+0
+}
+{
+A page of the history files.
+}

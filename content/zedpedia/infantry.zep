@@ -1,0 +1,11 @@
+{
+Infantry
+Mercenaries
+7
+zedphoto
+0
+0
+}
+{
+Ground assault force.
+}
