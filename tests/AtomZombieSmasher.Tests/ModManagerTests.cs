@@ -1,0 +1,130 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using TalnoNo;
+using TeltavelGameSDK;
+using Xunit;
+
+namespace AtomZombieSmasher.Tests
+{
+    // The game keeps its state in statics (Assets.screenManager, Constants), so these run one at a time.
+    [Collection("Game")]
+    public class ModManagerTests : IDisposable
+    {
+        const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        readonly string configHome;
+        readonly string oldConfigHome;
+        readonly bool oldIsDemo;
+
+        public ModManagerTests()
+        {
+            // StorageManager keeps the mods under the user's settings folder; under Mono that is XDG_CONFIG_HOME.
+            oldConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            oldIsDemo = Helpers.isDemo;
+            configHome = Path.Combine(Path.GetTempPath(), "azs-modmanager-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(configHome);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
+        }
+
+        public void Dispose()
+        {
+            Constants.loadedModName = null;
+            Constants.loadedModPath = null;
+            Constants.GetManifestDictionary(null);
+            Constants.InitializeVariables();
+            Store.SetOwnedForTest(false);
+            Helpers.isDemo = oldIsDemo;
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfigHome);
+            Directory.Delete(configHome, true);
+        }
+
+        [Fact]
+        public void ModMadeInTheManagerIsListedAndLoadsItsManifest()
+        {
+            object manager = ClickModsOnTitle(true);
+            Assert.Equal("ModManager", manager.GetType().Name);
+
+            // NEW MOD, and the name typed into the NameCustomizer it opens.
+            Call(manager, "OnClickNew", null, null);
+            Call(manager, "OnNewModName", TopScreen(), new GenericArgs { string01 = "testmod" });
+
+            string modPath = StorageManager.GetModFullPath("testmod");
+            ModEntry[] entries = (ModEntry[])Field(manager, "modEntries");
+            int listed = Array.FindIndex(entries, entry => entry.fullPath == modPath);
+            Assert.True(listed >= 0);
+            Assert.Equal(listed, (int)Field(manager, "selectedMod"));
+
+            // The modder changes a value in the manifest copied from the base one.
+            string manifest = Path.Combine(modPath, StorageManager.MODFILE);
+            List<string> lines = File.ReadAllLines(manifest).Where(line => !line.Trim().StartsWith("START_YEAR")).ToList();
+            lines.Add("START_YEAR 1999");
+            File.WriteAllLines(manifest, lines);
+
+            Call(manager, "OnClickLoad", null, null);
+            Assert.Equal(1999, Constants.START_YEAR);
+            Assert.Equal("testmod", Constants.loadedModName);
+            Assert.Equal(modPath, Constants.loadedModPath);
+            // The F12 reload and the save games find the mod again by its loaded name.
+            Assert.True(Constants.GetManifestDictionary(Constants.loadedModName));
+
+            Call(manager, "OnClickUnload", null, null);
+            Assert.Null(Constants.loadedModName);
+            Assert.Equal(1961, Constants.START_YEAR);
+        }
+
+        [Fact]
+        public void TheDemoOffersTheFullGameInsteadOfTheMods()
+        {
+            object screen = ClickModsOnTitle(false);
+            Assert.Equal("YesNoPopup", screen.GetType().Name);
+        }
+
+        // Starts the game as Program.Go and LoadScreen do, opens the title screen and clicks its Mods button.
+        static object ClickModsOnTitle(bool owned)
+        {
+            Store.SetOwnedForTest(owned);
+            Helpers.isDemo = Helpers.isDemoCheck();
+            Constants.InitializeVariables();
+            Constants.optionsData = StorageManager.LoadOptions();
+            Constants.profileData = new ProfileData { name = "Tester" };
+
+            if (Assets.screenManager == null)
+            {
+                new ScreenManager(new string[0]);
+                Assets.screenManager.audiomanager.GenerateListing();
+                Assets.SetupAssets();
+                while (Assets.LoadTextures() || Assets.LoadFonts() || Assets.LoadSounds())
+                {
+                }
+            }
+
+            Type titleType = typeof(ScreenManager).Assembly.GetType("TalnoNo.TitleScreen");
+            Screen title = (Screen)Activator.CreateInstance(titleType, true);
+            Assets.screenManager.AddScreen(title);
+
+            MenuButton[] buttons = (MenuButton[])Field(title, "menuButtons");
+            buttons.First(button => button.name == "Mods").DoClick();
+            return TopScreen();
+        }
+
+        static object TopScreen()
+        {
+            IList screens = (IList)Field(Assets.screenManager, "screens");
+            return screens[screens.Count - 1];
+        }
+
+        static object Field(object target, string name)
+        {
+            return target.GetType().GetField(name, Members).GetValue(target);
+        }
+
+        static void Call(object target, string name, params object[] args)
+        {
+            target.GetType().GetMethod(name, Members).Invoke(target, args);
+        }
+    }
+}
