@@ -359,6 +359,7 @@ namespace TalnoNo
         public virtual void ResetToReadyState()
         {
             zepState = ZeppelinState.Orders;
+            positionTransition = 0.0f;
         }
 
         public virtual void Draw(bool isActive)
