@@ -1,0 +1,217 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Threading;
+using TalnoNo;
+using TeltavelGameSDK;
+using WebServer;
+using Xunit;
+
+namespace AtomZombieSmasher.Tests
+{
+    // The game's own web callers, sent through the proxy setting to the stand-in server (stubs/WebServer), which
+    // runs here on a free port with a copy of its site folder and an empty data folder. The proxy setting is left
+    // pointing at it after it stops, so no later request can leave the machine.
+    public class WebServerTests : IDisposable
+    {
+        readonly string root = Path.Combine(Path.GetTempPath(), "azs-web-" + Guid.NewGuid().ToString("N"));
+        readonly string siteDirectory;
+        readonly string dataDirectory;
+        readonly StandInServer server;
+
+        public WebServerTests()
+        {
+            siteDirectory = Path.Combine(root, "site");
+            dataDirectory = Path.Combine(root, "data");
+            foreach (string file in Directory.GetFiles("stubs/WebServer/site", "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(siteDirectory, file.Substring("stubs/WebServer/site/".Length));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+
+            server = new StandInServer(siteDirectory, dataDirectory);
+            server.Start(0);
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + server.Port);
+        }
+
+        public void Dispose()
+        {
+            server.Stop();
+            Directory.Delete(root, true);
+        }
+
+        [Fact]
+        public void UpdateCheckOffersOnlyANewerVersionWhosePatchIsOnTheServer()
+        {
+            ScreenManager game = Game();
+            bool wasDemo = Helpers.isDemo;
+            Store.SetOwnedForTest(true);
+            Helpers.isDemo = Helpers.isDemoCheck();
+            try
+            {
+                // The server's version is the game's own: the game goes on.
+                Assert.NotEqual("YesNoPopup", CheckForUpdate(game).GetType().Name);
+
+                // A newer version without its patch on the server isn't offered.
+                File.WriteAllText(Path.Combine(siteDirectory, "www.gamestudio.example/atomzombiesmasher/version.txt"), "1.96\nFaster zombies.\n");
+                Assert.NotEqual("YesNoPopup", CheckForUpdate(game).GetType().Name);
+
+                // With the patch there, it is, with its changelog.
+                Directory.CreateDirectory(Path.Combine(siteDirectory, "www.gamestudio.example/files"));
+                File.WriteAllText(Path.Combine(siteDirectory, "www.gamestudio.example/files/atomzombiepatch_v1_96_linux.tar"), "patch");
+                Screen offer = CheckForUpdate(game);
+                Assert.Equal("NEW UPDATE AVAILABLE!", (string)Field(offer, "displayTitle"));
+                string text = (string)Field(offer, "displayString");
+                Assert.Contains("New version: v1.96", text);
+                Assert.Contains("Faster zombies.", text);
+            }
+            finally
+            {
+                Store.SetOwnedForTest(false);
+                Helpers.isDemo = wasDemo;
+            }
+        }
+
+        [Fact]
+        public void UploadedModIsOnTheServerListedWithItsRatingAndDownloadsIntoTheModsFolder()
+        {
+            SynchronizationContext.SetSynchronizationContext(null);
+            ScreenManager game = Game();
+            const string name = "WebServerTests Mod";
+            string manifest = Path.Combine(root, "manifest.txt");
+            File.WriteAllText(manifest, "MODNAME " + name + "\nMODAUTHOR Tester\nMODDESCRIPTION Faster zombies\nSTART_YEAR 1961\n");
+            string installed = StorageManager.GetModFullPath(Helpers.GetCleanModName(name));
+            try
+            {
+                Assert.True(Helpers.UploadMod(name, manifest));
+                File.WriteAllText(Path.Combine(dataDirectory, "ratings.txt"), name + "\t4\t1\n");
+
+                Screen uploader = NewScreen("UploadManager", new object[] { null });
+                Assert.True((bool)Call(uploader, "CheckIfModOnServer", name));
+
+                Screen browser = NewScreen("FileShare", new object[] { new string[0], null });
+                game.AddScreen(browser);
+                WaitFor(() => Field(browser, "fileShareState").ToString() == "Orders");
+                ModEntry[] entries = (ModEntry[])Field(browser, "modEntries");
+                int index = Array.FindIndex(entries, m => m.name == name);
+                Assert.True(index >= 0);
+                Assert.Equal("Tester", entries[index].author);
+                Assert.Equal("Faster zombies", entries[index].description);
+                Assert.Equal(4, entries[index].ratingsUp);
+                Assert.Equal(1, entries[index].ratingsDown);
+
+                SetField(browser, "selectedIndex", index);
+                Call(browser, "OnClickDownload", null, EventArgs.Empty);
+                string installedManifest = Path.Combine(installed, StorageManager.MODFILE);
+                WaitFor(() => File.Exists(installedManifest));
+                Assert.Equal(File.ReadAllText(manifest), File.ReadAllText(installedManifest));
+            }
+            finally
+            {
+                if (Directory.Exists(installed))
+                    Directory.Delete(installed, true);
+            }
+        }
+
+        [Fact]
+        public void NewsletterRefusesAMalformedAddressThanksANewOneAndKnowsItTheNextTime()
+        {
+            ScreenManager game = Game();
+            Screen newsletter = NewScreen("NewsletterScreen");
+            game.AddScreen(newsletter);
+
+            Assert.Equal("Invalid email address", SignUp(game, newsletter, "smasher.zombie.example"));
+            Assert.Equal("Check your Email!", SignUp(game, newsletter, "smasher@zombie.example"));
+            Assert.Equal("Already Subscribed!", SignUp(game, newsletter, "smasher@zombie.example"));
+        }
+
+        [Fact]
+        public void CrashReportArrivesWithItsSubjectAndMessage()
+        {
+            Assert.True(Helpers.SendEmail("[Atom Zombie Smasher crash]", "\"Object reference not set to an instance of an object.\"", null));
+
+            string report = File.ReadAllText(Directory.GetFiles(Path.Combine(dataDirectory, "reports")).Single());
+            Assert.Contains("[Atom Zombie Smasher crash]", report);
+            Assert.Contains("\"Object reference not set to an instance of an object.\"", report);
+        }
+
+        /// <summary>The game's screen manager, made as Game1.Go makes it (windowed, silent).</summary>
+        static ScreenManager Game()
+        {
+            if (Assets.screenManager == null)
+            {
+                Constants.InitializeVariables();
+                Constants.optionsData = StorageManager.LoadOptions();
+                new ScreenManager(new[] { "-fullscreen", "0", "-width", "1024", "-height", "768", "-sound", "0" });
+            }
+            return Assets.screenManager;
+        }
+
+        /// <summary>Runs the start-up update check; gives the screen on top afterwards.</summary>
+        static Screen CheckForUpdate(ScreenManager game)
+        {
+            Screen check = NewScreen("UpdateScreen");
+            game.AddScreen(check);
+            check.UpdateInput(0f, game.inputmanager);
+            return TopScreen(game);
+        }
+
+        /// <summary>Sends the address as SIGN UP does; gives the title of the popup that answers.</summary>
+        static string SignUp(ScreenManager game, Screen newsletter, string address)
+        {
+            ((TextBox)Field(newsletter, "textBox")).SetFinalString(address);
+            Call(newsletter, "SubmitEmail");
+            return (string)Field(TopScreen(game), "displayTitle");
+        }
+
+        static Screen TopScreen(ScreenManager game)
+        {
+            return ((System.Collections.Generic.List<Screen>)Field(game, "screens")).Last();
+        }
+
+        static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 200 && !done(); i++)
+                Thread.Sleep(50);
+            Assert.True(done());
+        }
+
+        // The screens are internal to the game, so they are reached by name.
+        const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        static Screen NewScreen(string typeName, params object[] args)
+        {
+            Type type = typeof(Constants).Assembly.GetType("TalnoNo." + typeName, true);
+            return (Screen)Activator.CreateInstance(type, Members, null, args, null);
+        }
+
+        static FieldInfo FindField(Type type, string name)
+        {
+            for (; type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, Members);
+                if (field != null)
+                    return field;
+            }
+            throw new MissingFieldException(name);
+        }
+
+        static object Field(object target, string name)
+        {
+            return FindField(target.GetType(), name).GetValue(target);
+        }
+
+        static void SetField(object target, string name, object value)
+        {
+            FindField(target.GetType(), name).SetValue(target, value);
+        }
+
+        static object Call(object target, string name, params object[] args)
+        {
+            return target.GetType().GetMethod(name, Members).Invoke(target, args);
+        }
+    }
+}
