@@ -7,46 +7,8 @@ using Xunit;
 
 namespace AtomZombieSmasher.Tests
 {
-    /// <summary>
-    /// The game as Game1.Go starts it, after its loading screen has read content/ (settings go to a folder of its own).
-    /// </summary>
-    public class LoadedGame : IDisposable
-    {
-        readonly string oldConfigHome;
-        readonly string configHome;
-        public readonly ScreenManager screenManager;
-
-        public LoadedGame()
-        {
-            oldConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            configHome = Path.Combine(Path.GetTempPath(), "azs-content-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
-
-            Constants.InitializeVariables();
-            Constants.optionsData = StorageManager.LoadOptions();
-            screenManager = new ScreenManager(new string[0]);
-
-            Screen loadScreen = NewScreen("TalnoNo.LoadScreen");
-            screenManager.AddScreen(loadScreen);
-            for (int frame = 0; frame < 1000 && screenManager.GetTopscreenName() != "UpdateScreen"; frame++)
-                loadScreen.UpdateInput(1f / 60f, screenManager.inputmanager);
-        }
-
-        /// <summary>A screen the game keeps internal, made through its public constructor.</summary>
-        public static Screen NewScreen(string typeName, params object[] args)
-        {
-            return (Screen)Activator.CreateInstance(typeof(Screen).Assembly.GetType(typeName, true), args);
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfigHome);
-            if (Directory.Exists(configHome))
-                Directory.Delete(configHome, true);
-        }
-    }
-
-    public class ContentTests : IClassFixture<LoadedGame>
+    [Collection("Game")]
+    public class ContentTests
     {
         // Every cue name src plays (PlaySound/GetSound), with WeatherManager's rain and wind loops.
         static readonly string[] CuesTheCodePlays = (
@@ -65,22 +27,17 @@ namespace AtomZombieSmasher.Tests
             "dynamite landmines barricade nectar evacheli infantry snipers " +
             "welcome llamabomb missiontypes assaultmission rescuemission controls gaslines scientists victorytrack").Split(' ');
 
-        readonly LoadedGame game;
-
-        public ContentTests(LoadedGame game)
-        {
-            this.game = game;
-        }
+        readonly ScreenManager game = GameHarness.Start();
 
         [Fact]
         public void LoadingScreenLoadsEverySheetFontAndSoundCue()
         {
-            Assert.Equal("UpdateScreen", game.screenManager.GetTopscreenName());
+            Assert.False(game.IsScreenInStack("LoadScreen"));
             Assert.All(Assets.textures, Assert.NotNull);
             Assert.All(Assets.fonts, Assert.NotNull);
             foreach (string cue in CuesTheCodePlays)
             {
-                SFML.Audio.Sound sound = game.screenManager.audiomanager.GetSound(cue);
+                SFML.Audio.Sound sound = game.audiomanager.GetSound(cue);
                 Assert.True(sound != null && sound.SoundBuffer != null, cue);
             }
             // the end of loading makes the example mod from content/data/manifest.txt
@@ -108,7 +65,7 @@ namespace AtomZombieSmasher.Tests
         [Fact]
         public void NameGeneratorMakesEveryKindOfNameFromNamesTxt()
         {
-            NameGenerator names = game.screenManager.namegenerator;
+            NameGenerator names = game.namegenerator;
             for (int i = 0; i < 100; i++)
             {
                 string[] made = { names.GenerateOperationName(), names.GenerateCityName(), names.GenerateSquadName(),
@@ -133,7 +90,7 @@ namespace AtomZombieSmasher.Tests
         {
             foreach (string page in ZedpediaPagesTheCodeOpens.Concat(Constants.ZEDPEDIA_UNLOCKS))
             {
-                Screen zedpedia = LoadedGame.NewScreen("TalnoNo.Zedpedia", new[] { page }, null);
+                Screen zedpedia = GameHarness.NewScreen("Zedpedia", new[] { page }, null);
                 Assert.True(zedpedia.State != ScreenState.TransitionOff, page);
             }
         }

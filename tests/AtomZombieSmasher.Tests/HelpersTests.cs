@@ -17,8 +17,7 @@ namespace AtomZombieSmasher.Tests
     {
         public HelpersTests()
         {
-            Constants.InitializeVariables();
-            Constants.optionsData = new OptionsData();
+            GameHarness.Start();
         }
 
         static World GenerateCity(int seed)
@@ -117,15 +116,9 @@ namespace AtomZombieSmasher.Tests
         [Fact]
         public void MouseAndGroundProjectBothWaysThroughTheCityCamera()
         {
-            string png = Path.Combine(TempFolder(), "t.png");
-            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(4, 4))
-                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
-            Assets.textures = new SFML.Graphics.Image[] { new SFML.Graphics.Image(png) };
-
-            // as ScreenManager.Draw and CityScape.Draw set them up
-            RenderWindow window = new RenderWindow(new VideoMode(1024, 768, 32), "test", Styles.Close);
-            window.Clear(Color.Black);
-            new DrawManager().Start3D();
+            // as ScreenManager.Draw and CityScape.Draw set them up, in the game's 1024x768 window
+            Assets.screenManager.App.Clear(Color.Black);
+            Assets.screenManager.drawmanager.Start3D();
             Gl.glTranslatef(-640f, -480f, -2000f);
             Gl.glRotatef(-2.0f, 1.0f, 0.0f, 0.0f);
 

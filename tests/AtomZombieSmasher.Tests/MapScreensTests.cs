@@ -106,20 +106,8 @@ namespace AtomZombieSmasher.Tests
         /// </summary>
         static void StartGame()
         {
+            game = GameHarness.Start();
             Constants.InitializeVariables();
-            Constants.optionsData = StorageManager.LoadOptions();
-
-            if (Assets.screenManager == null)
-            {
-                new ScreenManager(new string[0]);
-                Assets.screenManager.audiomanager.GenerateListing();
-                Assets.SetupAssets();
-                while (Assets.LoadTextures() || Assets.LoadFonts() || Assets.LoadSounds())
-                {
-                }
-            }
-
-            game = Assets.screenManager;
         }
 
         /// <summary>

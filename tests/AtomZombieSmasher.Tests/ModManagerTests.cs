@@ -86,21 +86,13 @@ namespace AtomZombieSmasher.Tests
         // Starts the game as Program.Go and LoadScreen do, opens the title screen and clicks its Mods button.
         static object ClickModsOnTitle(bool owned)
         {
+            GameHarness.Start();
             Store.SetOwnedForTest(owned);
             Helpers.isDemo = Helpers.isDemoCheck();
             Constants.InitializeVariables();
             Constants.optionsData = StorageManager.LoadOptions();
             Constants.profileData = new ProfileData { name = "Tester" };
 
-            if (Assets.screenManager == null)
-            {
-                new ScreenManager(new string[0]);
-                Assets.screenManager.audiomanager.GenerateListing();
-                Assets.SetupAssets();
-                while (Assets.LoadTextures() || Assets.LoadFonts() || Assets.LoadSounds())
-                {
-                }
-            }
 
             Type titleType = typeof(ScreenManager).Assembly.GetType("TalnoNo.TitleScreen");
             Screen title = (Screen)Activator.CreateInstance(titleType, true);

@@ -216,21 +216,7 @@ namespace AtomZombieSmasher.Tests
 
         static ScreenManager Boot()
         {
-            if (game != null)
-                return game;
-            if (Assets.screenManager != null)
-                return game = Assets.screenManager;
-
-            Helpers.isDemo = Helpers.isDemoCheck();
-            Constants.InitializeVariables();
-            Constants.optionsData = new OptionsData();
-            game = new ScreenManager(new string[0]);
-            game.audiomanager.GenerateListing();
-            Assets.SetupAssets();
-            while (Assets.LoadTextures() || Assets.LoadFonts() || Assets.LoadSounds())
-            {
-            }
-            return game;
+            return game = GameHarness.Start();
         }
 
         /// <summary>Makes a profile of its own and makes it current; DeleteProfile removes it.</summary>

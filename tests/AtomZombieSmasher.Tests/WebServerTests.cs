@@ -14,6 +14,7 @@ namespace AtomZombieSmasher.Tests
     // The game's own web callers, sent through the proxy setting to the stand-in server (stubs/WebServer), which
     // runs here on a free port with a copy of its site folder and an empty data folder. The proxy setting is left
     // pointing at it after it stops, so no later request can leave the machine.
+    [Collection("Game")]
     public class WebServerTests : IDisposable
     {
         readonly string root = Path.Combine(Path.GetTempPath(), "azs-web-" + Guid.NewGuid().ToString("N"));
@@ -23,6 +24,7 @@ namespace AtomZombieSmasher.Tests
 
         public WebServerTests()
         {
+            GameHarness.Start();
             siteDirectory = Path.Combine(root, "site");
             dataDirectory = Path.Combine(root, "data");
             foreach (string file in Directory.GetFiles("stubs/WebServer/site", "*", SearchOption.AllDirectories))
@@ -141,13 +143,7 @@ namespace AtomZombieSmasher.Tests
         /// <summary>The game's screen manager, made as Game1.Go makes it (windowed, silent).</summary>
         static ScreenManager Game()
         {
-            if (Assets.screenManager == null)
-            {
-                Constants.InitializeVariables();
-                Constants.optionsData = StorageManager.LoadOptions();
-                new ScreenManager(new[] { "-fullscreen", "0", "-width", "1024", "-height", "768", "-sound", "0" });
-            }
-            return Assets.screenManager;
+            return GameHarness.Start();
         }
 
         /// <summary>Runs the start-up update check; gives the screen on top afterwards.</summary>

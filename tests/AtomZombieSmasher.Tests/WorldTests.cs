@@ -16,12 +16,7 @@ namespace AtomZombieSmasher.Tests
         // The game's start-up (Program.Go) as far as a city needs it: tunables, options, the screen manager.
         static void StartGame()
         {
-            if (Assets.screenManager != null)
-                return;
-
-            Constants.InitializeVariables();
-            Constants.optionsData = StorageManager.LoadOptions();
-            new ScreenManager(new string[0]);
+            GameHarness.Start();
         }
 
         // The generator only reads the player's milestones; a full Player needs the fonts loaded.
