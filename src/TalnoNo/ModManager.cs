@@ -88,10 +88,11 @@ namespace TalnoNo
 			
 			for (int i = 0; i < modFolders.Length; i++)
 			{
-				string modDescription, modName, modDate;
+				string modAuthor, modName, modDescription;
 				
-				if (!Helpers.LoadModDataFile(modFolders[i], out modDescription, out modName, out modDate))
+				if (!Helpers.LoadModDataFile(modFolders[i], out modAuthor, out modName, out modDescription))
 					continue;
+				string modDate = StorageManager.GetFileDates(new string[] { Path.Combine(modFolders[i], StorageManager.MODFILE) })[0];
 				
 				// A mod made from the base manifest may not be named yet.
 				if (string.IsNullOrEmpty(modName))
@@ -170,9 +171,9 @@ namespace TalnoNo
 			// The folder is the name the manifest, the F12 reload and the save games find the mod by.
 			string modFolder = Path.GetFileName(modPath);
 			
-			string modDescription, modName, modDate;
+			string modAuthor, modName, modDescription;
 			
-			if(Constants.GetManifestDictionary(modFolder) && Helpers.LoadModDataFile(modPath, out modDescription, out modName, out modDate))
+			if(Constants.GetManifestDictionary(modFolder) && Helpers.LoadModDataFile(modPath, out modAuthor, out modName, out modDescription))
 			{
 				Assets.screenManager.audiomanager.PlaySound("elephantready");
 				
