@@ -35,33 +35,12 @@ namespace TalnoNo
             }
             if (Constants.profileData == null)
             {
-                Constants.profileData = CreateProfile(DEFAULTPROFILENAME);
+                Constants.profileData = ProfileManager.NewProfile(DEFAULTPROFILENAME);
+                StorageManager.SaveProfile(Constants.profileData);
             }
 
             Assets.screenManager.KillAllScreens();
             Assets.screenManager.AddScreen(new GeoScape(null, Constants.DEFAULTVICTORYPOINTS, new bool[Constants.MAXMODIFIERS]));
-        }
-
-        private ProfileData CreateProfile(string playerName)
-        {
-            ProfileData newProfile = new ProfileData();
-            newProfile.name = playerName;
-            newProfile.stat_kills = new int[32];
-            newProfile.stat_medals = new int[3];
-            newProfile.comicsUnlocked = new string[256];
-            for (int i = 0; i < newProfile.comicsUnlocked.Length; i++)
-            {
-                if (i <= 0)
-                {
-                    newProfile.comicsUnlocked[i] = "intro";
-                }
-                else
-                {
-                    newProfile.comicsUnlocked[i] = String.Empty;
-                }
-            }
-            StorageManager.SaveProfile(newProfile);
-            return newProfile;
         }
 
         public override void UpdateInput(float elapsedTime, InputManager inputManager)

@@ -160,18 +160,7 @@ namespace TalnoNo
 			
 			string playerName = e.string01.Trim();
 			
-			ProfileData newProfile = new ProfileData();
-			newProfile.name = playerName;
-			newProfile.stat_kills = new int[32];
-			newProfile.stat_medals = new int[3];
-			newProfile.comicsUnlocked = new string[256];
-			for (int i = 0; i < newProfile.comicsUnlocked.Length; i++)
-			{
-				if (i <= 0)
-					newProfile.comicsUnlocked[i] = "intro";
-				else
-					newProfile.comicsUnlocked[i] = string.Empty;
-			}
+			ProfileData newProfile = NewProfile(playerName);
 			
 			if (CheckExistingProfiles(StorageManager.GetProfileArray(), playerName))
 			{
@@ -192,6 +181,26 @@ namespace TalnoNo
 			
 			scrollIndex = 0;
 			PopulateProfileButtons();
+		}
+		
+		/// <summary>
+		/// A new profile, as NameCertificate makes one: no kills or medals yet, the intro comic unlocked.
+		/// </summary>
+		internal static ProfileData NewProfile(string playerName)
+		{
+			ProfileData newProfile = new ProfileData();
+			newProfile.name = playerName;
+			newProfile.stat_kills = new int[32];
+			newProfile.stat_medals = new int[3];
+			newProfile.comicsUnlocked = new string[256];
+			for (int i = 0; i < newProfile.comicsUnlocked.Length; i++)
+			{
+				if (i <= 0)
+					newProfile.comicsUnlocked[i] = "intro";
+				else
+					newProfile.comicsUnlocked[i] = string.Empty;
+			}
+			return newProfile;
 		}
 		
 		bool CheckExistingProfiles(string[] existingProfiles, string playerName)
