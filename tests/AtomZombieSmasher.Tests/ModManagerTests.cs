@@ -7,6 +7,7 @@ using System.Reflection;
 using TalnoNo;
 using TeltavelGameSDK;
 using Xunit;
+using static AtomZombieSmasher.Tests.GameHarness;
 
 namespace AtomZombieSmasher.Tests
 {
@@ -14,7 +15,6 @@ namespace AtomZombieSmasher.Tests
     [Collection("Game")]
     public class ModManagerTests : IDisposable
     {
-        const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
         readonly string configHome;
         readonly string oldConfigHome;
@@ -50,7 +50,7 @@ namespace AtomZombieSmasher.Tests
 
             // NEW MOD, and the name typed into the NameCustomizer it opens.
             Call(manager, "OnClickNew", null, null);
-            Call(manager, "OnNewModName", TopScreen(), new GenericArgs { string01 = "testmod" });
+            Call(manager, "OnNewModName", Top(), new GenericArgs { string01 = "testmod" });
 
             string modPath = StorageManager.GetModFullPath("testmod");
             ModEntry[] entries = (ModEntry[])Field(manager, "modEntries");
@@ -100,23 +100,7 @@ namespace AtomZombieSmasher.Tests
 
             MenuButton[] buttons = (MenuButton[])Field(title, "menuButtons");
             buttons.First(button => button.name == "Mods").DoClick();
-            return TopScreen();
-        }
-
-        static object TopScreen()
-        {
-            IList screens = (IList)Field(Assets.screenManager, "screens");
-            return screens[screens.Count - 1];
-        }
-
-        static object Field(object target, string name)
-        {
-            return target.GetType().GetField(name, Members).GetValue(target);
-        }
-
-        static void Call(object target, string name, params object[] args)
-        {
-            target.GetType().GetMethod(name, Members).Invoke(target, args);
+            return Top();
         }
     }
 }

@@ -8,6 +8,7 @@ using TalnoNo;
 using TeltavelGameSDK;
 using WebServer;
 using Xunit;
+using static AtomZombieSmasher.Tests.GameHarness;
 
 namespace AtomZombieSmasher.Tests
 {
@@ -152,7 +153,7 @@ namespace AtomZombieSmasher.Tests
             Screen check = NewScreen("UpdateScreen");
             game.AddScreen(check);
             check.UpdateInput(0f, game.inputmanager);
-            return TopScreen(game);
+            return Top();
         }
 
         /// <summary>Sends the address as SIGN UP does; gives the title of the popup that answers.</summary>
@@ -160,12 +161,7 @@ namespace AtomZombieSmasher.Tests
         {
             ((TextBox)Field(newsletter, "textBox")).SetFinalString(address);
             Call(newsletter, "SubmitEmail");
-            return (string)Field(TopScreen(game), "displayTitle");
-        }
-
-        static Screen TopScreen(ScreenManager game)
-        {
-            return ((System.Collections.Generic.List<Screen>)Field(game, "screens")).Last();
+            return (string)Field(Top(), "displayTitle");
         }
 
         static void WaitFor(Func<bool> done)
@@ -173,41 +169,6 @@ namespace AtomZombieSmasher.Tests
             for (int i = 0; i < 200 && !done(); i++)
                 Thread.Sleep(50);
             Assert.True(done());
-        }
-
-        // The screens are internal to the game, so they are reached by name.
-        const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-        static Screen NewScreen(string typeName, params object[] args)
-        {
-            Type type = typeof(Constants).Assembly.GetType("TalnoNo." + typeName, true);
-            return (Screen)Activator.CreateInstance(type, Members, null, args, null);
-        }
-
-        static FieldInfo FindField(Type type, string name)
-        {
-            for (; type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(name, Members);
-                if (field != null)
-                    return field;
-            }
-            throw new MissingFieldException(name);
-        }
-
-        static object Field(object target, string name)
-        {
-            return FindField(target.GetType(), name).GetValue(target);
-        }
-
-        static void SetField(object target, string name, object value)
-        {
-            FindField(target.GetType(), name).SetValue(target, value);
-        }
-
-        static object Call(object target, string name, params object[] args)
-        {
-            return target.GetType().GetMethod(name, Members).Invoke(target, args);
         }
     }
 }
