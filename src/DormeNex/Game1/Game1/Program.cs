@@ -109,7 +109,7 @@ namespace TalnoNo
 
                     if (Helpers.LoadModDataFile(loadedGameFilePath, out modDescription, out modName, out modDate))
                     {
-                        Constants.loadedModName = modName;
+                        Constants.loadedModName = modOption;
                         Constants.loadedModPath = loadedGameFilePath;
                     }     
                 }

@@ -349,7 +349,7 @@ namespace TalnoNo
 					// these values are used to indicate that mods are in use and return to default for jsondata
 					Assets.screenManager.audiomanager.PlaySound("elephantready");
 					Constants.InitializeVariables();
-					Constants.loadedModName = loadedname;
+					Constants.loadedModName = modName;
 					Constants.loadedModPath = modpath;
 					
 					// start the game
