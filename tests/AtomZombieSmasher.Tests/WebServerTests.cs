@@ -79,24 +79,37 @@ namespace AtomZombieSmasher.Tests
         }
 
         [Fact]
-        public void UploadedModIsOnTheServerListedWithItsRatingAndDownloadsIntoTheModsFolder()
+        public void ModManagerUploadsAModThenListsItWithItsRatingAndDownloadsItBack()
         {
             SynchronizationContext.SetSynchronizationContext(null);
             ScreenManager game = Game();
             const string name = "WebServerTests Mod";
-            string manifest = Path.Combine(root, "manifest.txt");
-            File.WriteAllText(manifest, "MODNAME " + name + "\nMODAUTHOR Tester\nMODDESCRIPTION Faster zombies\nSTART_YEAR 1961\n");
+            const string manifestText = "MODNAME " + name + "\nMODAUTHOR Tester\nMODDESCRIPTION Faster zombies\nSTART_YEAR 1961\n";
+            Store.SetOwnedForTest(true);
+            Helpers.isDemo = Helpers.isDemoCheck();
             string installed = StorageManager.GetModFullPath(Helpers.GetCleanModName(name));
+            string installedManifest = Path.Combine(installed, StorageManager.MODFILE);
+            Directory.CreateDirectory(installed);
+            File.WriteAllText(installedManifest, manifestText);
             try
             {
-                Assert.True(Helpers.UploadMod(name, manifest));
-                File.WriteAllText(Path.Combine(dataDirectory, "ratings.txt"), name + "\t4\t1\n");
+                Screen manager = NewScreen("ModManager");
+                game.AddScreen(manager);
 
-                Screen uploader = NewScreen("UploadManager", new object[] { null });
+                // UPLOAD: the mod chosen in the upload screen goes to the server
+                Call(manager, "OnClickUpload", null, EventArgs.Empty);
+                Screen uploader = Top();
+                ModEntry[] local = (ModEntry[])Field(uploader, "modEntries");
+                SetField(uploader, "selectedIndex", Array.FindIndex(local, m => m.name == name));
+                Call(uploader, "OnClickUpload", null, EventArgs.Empty);
+                Assert.Equal(manifestText, File.ReadAllText(Path.Combine(dataDirectory, "mods", name + ".txt")));
                 Assert.True((bool)Call(uploader, "CheckIfModOnServer", name));
+                File.WriteAllText(Path.Combine(dataDirectory, "ratings.txt"), name + "\t4\t1\n");
+                Directory.Delete(installed, true);
 
-                Screen browser = NewScreen("FileShare", new object[] { new string[0], null });
-                game.AddScreen(browser);
+                // FILE SHARE: the server's mods with their ratings; DOWNLOAD MOD installs it again
+                Call(manager, "OnClickFileShare", null, EventArgs.Empty);
+                Screen browser = Top();
                 WaitFor(() => Field(browser, "fileShareState").ToString() == "Orders");
                 ModEntry[] entries = (ModEntry[])Field(browser, "modEntries");
                 int index = Array.FindIndex(entries, m => m.name == name);
@@ -108,12 +121,14 @@ namespace AtomZombieSmasher.Tests
 
                 SetField(browser, "selectedIndex", index);
                 Call(browser, "OnClickDownload", null, EventArgs.Empty);
-                string installedManifest = Path.Combine(installed, StorageManager.MODFILE);
                 WaitFor(() => File.Exists(installedManifest));
-                Assert.Equal(File.ReadAllText(manifest), File.ReadAllText(installedManifest));
+                Assert.Equal(manifestText, File.ReadAllText(installedManifest));
             }
             finally
             {
+                Store.SetOwnedForTest(false);
+                Helpers.isDemo = Helpers.isDemoCheck();
+                game.KillAllScreens();
                 if (Directory.Exists(installed))
                     Directory.Delete(installed, true);
             }
