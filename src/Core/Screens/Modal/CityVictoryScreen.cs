@@ -125,7 +125,7 @@ namespace TalnoNo {
         mouseLeftHoldTimer = 0;
       }
 
-      if (inputManager.PressRight) {
+      if (inputManager.PressRight && MissionSuccessful(victorystate)) {
         OnClickContinue(null, null);
       }
     }
