@@ -920,10 +920,10 @@ namespace TalnoNo
         #region Tile neighbourhoods
 
         public static readonly int[] surroundingCardinalX = new int[] { 0, -1, 1, 0 };
-        public static readonly int[] surroundingCardinalY = new int[] { -1, 0, 0, 1 };
+        public static readonly int[] surroundingCardinalY = new int[] { 1, 0, 0, -1 };
 
         public static readonly int[] surroundingDiagonalX = new int[] { 0, -1, 1, 0, -1, 1, -1, 1 };
-        public static readonly int[] surroundingDiagonalY = new int[] { -1, 0, 0, 1, -1, -1, 1, 1 };
+        public static readonly int[] surroundingDiagonalY = new int[] { 1, 0, 0, -1, -1, -1, 1, 1 };
 
         /// <summary>
         /// The centre and its four neighbours.
@@ -941,7 +941,7 @@ namespace TalnoNo
         public static readonly Point[] Get5x5Circle = Circle(0, 0, 2);
 
         /// <summary>
-        /// A new point one step off: 0 north, 1 west, 2 east, 3 south.
+        /// A new point one step off: 0 north (up the map, +y, as GL draws it), 1 west, 2 east, 3 south.
         /// </summary>
         public static Point surroundingCross(int i)
         {

@@ -24,8 +24,8 @@ namespace TalnoNo
         public ZombieTile[,] zombietile;            //zombies on each tile, refreshed by the infection update
         public PeopleTile[,] persontile;            //living persons on each tile, refreshed every frame
         public Point[] roadTiles;                   //every walkable tile once the streets are carved
-        public Point[] bordertop;                   //road tiles on the north edge (y = 0)
-        public Point[] borderbottom;                //road tiles on the south edge (y = height - 1)
+        public Point[] bordertop;                   //road tiles on the north edge (y = height - 1, up on screen)
+        public Point[] borderbottom;                //road tiles on the south edge (y = 0)
         public Point[] borderleft;                  //road tiles on the west edge (x = 0)
         public Point[] borderright;                 //road tiles on the east edge (x = width - 1)
         public Point[] borderTiles;                 //all of the above, the city's entries
@@ -129,8 +129,8 @@ namespace TalnoNo
             {
                 bool onBorder = false;
 
-                if (roads[i].Y <= 0) { top.Add(roads[i]); onBorder = true; }
-                if (roads[i].Y >= height - 1) { bottom.Add(roads[i]); onBorder = true; }
+                if (roads[i].Y >= height - 1) { top.Add(roads[i]); onBorder = true; }
+                if (roads[i].Y <= 0) { bottom.Add(roads[i]); onBorder = true; }
                 if (roads[i].X <= 0) { left.Add(roads[i]); onBorder = true; }
                 if (roads[i].X >= width - 1) { right.Add(roads[i]); onBorder = true; }
 

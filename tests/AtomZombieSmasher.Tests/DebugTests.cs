@@ -160,12 +160,20 @@ namespace AtomZombieSmasher.Tests
                 game.App.Input.SetKey(KeyCode.Return, false);
                 int target = Array.FindIndex(map.Territories, t => !t.IsHumanBase && t.ZombieLevel <= 0);
                 Point capital = map.Territories[target].CapitalPosition;
-                SFML.Graphics.Vector2 spot = Helpers.GetCoordsFromWorld(capital.X * Constants.TILESIZE, capital.Y * Constants.TILESIZE);
-                game.App.Input.SetMousePosition((int)spot.X, (int)spot.Y);
-                RunUntil(() => map.HoverTerritory == target);
+                Action aim = () =>
+                {   // the camera may still glide: aim at the capital until the map hovers it
+                    RunUntil(() =>
+                    {
+                        SFML.Graphics.Vector2 spot = Helpers.GetCoordsFromWorld(capital.X * Constants.TILESIZE, capital.Y * Constants.TILESIZE);
+                        game.App.Input.SetMousePosition((int)spot.X, (int)spot.Y);
+                        return map.HoverTerritory == target;
+                    });
+                };
 
+                aim();
                 Play.Chord(KeyCode.LControl, KeyCode.Z);
                 Assert.Equal(1, map.Territories[target].ZombieLevel);
+                aim();
                 game.App.Input.SetKey(KeyCode.LShift, true);
                 Play.Chord(KeyCode.LControl, KeyCode.Z);
                 game.App.Input.SetKey(KeyCode.LShift, false);

@@ -173,9 +173,10 @@ namespace AtomZombieSmasher.Tests
 
                 // two right-clicks lay a KringleBomb's line of presents
                 zed = world.persons.First(p => p.IsZombie && !p.IsDead).TilePosition;
+                int bombs = zoo.bombCount;      // a present picked up by the sleigh adds one
                 CityPlay.ClickTile(zed.X, zed.Y, MouseButton.Right);
                 CityPlay.ClickTile(zed.X + 4, zed.Y, MouseButton.Right);
-                Assert.Equal(0, zoo.bombCount);
+                Assert.Equal(bombs - 1, zoo.bombCount);
                 RunUntil(() => zoo.killcount_Bomb > 0);
 
                 // with every Zed of the wave dead the next one comes, and the day starts over

@@ -91,7 +91,7 @@ namespace AtomZombieSmasher.Tests
             }
             foreach (Point p in a.borderTiles)
                 Assert.True(OnEdge(a, p));
-            Assert.All(a.bordertop, p => Assert.Equal(0, p.Y));
+            Assert.All(a.bordertop, p => Assert.Equal(a.Height - 1, p.Y));   // north is up the map (+y), as BarricadeMode walks in from it
             Assert.All(a.borderright, p => Assert.Equal(a.Width - 1, p.X));
         }
 

@@ -151,10 +151,10 @@ namespace TalnoNo {
 
       // now null spots for borders to keep players from blocking in city entries completely
       for(int i = 0; i < OwnerBox.OwnerCity.gameworld.bordertop.Length; i++) {
-        spots = MarkPositions(spots, OwnerBox.OwnerCity.gameworld.bordertop[i].X, OwnerBox.OwnerCity.gameworld.bordertop[i].Y, 0, 1);
+        spots = MarkPositions(spots, OwnerBox.OwnerCity.gameworld.bordertop[i].X, OwnerBox.OwnerCity.gameworld.bordertop[i].Y, 0, -1);
       }
       for(int i = 0; i < OwnerBox.OwnerCity.gameworld.borderbottom.Length; i++) {
-        spots = MarkPositions(spots, OwnerBox.OwnerCity.gameworld.borderbottom[i].X, OwnerBox.OwnerCity.gameworld.borderbottom[i].Y, 0, -1);
+        spots = MarkPositions(spots, OwnerBox.OwnerCity.gameworld.borderbottom[i].X, OwnerBox.OwnerCity.gameworld.borderbottom[i].Y, 0, 1);
       }
       for(int i = 0; i < OwnerBox.OwnerCity.gameworld.borderleft.Length; i++) {
         spots = MarkPositions(spots, OwnerBox.OwnerCity.gameworld.borderleft[i].X, OwnerBox.OwnerCity.gameworld.borderleft[i].Y, 1, 0);
