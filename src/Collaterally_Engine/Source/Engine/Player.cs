@@ -1158,7 +1158,7 @@ namespace TalnoNo
         {
             for (int w = 0; w < controlModes.Count; w++)
             {
-                if (controlModes[w].GetType() == typeof(NectarBomb))
+                if (controlModes[w].GetType() == typeof(NectarMode))
                 {
                     return;
                 }
