@@ -57,7 +57,9 @@ namespace AtomZombieSmasher.Tests
         [Fact]
         public void ZedBaitCallsTheZedAndDynamiteBlowsOnTheSquadsButton()
         {
-            CityScape city = CityPlay.Start(1, p => { p.AddMaxDynamite(0, "Dynamite"); p.AddNectarBomb("Bait"); });
+            // a second Zed Bait contract adds no second squad
+            CityScape city = CityPlay.Start(1, p => { p.AddMaxDynamite(0, "Dynamite"); p.AddNectarBomb("Bait"); p.AddNectarBomb("Bait 2"); });
+            Assert.Single(((List<ControlMode>)Field(city.OwnerGeoscape.player1, "controlModes")).Where(m => m.GetType().Name == "NectarMode"));
             World world = city.gameworld;
             Point gate = CityPlay.Gates(city)[0];
 
