@@ -737,8 +737,7 @@ namespace TalnoNo
 				int x = points[num].X;
 				int y = points[num].Y;
 				points[num] = points[index];
-				points[index].X = x;
-				points[index].Y = y;
+				points[index] = new Point(x, y);
 			}
 		}
 
