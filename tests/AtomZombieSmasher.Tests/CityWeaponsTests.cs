@@ -59,7 +59,7 @@ namespace AtomZombieSmasher.Tests
         {
             // a second Zed Bait contract adds no second squad
             CityScape city = CityPlay.Start(1, p => { p.AddMaxDynamite(0, "Dynamite"); p.AddNectarBomb("Bait"); p.AddNectarBomb("Bait 2"); });
-            Assert.Single(((List<ControlMode>)Field(city.OwnerGeoscape.player1, "controlModes")).Where(m => m.GetType().Name == "NectarMode"));
+            Assert.Single((List<ControlMode>)Field(city.OwnerGeoscape.player1, "controlModes"), m => m.GetType().Name == "NectarMode");
             World world = city.gameworld;
             Point gate = CityPlay.Gates(city)[0];
 

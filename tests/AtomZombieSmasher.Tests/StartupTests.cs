@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -20,6 +21,59 @@ namespace AtomZombieSmasher.Tests
     [Collection("Game")]
     public class StartupTests
     {
+        [Fact]
+        public void CrashHandlerSendsTheReportWhenThePlayerSaysYes()
+        {
+            // the game started where there is no content/ fails to load and shows its crash dialog (xdotool answers it)
+            string root = Play.TempFolder();
+            WebServer.StandInServer server = new WebServer.StandInServer(Path.Combine(root, "site"), Path.Combine(root, "web"));
+            server.Start(0);
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "atomzombiesmasher.exe") + "\"");
+            info.UseShellExecute = false;
+            info.WorkingDirectory = root;
+            info.EnvironmentVariables["http_proxy"] = "http://127.0.0.1:" + server.Port;
+            info.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(root, "config");
+            using (Process crashed = Process.Start(info))
+            {
+                try
+                {
+                    string reports = Path.Combine(root, "web", "reports");
+                    Assert.True(AnswerDialog("Catastrophic Error"));
+                    for (int i = 0; i < 100 && !Directory.Exists(reports); i++)
+                        Thread.Sleep(100);
+                    string report = File.ReadAllText(Directory.GetFiles(reports).Single());
+                    Assert.Contains("[Atom Zombie Smasher crash]", report);
+                    Assert.Contains("Failed to load image from file content/textures/blank.png", report);
+                    Assert.True(AnswerDialog("Message sent"));
+                    Assert.True(crashed.WaitForExit(10000));
+                }
+                finally
+                {
+                    if (!crashed.HasExited)
+                        crashed.Kill();
+                    server.Stop();
+                }
+            }
+        }
+
+        /// <summary>Presses Return (its default button, Yes or OK) in the message box of that title once it shows.</summary>
+        static bool AnswerDialog(string title)
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                Process search = Process.Start(new ProcessStartInfo("xdotool", "search --name \"" + title + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+                string window = search.StandardOutput.ReadToEnd().Split('\n')[0].Trim();
+                search.WaitForExit();
+                if (window.Length > 0)
+                {
+                    Process.Start(new ProcessStartInfo("xdotool", "key --window " + window + " Return") { UseShellExecute = false }).WaitForExit();
+                    return true;
+                }
+                Thread.Sleep(200);
+            }
+            return false;
+        }
+
         [Fact]
         public void FirstRunGoesThroughLogoComicAndCertificateIntoACampaignAndAProfileLeadsToTheTitle()
         {
