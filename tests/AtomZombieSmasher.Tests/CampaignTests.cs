@@ -344,11 +344,14 @@ namespace AtomZombieSmasher.Tests
         static void Aim(GeoScape map, int territory)
         {
             Point capital = map.Territories[territory].CapitalPosition;
+            SFML.Graphics.Vector2 last = new SFML.Graphics.Vector2(-1, -1);
             Until(() =>
             {
                 SFML.Graphics.Vector2 spot = Helpers.GetCoordsFromWorld(capital.X * Constants.TILESIZE, capital.Y * Constants.TILESIZE);
                 Start().App.Input.SetMousePosition((int)spot.X, (int)spot.Y);
-                return map.HoverTerritory == territory;
+                bool settled = (int)spot.X == (int)last.X && (int)spot.Y == (int)last.Y;     // the camera has stopped gliding
+                last = spot;
+                return settled && map.HoverTerritory == territory;
             });
         }
 
