@@ -223,21 +223,12 @@ namespace AtomZombieSmasher.Tests
         static string UseNewProfile()
         {
             Boot();
-            ProfileData profile = new ProfileData();
-            profile.name = "Test" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            profile.stat_kills = new int[32];
-            profile.stat_medals = new int[3];
-            profile.comicsUnlocked = new string[256];
-            for (int i = 0; i < profile.comicsUnlocked.Length; i++)
-                profile.comicsUnlocked[i] = i == 0 ? "intro" : string.Empty;
-            Assert.True(StorageManager.SaveProfile(profile));
-            Constants.profileData = profile;
-            return profile.name;
+            return Play.NewProfile();
         }
 
         static void DeleteProfile(string name)
         {
-            StorageManager.DeleteFolder(Path.Combine(StorageManager.PROFILEDIR, name));
+            Play.DeleteProfile(name);
         }
 
         static ScreenManager ShowTitleScreen()
