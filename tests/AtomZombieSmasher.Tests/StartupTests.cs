@@ -39,7 +39,7 @@ namespace AtomZombieSmasher.Tests
                 {
                     string reports = Path.Combine(root, "web", "reports");
                     Assert.True(AnswerDialog("Catastrophic Error"));
-                    for (int i = 0; i < 100 && !Directory.Exists(reports); i++)
+                    for (int i = 0; i < 100 && !(Directory.Exists(reports) && Directory.GetFiles(reports).Length > 0); i++)
                         Thread.Sleep(100);
                     string report = File.ReadAllText(Directory.GetFiles(reports).Single());
                     Assert.Contains("[Atom Zombie Smasher crash]", report);
