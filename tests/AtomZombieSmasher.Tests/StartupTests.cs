@@ -329,6 +329,24 @@ namespace AtomZombieSmasher.Tests
             return null;
         }
 
+        /// <summary>
+        /// A job whose links can't start a browser: no program on PATH opens an address (Mono looks there for
+        /// xdg-open), so a test never opens a page, and the game's own answer to a failed link is what it shows.
+        /// </summary>
+        public static void NoBrowser(Action job)
+        {
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", TempFolder());
+            try
+            {
+                job();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+        }
+
         /// <summary>Runs a job of the full game: the store says owned for its length.</summary>
         public static void FullGame(Action job)
         {

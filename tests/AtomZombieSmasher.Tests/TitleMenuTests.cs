@@ -151,9 +151,12 @@ namespace AtomZombieSmasher.Tests
 
                 Play.Click("Version history");
                 Assert.Equal("Version 1.953 changelog", Field(Top(), "title"));
+                Play.NoBrowser(() => Assert.Equal("Please visit our site at: http://game-studio.example/game/help.htm",
+                    ClickedLink(Play.Button(Top(), "VIEW PREVIOUS CHANGELOGS"))));
                 Press(KeyCode.Escape);
                 Play.Click("Behind the Scenes");
-                Assert.NotNull(Play.Button(Top(), "Notes from the studio"));
+                Play.NoBrowser(() => Assert.Equal("Read this entry at: http://studio.example/news",
+                    ClickedLink(Play.Button(Top(), "Notes from the studio"))));
                 Press(KeyCode.Escape);
                 Play.DeleteProfile(Constants.profileData.name);
             });
@@ -242,15 +245,63 @@ namespace AtomZombieSmasher.Tests
         }
 
         [Fact]
-        public void MoreGamesTakesTheStudioLinkFromItsList()
+        public void MoreGamesTakesTheStudioLinkFromItsListAndNamesEachPageWhenNoBrowserOpensIt()
         {
             Play.Title();
             Play.Click("More games");
             Screen more = Top();
             MenuButton site = ((MenuButton[])Field(more, "menuButtons"))[0];
             RunUntil(() => site.parameterStr2 == "http://studio.example/");
+            Play.NoBrowser(() =>
+            {
+                Assert.Equal("Visit http://studio.example/ for more details!", ClickedLink(site));
+                Assert.Equal("Visit http://store.steampowered.com/app/55000 for more details!",
+                    ClickedLink(((MenuButton[])Field(more, "steamButtons"))[0]));
+                Assert.Equal("Visit studio.example for more details!", ClickedLink(((MenuButton[])Field(more, "gamebuttons"))[1]));
+            });
             Press(KeyCode.Escape);
             RunUntil(() => game.GetTopscreenName() == "TitleScreen");
+        }
+
+        [Fact]
+        public void TitleLinksNameTheirPageWhenNoBrowserOpensItAndTheSocialIconsLeaveFullscreen()
+        {
+            Screen title = Play.Title();
+            MenuButton[] credits = (MenuButton[])Field(title, "creditButtons");
+            Play.NoBrowser(() =>
+            {
+                Assert.Equal("Visit us at " + Resources.VolcanicsSite, ClickedLink(credits[0]));
+                Assert.Equal("Visit us at " + Resources.BennySite, ClickedLink(credits[1]));
+                Assert.Equal("Visit us at " + Resources.TeltavelSite, ClickedLink(credits[2]));
+                Assert.Equal("Visit us at " + Resources.TeltavelSite, ClickedLink(Play.Button(title, "Unlock Full Game")));
+
+                Constants.optionsData.fullscreen = true;
+                game.ChangeAppWindow(false, null);
+                try
+                {
+                    Click(((MenuButton[])Field(Field(title, "socialManager"), "socialButtons"))[1]);
+                    Assert.False(Constants.optionsData.fullscreen);
+                    Assert.NotEqual(Styles.Fullscreen, game.App.Style);
+                    Assert.Same(title, Top());
+                }
+                finally
+                {
+                    Constants.optionsData.fullscreen = false;
+                    game.ChangeAppWindow(false, null);
+                }
+            });
+        }
+
+        /// <summary>Clicks a link and closes the popup it answers with, returning the popup's text as one line.</summary>
+        string ClickedLink(MenuButton link)
+        {
+            RunUntil(() => Top().Transition >= 1f);
+            Click(link);
+            Screen popup = Top();
+            Assert.Equal("Popup", popup.GetType().Name);
+            Press(KeyCode.Escape);
+            RunUntil(() => Top() != popup);
+            return string.Join(" ", ((string)Field(popup, "displayString")).Split(new[] { ' ', '\n' }, StringSplitOptions.RemoveEmptyEntries));
         }
 
         /// <summary>A new campaign on the map, saved there as the zeppelin saves it.</summary>

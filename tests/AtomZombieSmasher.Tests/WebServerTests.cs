@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Threading;
+using SFML.Window;
 using TalnoNo;
 using TeltavelGameSDK;
 using WebServer;
@@ -70,11 +71,21 @@ namespace AtomZombieSmasher.Tests
                 string text = (string)Field(offer, "displayString");
                 Assert.Contains("New version: v1.96", text);
                 Assert.Contains("Faster zombies.", text);
+
+                // Yes: with no browser to open the patch page, the game names the site, then closes.
+                Play.NoBrowser(() =>
+                {
+                    Press(KeyCode.Y);
+                    Assert.Equal("GAMESTUDIO.EXAMPLE", (string)Field(Top(), "displayTitle"));
+                    Press(KeyCode.Escape);
+                });
+                Assert.False(game.App.IsOpened());
             }
             finally
             {
                 Store.SetOwnedForTest(false);
                 Helpers.isDemo = wasDemo;
+                game.ChangeAppWindow(false, null);
             }
         }
 
