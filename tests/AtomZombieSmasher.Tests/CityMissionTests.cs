@@ -196,13 +196,7 @@ namespace AtomZombieSmasher.Tests
         /// </summary>
         CityScape StartMission(Action<Player> prepare, int scientists = 0)
         {
-            ProfileData profile = new ProfileData();
-            profile.name = "Commander";
-            profile.stat_kills = new int[32];
-            profile.stat_medals = new int[3];
-            profile.comicsUnlocked = new string[256];
-            StorageManager.SaveProfile(profile);
-            Constants.profileData = profile;
+            AtomZombieSmasher.Tests.Play.NewProfile("Commander");
 
             game.KillAllScreens();
             GeoScape map = new GeoScape(null, Constants.DEFAULTVICTORYPOINTS, new bool[Constants.MAXMODIFIERS]);

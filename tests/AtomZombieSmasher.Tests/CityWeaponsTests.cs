@@ -203,7 +203,7 @@ namespace AtomZombieSmasher.Tests
         public static CityScape Start(int zombieLevel, Action<Player> arm)
         {
             ScreenManager game = GameHarness.Start();
-            NewProfile();
+            Play.NewProfile("Commander");
 
             game.KillAllScreens();
             GeoScape map = new GeoScape(null, Constants.DEFAULTVICTORYPOINTS, new bool[Constants.MAXMODIFIERS]);
@@ -220,18 +220,6 @@ namespace AtomZombieSmasher.Tests
             CityScape city = Screens().OfType<CityScape>().Single();
             RunUntil(() => city.cityState == CityScape.CityScapeState.planning && Field(city.controlbox, "controlboxState").ToString() == "idle");
             return city;
-        }
-
-        /// <summary>A new player profile, as NameCertificate makes it.</summary>
-        public static void NewProfile()
-        {
-            ProfileData profile = new ProfileData();
-            profile.name = "Commander";
-            profile.stat_kills = new int[32];
-            profile.stat_medals = new int[3];
-            profile.comicsUnlocked = new string[256];
-            StorageManager.SaveProfile(profile);
-            Constants.profileData = profile;
         }
 
         public static ControlMode[] Modes(CityScape city)

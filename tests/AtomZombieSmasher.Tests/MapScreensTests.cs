@@ -115,15 +115,7 @@ namespace AtomZombieSmasher.Tests
         /// </summary>
         static GeoScape NewCampaign()
         {
-            ProfileData profile = new ProfileData();
-            profile.name = "Commander";
-            profile.stat_kills = new int[32];
-            profile.stat_medals = new int[3];
-            profile.comicsUnlocked = new string[256];
-            for (int i = 0; i < profile.comicsUnlocked.Length; i++)
-                profile.comicsUnlocked[i] = i <= 0 ? "intro" : string.Empty;
-            StorageManager.SaveProfile(profile);
-            Constants.profileData = profile;
+            Play.NewProfile("Commander");
 
             game.KillAllScreens();
             GeoScape map = new GeoScape(null, Constants.DEFAULTVICTORYPOINTS, new bool[Constants.MAXMODIFIERS]);

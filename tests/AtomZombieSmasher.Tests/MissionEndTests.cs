@@ -149,7 +149,7 @@ namespace AtomZombieSmasher.Tests
             try
             {
                 Constants.DAYTIME_SECONDS = 20;
-                CityPlay.NewProfile();
+                Play.NewProfile("Commander");
                 game.KillAllScreens();
                 game.AddScreen(NewScreen("TitleScreen"));
                 Click(((MenuButton[])Field(Top(), "menuButtons")).Single(b => b.name == "New campaign"));

@@ -249,16 +249,12 @@ namespace AtomZombieSmasher.Tests
             return folder;
         }
 
-        /// <summary>A profile as NameCertificate makes it, made current.</summary>
-        public static string NewProfile()
+        /// <summary>A profile made by NameCertificate.NewProfile (a name of its own unless given), saved and made current.</summary>
+        public static string NewProfile(string name = null)
         {
-            ProfileData profile = new ProfileData();
-            profile.name = "Test" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            profile.stat_kills = new int[32];
-            profile.stat_medals = new int[3];
-            profile.comicsUnlocked = new string[256];
-            for (int i = 0; i < profile.comicsUnlocked.Length; i++)
-                profile.comicsUnlocked[i] = i == 0 ? "intro" : string.Empty;
+            ProfileData profile = (ProfileData)typeof(Screen).Assembly.GetType("TalnoNo.NameCertificate")
+                .GetMethod("NewProfile", BindingFlags.Static | BindingFlags.NonPublic)
+                .Invoke(null, new object[] { name ?? "Test" + Guid.NewGuid().ToString("N").Substring(0, 8) });
             Assert.True(StorageManager.SaveProfile(profile));
             Constants.profileData = profile;
             return profile.name;

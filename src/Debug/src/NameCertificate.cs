@@ -55,24 +55,9 @@ namespace TalnoNo
                 return;
             }
 
-            ProfileData newProfile = new ProfileData();
-            newProfile.name = playerName;
-            newProfile.stat_kills = new int[32];
-            newProfile.stat_medals = new int[3];
-            newProfile.comicsUnlocked = new string[256];
-            for (int i = 0; i < newProfile.comicsUnlocked.Length; i++)
-            {
-                if (i <= 0)
-                {
-                    newProfile.comicsUnlocked[i] = "intro";
-                }
-                else
-                {
-                    newProfile.comicsUnlocked[i] = String.Empty;
-                }
-            }
+            ProfileData newProfile = NewProfile(playerName);
             string[] profiles = StorageManager.GetProfileArray();
-            if (this.CheckExistingProfiles(profiles, playerName))
+            if (CheckExistingProfiles(profiles, playerName))
             {
                 Assets.screenManager.audiomanager.PlaySound("clickerror");
                 Assets.screenManager.AddScreen(new Popup("PROFILE ALREADY EXISTS", "Someone on this computer is already using that name. Please choose a different name."));
@@ -101,7 +86,31 @@ namespace TalnoNo
             Assets.screenManager.AddScreen(new GeoScape(null, this.maxVictoryPoints, this.gamemodifiers));
         }
 
-        private bool CheckExistingProfiles(string[] existingProfiles, string playerName)
+        /// <summary>
+        /// A new profile: no kills or medals yet, the intro comic unlocked. The profile manager and the PAX demo make theirs here too.
+        /// </summary>
+        internal static ProfileData NewProfile(string playerName)
+        {
+            ProfileData newProfile = new ProfileData();
+            newProfile.name = playerName;
+            newProfile.stat_kills = new int[32];
+            newProfile.stat_medals = new int[3];
+            newProfile.comicsUnlocked = new string[256];
+            for (int i = 0; i < newProfile.comicsUnlocked.Length; i++)
+            {
+                if (i <= 0)
+                {
+                    newProfile.comicsUnlocked[i] = "intro";
+                }
+                else
+                {
+                    newProfile.comicsUnlocked[i] = String.Empty;
+                }
+            }
+            return newProfile;
+        }
+
+        internal static bool CheckExistingProfiles(string[] existingProfiles, string playerName)
         {
             if (existingProfiles == null || existingProfiles.Length <= 0)
             {

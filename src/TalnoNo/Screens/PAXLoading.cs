@@ -35,7 +35,7 @@ namespace TalnoNo
             }
             if (Constants.profileData == null)
             {
-                Constants.profileData = ProfileManager.NewProfile(DEFAULTPROFILENAME);
+                Constants.profileData = NameCertificate.NewProfile(DEFAULTPROFILENAME);
                 StorageManager.SaveProfile(Constants.profileData);
             }
 

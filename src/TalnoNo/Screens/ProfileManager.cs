@@ -160,9 +160,9 @@ namespace TalnoNo
 			
 			string playerName = e.string01.Trim();
 			
-			ProfileData newProfile = NewProfile(playerName);
+			ProfileData newProfile = NameCertificate.NewProfile(playerName);
 			
-			if (CheckExistingProfiles(StorageManager.GetProfileArray(), playerName))
+			if (NameCertificate.CheckExistingProfiles(StorageManager.GetProfileArray(), playerName))
 			{
 				Assets.screenManager.audiomanager.PlaySound("clickerror");
 				Assets.screenManager.AddScreen(new Popup("PROFILE ALREADY EXISTS", "Someone on this computer is already using that name. Please choose a different name."));
@@ -181,40 +181,6 @@ namespace TalnoNo
 			
 			scrollIndex = 0;
 			PopulateProfileButtons();
-		}
-		
-		/// <summary>
-		/// A new profile, as NameCertificate makes one: no kills or medals yet, the intro comic unlocked.
-		/// </summary>
-		internal static ProfileData NewProfile(string playerName)
-		{
-			ProfileData newProfile = new ProfileData();
-			newProfile.name = playerName;
-			newProfile.stat_kills = new int[32];
-			newProfile.stat_medals = new int[3];
-			newProfile.comicsUnlocked = new string[256];
-			for (int i = 0; i < newProfile.comicsUnlocked.Length; i++)
-			{
-				if (i <= 0)
-					newProfile.comicsUnlocked[i] = "intro";
-				else
-					newProfile.comicsUnlocked[i] = string.Empty;
-			}
-			return newProfile;
-		}
-		
-		bool CheckExistingProfiles(string[] existingProfiles, string playerName)
-		{
-			if (existingProfiles == null || existingProfiles.Length <= 0)
-				return false;
-			
-			for (int i = 0; i < existingProfiles.Length; i++)
-			{
-				if (string.Compare(existingProfiles[i], playerName, true) == 0)
-					return true;
-			}
-			
-			return false;
 		}
 		
 		void OnClickDelete(object sender, EventArgs e)
