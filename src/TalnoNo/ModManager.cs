@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using SFML.Graphics;
 
 namespace TalnoNo
@@ -220,8 +221,18 @@ namespace TalnoNo
 				return;
 			
 			string modFolder = Helpers.GetCleanModName(e.string01);
+			string modPath = StorageManager.GetModFullPath(modFolder);
 			
-			if(string.IsNullOrEmpty(modFolder) || !StorageManager.CreateModDir(modFolder) || !StorageManager.CopyBaseModFile(modFolder))
+			// A mod that is already there is left as it is.
+			if (Array.Exists(modEntries, entry => string.Compare(entry.fullPath, modPath, true) == 0))
+			{
+				Assets.screenManager.audiomanager.PlaySound("clickerror");
+				Assets.screenManager.AddScreen(new Popup("MOD ERROR", string.Format("There is already a mod named \"{0}\".", e.string01)));
+				return;
+			}
+			
+			if(string.IsNullOrEmpty(modFolder) || !StorageManager.CreateModDir(modFolder) || !StorageManager.CopyBaseModFile(modFolder)
+				|| !NameModFile(modPath, e.string01.Trim()))
 			{
 				Assets.screenManager.audiomanager.PlaySound("clickerror");
 				string message = string.Format("There was a problem making the mod \"{0}\".", e.string01);
@@ -233,8 +244,6 @@ namespace TalnoNo
 			
 			PopulateModButtons();
 			
-			string modPath = StorageManager.GetModFullPath(modFolder);
-			
 			for (int i = 0; i < modEntries.Length; i++) 
 			{
 				if (string.Compare(modEntries[i].fullPath, modPath, true) == 0)
@@ -243,6 +252,24 @@ namespace TalnoNo
 			
 			string manifest = string.Format("Change your mod in its manifest file:\n\n{0}", Path.Combine(modPath, StorageManager.MODFILE));
 			Assets.screenManager.AddScreen(new Popup("MOD CREATED", manifest, 800));
+		}
+		
+		/// <summary>
+		/// The name the player typed names the new mod: it takes the place of the copied manifest's MODNAME.
+		/// </summary>
+		static bool NameModFile(string modPath, string modName)
+		{
+			string manifest = Path.Combine(modPath, StorageManager.MODFILE);
+			string contents = Helpers.io.GetFileContents(manifest);
+			
+			if (contents == null)
+				return false;
+			
+			string named = "MODNAME " + modName;
+			Regex nameLine = new Regex(@"^[ \t]*MODNAME[ \t][^\r\n]*", RegexOptions.Multiline);
+			contents = nameLine.IsMatch(contents) ? nameLine.Replace(contents, match => named, 1) : named + "\n" + contents;
+			
+			return Helpers.WriteTextFile(contents, manifest);
 		}
 		
 		void OnClickFileShare(object sender, EventArgs e)

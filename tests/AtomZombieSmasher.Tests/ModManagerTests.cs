@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using TalnoNo;
+using SFML.Window;
 using TeltavelGameSDK;
 using Xunit;
 using static AtomZombieSmasher.Tests.GameHarness;
@@ -74,6 +75,38 @@ namespace AtomZombieSmasher.Tests
             Call(manager, "OnClickUnload", null, null);
             Assert.Null(Constants.loadedModName);
             Assert.Equal(1961, Constants.START_YEAR);
+        }
+
+        [Fact]
+        public void NewModTakesTheTypedNameAndTheSameNameAgainIsRefused()
+        {
+            object manager = ClickModsOnTitle(true);
+            MenuButton newMod = ((MenuButton[])Field(manager, "menuButtons")).First(button => button.name == "NEW MOD");
+
+            Click(newMod);
+            Play.Type("Year Mod");
+            Press(KeyCode.Return);
+            Assert.Equal("MOD CREATED", Field(Top(), "displayTitle"));
+            Press(KeyCode.Return);
+
+            // Listed, selected and shown in its info popup under the name typed.
+            ModEntry made = ((ModEntry[])Field(manager, "modEntries"))[(int)Field(manager, "selectedMod")];
+            Assert.Equal("Year Mod", made.name);
+            Assert.Equal(StorageManager.GetModFullPath("Year_Mod"), made.fullPath);
+            Press(KeyCode.Space);
+            Assert.Equal("Year Mod", Field(Top(), "displayTitle"));
+            Press(KeyCode.Return);
+
+            // The same name again makes nothing and leaves the mod as it is.
+            string manifest = Path.Combine(made.fullPath, StorageManager.MODFILE);
+            File.AppendAllText(manifest, "START_YEAR 1999\n");
+            string before = File.ReadAllText(manifest);
+            Click(newMod);
+            Play.Type("Year Mod");
+            Press(KeyCode.Return);
+            Assert.Equal("MOD ERROR", Field(Top(), "displayTitle"));
+            Assert.Equal(before, File.ReadAllText(manifest));
+            Assert.Single((ModEntry[])Field(manager, "modEntries"), entry => entry.fullPath == made.fullPath);
         }
 
         [Fact]
