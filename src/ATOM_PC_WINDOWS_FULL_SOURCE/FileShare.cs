@@ -213,6 +213,8 @@ namespace TalnoNo
 		}
 		int GetItemIndex(string modname)
 		{
+			if (modEntries == null)
+				return -1;
 			for (int i = 0; i < modEntries.Length; i++)
 			{
 				if (String.Compare(Helpers.GetCleanModName(modEntries[i].name), Helpers.GetCleanModName(modname), true) == 0)
@@ -655,7 +657,7 @@ namespace TalnoNo
 				optioncount = modButtons.Length;
 			}
 			if (listoffset > optioncount - visibleamt)
-				listoffset = optioncount - visibleamt;
+				listoffset = Math.Max(-1, optioncount - visibleamt);
 
 			UpdateListPosition(listoffset);
 		}
@@ -738,7 +740,7 @@ namespace TalnoNo
 			{
 				optioncount = modButtons.Length;
 			}
-			this.listoffset = (int)Helpers.Lerp(-1, optioncount - visibleamt, position);
+			this.listoffset = (int)Helpers.Lerp(-1, Math.Max(-1, optioncount - visibleamt), position);
 			UpdateListPosition(listoffset);
 		}
 		float scrollbarPos = 0;
@@ -818,11 +820,11 @@ namespace TalnoNo
 			}
 			if (inputManager.PressHome)
 			{
-				ScrollList(int.MinValue);
+				ScrollList(-1 - listoffset);
 			}
 			if (inputManager.PressEnd)
 			{
-				ScrollList(int.MaxValue);
+				ScrollList(modButtons == null ? 0 : modButtons.Length);
 			}
 			if (inputManager.PressU)
 			{
