@@ -185,7 +185,16 @@ namespace TalnoNo
             }
 
 
-            string[] cardArray = (string[])info.GetValue("cards", typeof(string[]));                // For each card stored in the save file...
+            string[] cardArray = null;
+            try
+            {
+                cardArray = (string[])info.GetValue("cards", typeof(string[]));                     // For each card stored in the save file...
+            }
+            catch (SerializationException) { }
+            if (cardArray == null)
+            {
+                return;
+            }
             cards = new Card[cardArray.Length];
             for (int w = 0; w < cards.Length; w++)                                                  // ... create a card and store it in the "cards" array...
             {
