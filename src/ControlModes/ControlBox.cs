@@ -278,7 +278,7 @@ namespace TalnoNo
                 return false;
             }
 
-            for (int i = 0; i < activeModes.Length; i++)
+            for (int i = 0; i < controlModes.Length; i++)
             {
                 if (i > controlModes.Length - 1)
                 {
