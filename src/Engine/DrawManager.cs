@@ -112,6 +112,7 @@ namespace TalnoNo
 		{
 			Gl.glEnable(Gl.GL_DEPTH_TEST);
 			Gl.glDepthMask(Gl.GL_TRUE);
+			Gl.glMatrixMode(Gl.GL_PROJECTION);
 
 			Gl.glLoadIdentity();
 	
