@@ -418,6 +418,8 @@ namespace TalnoNo
 			if(pos.Y < 30)
 				pos.Y = 30;
 			
+			scrollIndex = 0;
+			
 			if(fileButtons == null)
 				return;
 			
