@@ -124,6 +124,9 @@ namespace TalnoNo
             this.positionX = x;
             this.positionY = y;
 			this.activationTransition = 0f;
+			this.mineState = MineState.idle;
+			this.stateTimer = 0f;
+			this.thinkTimer = 0f;
         }
 
         public void Draw()
