@@ -329,7 +329,12 @@ namespace TalnoNo {
                 if (stateTransition >= 1.0f) {
                     stateTransition = 0.0f;
                     territoryState = TerritoryState.normal;
-                    SetOwner(Faction.zombie);
+                    if (targetZombielevel > 0) {
+                        SetOwner(Faction.zombie);
+                    }
+                    else {
+                        ClearZombieLevel();
+                    }
                 }
             }
         }
