@@ -310,6 +310,8 @@ namespace TalnoNo {
         for(var i = 0; i < bombs.Length; i++){
           // if bomb isn't active, continue
           if(!bombs[i].IsActive){continue;}
+          // skip bombs whose fuse has already run out
+          if(bombs[i].bombstate != Bomb.BombState.tickingDown){continue;}
           if(bombs[i].TimeTransition > lowestTransition){
             lowestTransition = bombs[i].TimeTransition;
             chosenBombIndex = i;
