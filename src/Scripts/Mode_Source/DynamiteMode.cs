@@ -84,7 +84,7 @@ namespace TalnoNo
 
 			isActive = false;
 			int dmg = Constants.DYNAMITE_DMG;
-			int score = world.Detonate(posX, posY, Helpers.Get3x3Footprint, dmg);
+			int score = doBombEffects ? world.Detonate(posX, posY, Helpers.Get3x3Footprint, dmg) : 0;
 
 			if (doBombEffects)
 			{
