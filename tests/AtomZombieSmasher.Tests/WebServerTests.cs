@@ -72,6 +72,14 @@ namespace AtomZombieSmasher.Tests
                 Assert.Contains("New version: v1.96", text);
                 Assert.Contains("Faster zombies.", text);
 
+                // A minor that ends in a zero, and a whole number, name their own patches.
+                foreach (string[] patch in new[] { new[] { "2.10", "2_10" }, new[] { "3", "3_0" } })
+                {
+                    File.WriteAllText(Path.Combine(siteDirectory, "www.gamestudio.example/atomzombiesmasher/version.txt"), patch[0] + "\n");
+                    File.WriteAllText(Path.Combine(siteDirectory, "www.gamestudio.example/files/atomzombiepatch_v" + patch[1] + "_linux.tar"), "patch");
+                    Assert.Contains("New version: v" + patch[0], (string)Field(CheckForUpdate(game), "displayString"));
+                }
+
                 // Yes: with no browser to open the patch page, the game names the site, then closes.
                 Play.NoBrowser(() =>
                 {

@@ -24,6 +24,7 @@ namespace TalnoNo {
 		bool canCancel;
 		UpdateScreen.UpdateScreenState updateScreenState;
 		bool hasChecked;
+		string latestVersionText;
 
 		public UpdateScreen() {
 		}
@@ -63,8 +64,12 @@ namespace TalnoNo {
 			int majorVersion = (int)versionNumber;
 			
 			// The part after the decimal point is in "patchList" number format (i.e. "12" === "v0.12")
-			System.Version v = new System.Version(versionNumber.ToString(CultureInfo.InvariantCulture));
-			int minorVersion = v.Minor;
+			string versionText = versionNumber.ToString(CultureInfo.InvariantCulture);
+			if (latestVersionText != null && (float)Convert.ToDouble(latestVersionText, CultureInfo.InvariantCulture) == versionNumber) {
+				versionText = latestVersionText;
+			}
+			string[] versionParts = versionText.Split('.');
+			int minorVersion = versionParts.Length > 1 ? int.Parse(versionParts[1], CultureInfo.InvariantCulture) : 0;
 			
 			return String.Format("atomzombiepatch_v{0}_{1}_linux.tar", majorVersion, minorVersion);
 		}
@@ -83,6 +88,7 @@ namespace TalnoNo {
 			float floatvalue = Resources.version;
 			try {
 				floatvalue = (float)Convert.ToDouble(result[0], CultureInfo.InvariantCulture);
+				latestVersionText = result[0].Trim();
 			} catch {
 			}
 
