@@ -94,6 +94,7 @@ namespace TalnoNo
         /// <returns>True if the comic is unlocked</returns>
         public bool HasComic(string comicName)
         {
+            if (comicsUnlocked == null) { return false; }
             for (int i = 0; i < comicsUnlocked.Length; i++)
             {
                 if (String.Compare(comicsUnlocked[i], comicName) == 0)
