@@ -63,7 +63,7 @@ namespace TalnoNo
 			this.registerTransition = 0f;
 			this.supplyIndex = 0;
 			this.friendTerritoryList = GetFriendlyTerritories();
-			if (this.friendTerritoryList != null && friendTerritoryList.Length >= 0)
+			if (this.friendTerritoryList != null && friendTerritoryList.Length > 0)
 			{
 				this.supplyDisplays = new SupplyDisplay[friendTerritoryList.Length];
 				for (int i = 0; i < this.supplyDisplays.Length; i++)
@@ -147,6 +147,8 @@ namespace TalnoNo
 			}
 			if (this.supplyDisplays == null)
 			{
+				this.supplyModeState = SupplyModeState.supplyDone;
+				this.ExitSupplyMode();
 				return;
 			}
 			for (int i = 0; i < this.supplyDisplays.Length; i++)
