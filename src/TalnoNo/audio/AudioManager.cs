@@ -105,7 +105,7 @@ namespace TalnoNo
             }
             catch
             {
-
+                Constants.soundEnabled = false;
             }
 
             if (Constants.soundEnabled)
