@@ -171,6 +171,7 @@ namespace TalnoNo
 					Assets.screenManager.audiomanager.PlaySound("minedelete");
 					nectarBombs[onExistingBomb].Deactivate();
 					nectarmodeState = NectarModeState.orders;
+					return;
 				}
 				else
 				{
