@@ -189,6 +189,9 @@ namespace TalnoNo {
 
         curX += directionX;
         curY += directionY;
+        if(curX < 0 || curY < 0 || curX > OwnerBox.OwnerCity.gameworld.Width - 1 || curY > OwnerBox.OwnerCity.gameworld.Height - 1) {
+          break;
+        }
       }
 
       return spots;
