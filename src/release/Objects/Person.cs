@@ -158,6 +158,9 @@ namespace TalnoNo
 
             this.position.X = this.pathPoints[this.pathIndex].X * Constants.TILESIZE;
             this.position.Y = this.pathPoints[this.pathIndex].Y * Constants.TILESIZE;
+
+            this.currentInitialPosition = this.position;
+            this.currentTargetPosition = this.position;
         }
 
         /// <summary>
