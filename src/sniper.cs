@@ -96,9 +96,11 @@ namespace TalnoNo
 
             bldCenter = this.OwnerBox.OwnerCity.gameworld.Buildings[save_bldg].CenterPoint;
             int bh = this.OwnerBox.OwnerCity.gameworld.Buildings[save_bldg].Height;
+            bldHeight = bh;
             bldWidth = this.OwnerBox.OwnerCity.gameworld.Buildings[save_bldg].MaxX - this.OwnerBox.OwnerCity.gameworld.Buildings[save_bldg].MinX;
             bldLength = this.OwnerBox.OwnerCity.gameworld.Buildings[save_bldg].MaxY - this.OwnerBox.OwnerCity.gameworld.Buildings[save_bldg].MinY;
             this.sniperCharacter.SetData(bldCenter.X, bldCenter.Y, bh, bldWidth, bldLength);
+            cornerPositions = Helpers.GetBuildingCorners(bldWidth, bldLength, bldCenter.X, bldCenter.Y, 80);
 
             float a = Helpers.GetVectorAngle(new SFML.Graphics.Vector2(bldCenter.X, bldCenter.Y),
                 new SFML.Graphics.Vector2(save_focusX * Constants.TILESIZE, save_focusY * Constants.TILESIZE));
