@@ -136,8 +136,7 @@ namespace TalnoNo
                 //*** Draw HOTKEY ***
                 if (hotkeyStr != null)
                 {
-                    string hotkeystr = String.Format("[{0}]", hotkeyStr);
-                    Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, hotkeystr, toolBoxPosition + new SFML.Graphics.Vector2(toolboxWidth, 0),
+                    Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, String.Format("[{0}]", hotkeyStr), toolBoxPosition + new SFML.Graphics.Vector2(toolboxWidth, 0),
                         new SFML.Graphics.Color(128,128,128), 0, TextAlign.RightTop, 0.6f);
                 }
 

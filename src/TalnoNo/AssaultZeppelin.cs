@@ -50,8 +50,7 @@ namespace TalnoNo
                 if (outbreak <= 0)
                     continue;
 
-                int pop = GetPopulation(outbreak);
-                geoscape.Territories[i].SetPopulation(pop);
+                geoscape.Territories[i].SetPopulation(GetPopulation(outbreak));
             }
 
             //Start Tutorial and set availability
@@ -61,15 +60,15 @@ namespace TalnoNo
                 
             }
 
-            if (!geoscape.player1.TutorialArray[0] && tutorialSystem.DoTut_Level2City(geoscape.Territories))
+            if (!geoscape.player1.TutorialArray[(int)TutorialEnum.Level2Popup] && tutorialSystem.DoTut_Level2City(geoscape.Territories))
             {
-                geoscape.player1.TutorialArray[0] = true;
+                geoscape.player1.TutorialArray[(int)TutorialEnum.Level2Popup] = true;
                 geoscape.helpsystem.AddItem("Outbreak Levels", "missiontypes", geoscape.player1);
             }
 
-            if (!geoscape.player1.TutorialArray[1] && tutorialSystem.DoTut_Assault(geoscape.Territories))
+            if (!geoscape.player1.TutorialArray[(int)TutorialEnum.AssaultPopup] && tutorialSystem.DoTut_Assault(geoscape.Territories))
             {
-                geoscape.player1.TutorialArray[1] = true;
+                geoscape.player1.TutorialArray[(int)TutorialEnum.AssaultPopup] = true;
                 geoscape.helpsystem.AddItem("Full-blown Epidemic", "assaultmission", geoscape.player1);
             }
         }
@@ -78,13 +77,13 @@ namespace TalnoNo
         {
             try
             {
-                int checker = outbreakLevel;
-                if (checker < 0)
-                    checker = 0;
-                if (checker > Constants.CITYPOPULATIONS.Length - 1)
-                    checker = Constants.CITYPOPULATIONS.Length - 1;
+                int level = outbreakLevel;
+                if (level < 0)
+                    level = 0;
+                if (level > Constants.CITYPOPULATIONS.Length - 1)
+                    level = Constants.CITYPOPULATIONS.Length - 1;
 
-                return Constants.CITYPOPULATIONS[checker];
+                return Constants.CITYPOPULATIONS[level];
             }
             catch { }
 
@@ -96,7 +95,7 @@ namespace TalnoNo
             //If no populated territories remain, end the game by
             //topping up the human victory points.
 
-            if (GetEmptyTerritories() <= 0)
+            if (CountPopulatedTerritories() <= 0)
             {
                 
                 //EndGame
@@ -131,7 +130,7 @@ namespace TalnoNo
             geoscape.player1.VictoryEndGame();
         }
 
-        private int GetEmptyTerritories()
+        private int CountPopulatedTerritories()
         {
             int counter = 0;
             for (int i = 0; i < geoscape.Territories.Length; ++i)
@@ -216,28 +215,28 @@ namespace TalnoNo
                     HandleNoTerritoriesAvailable();
                 }
 
-                if (!geoscape.player1.TutorialArray[2] && geoscape.player1.MilestoneFlag(MilestoneTypes.VM_Research)
+                if (!geoscape.player1.TutorialArray[(int)TutorialEnum.researchLabPopup] && geoscape.player1.MilestoneFlag(MilestoneTypes.VM_Research)
                     && !Helpers.GameFlag(CampaignModifier.hotStart, geoscape.player1.GameModifiers))
                 {
                     Assets.screenManager.audiomanager.PlaySound("lab");
-                    geoscape.player1.TutorialArray[2] = true;
+                    geoscape.player1.TutorialArray[(int)TutorialEnum.researchLabPopup] = true;
                     Assets.screenManager.AddScreen(new Popup("RESEARCH LABS AVAILABLE", "Prepare to drop some science.\n\nClick on the RESEARCH LAB button to develop upgrades. Earn upgrades by rescuing scientists."));
                 }
 
-                if (!geoscape.player1.TutorialArray[4] && geoscape.player1.MilestoneFlag(MilestoneTypes.VM_Elephantbird)
+                if (!geoscape.player1.TutorialArray[(int)TutorialEnum.elephantbird] && geoscape.player1.MilestoneFlag(MilestoneTypes.VM_Elephantbird)
                     && !Helpers.GameFlag(CampaignModifier.hotStart, geoscape.player1.GameModifiers))
                 {
                     Assets.screenManager.audiomanager.PlaySound("elephantready");
-                    geoscape.player1.TutorialArray[4] = true;
+                    geoscape.player1.TutorialArray[(int)TutorialEnum.elephantbird] = true;
                     Assets.screenManager.AddScreen(new Popup("ELEPHANTBIRD ONLINE", "This month, the orbital ELEPHANTBIRD doomsday cannon is yours to control. Prepare to rain righteousness from the heavens above.\n\nOrbital Command suggests you tackle a heavy outbreak zone. Try to destroy all Zed before nightfall!"));
                 }
 
-                if (!geoscape.player1.TutorialArray[5] && geoscape.player1.MilestoneFlag(MilestoneTypes.VM_BigOutbreaks)
+                if (!geoscape.player1.TutorialArray[(int)TutorialEnum.pointLag] && geoscape.player1.MilestoneFlag(MilestoneTypes.VM_BigOutbreaks)
                     && geoscape.player1.ZombieScore > geoscape.player1.HumanScore + 200 && !Helpers.isDemo)
                 {
                     Assets.screenManager.audiomanager.PlaySound("chime");
 
-                    geoscape.player1.TutorialArray[5] = true;
+                    geoscape.player1.TutorialArray[(int)TutorialEnum.pointLag] = true;
                     Assets.screenManager.AddScreen(new Popup("NEED VICTORY POINTS?", "You're currently trailing behind Zed in Victory Points.\n\nOne way to catch up is to tackle territories with high Zed Outbreak levels. Try evacuating a Level-2 or Level-3 territory.\n\nAlso, try slowing the game down. Press - and + to control the speed. Press Spacebar to pause."));
                 }
 
@@ -365,7 +364,7 @@ namespace TalnoNo
 
                 double wx, wy;
                 //Get mouse world
-                Helpers.GetWorldFromMouse((int)Assets.screenManager.inputmanager.MousePos.X, (int)Assets.screenManager.inputmanager.MousePos.Y, out wx, out wy);
+                Helpers.GetWorldFromMouse(Assets.screenManager.inputmanager.MousePos.X, Assets.screenManager.inputmanager.MousePos.Y, out wx, out wy);
                 
                 Gl.glBegin(Gl.GL_LINES);
                 x2 = (float)wx;
@@ -417,20 +416,17 @@ namespace TalnoNo
 
                 if (IsScorchMission(index))
                 {
-                    string s2 = string.Format("Reward: {0} victory points", Constants.GAME_ASSAULT_VP_REWARD);
-                    lines.Add(s2);
+                    lines.Add(string.Format("Reward: {0} victory points", Constants.GAME_ASSAULT_VP_REWARD));
                     colors.Add(new Color(0, 210, 32));
 
-                    string s3 = string.Format("Reward: {0} scientists", Constants.GAME_ASSAULTSCIENTISTREWARD);
-                    lines.Add(s3);
+                    lines.Add(string.Format("Reward: {0} scientists", Constants.GAME_ASSAULTSCIENTISTREWARD));
                     colors.Add(new Color(0, 210, 32));
                 }
                 else if (geoscape.Territories[index].ZombieLevel > 1 && !IsScorchMission(index))
                 {
                     float mod = (float)geoscape.Territories[index].ZombieLevel * Constants.GAME_OUTBREAK_POINTMOD;
 
-                    string missionreward = string.Format("Reward: {0}x victory points", mod);
-                    lines.Add(missionreward);
+                    lines.Add(string.Format("Reward: {0}x victory points", mod));
                     colors.Add(new Color(0, 210, 32));
                 }
 

@@ -47,10 +47,10 @@ namespace TalnoNo
 
         public static int GetAssetCount()
         {
-            int fonts = Enum.GetValues(typeof(Fonts)).Length;
+            int fontCount = Enum.GetValues(typeof(Fonts)).Length;
             int sounds = Enum.GetValues(typeof(Sounds)).Length;
             int songs = screenManager.audiomanager.RawFileNames.Length;
-            return fonts + sounds  + songs;
+            return fontCount + sounds  + songs;
         }
         public static Font[] fonts;
         public static Image[] textures;
@@ -64,10 +64,10 @@ namespace TalnoNo
 
         public static void SetupAssets()
         {
-            int fonts = Enum.GetValues(typeof(Fonts)).Length;
-            int images = Enum.GetValues(typeof(Images)).Length;
-            Assets.fonts = new Font[fonts];
-            Assets.textures = new Image[images];
+            int fontCount = Enum.GetValues(typeof(Fonts)).Length;
+            int imageCount = Enum.GetValues(typeof(Images)).Length;
+            Assets.fonts = new Font[fontCount];
+            Assets.textures = new Image[imageCount];
 
             screenManager.audiomanager.InitializeSoundBuffer();
             screenManager.audiomanager.LoadMusic();
@@ -126,7 +126,7 @@ namespace TalnoNo
             {
                 return false;
             }
-            string filename = GetTexture(((Assets.Images)textureLoadIndex).ToString());
+            string filename = FindTexturePath(((Assets.Images)textureLoadIndex).ToString());
             
             try
             {
@@ -140,7 +140,7 @@ namespace TalnoNo
             return true;
         }
 
-        private static string GetTexture(string filename)
+        private static string FindTexturePath(string filename)
         {
             string[] exts = { ".jpg", ".tga", ".png" };
             for (int t = 0; t < exts.Length; t++)

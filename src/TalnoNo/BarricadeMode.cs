@@ -99,8 +99,7 @@ namespace TalnoNo {
       if(e == null) {
         return 0;
       }
-      int xp = e.int01 / 3;
-      return xp;
+      return e.int01 / 3;
     }
 
     public void AddMaxBarricade(int amount) {
@@ -199,7 +198,7 @@ namespace TalnoNo {
 
     private int GetLiberties(int x, int y, World world) {
       int WIDTH = world.Width; int HEIGHT = world.Height;
-      int odx = 0;
+      int freeNeighbors = 0;
       for(int i = 0; i < 4; i++) {
         Point gp = new Point(x, y) + Helpers.surroundingCross(i);
         if(gp.X < 0) { continue; }
@@ -207,10 +206,10 @@ namespace TalnoNo {
         if(gp.Y < 0) { continue; }
         if(gp.Y > HEIGHT - 1) { continue; }
         if(world.PositionIsFree(gp)) {
-          odx++;
+          freeNeighbors++;
         }
       }
-      return odx;
+      return freeNeighbors;
     }
 
     private void GenerateSecondarySpots() {
@@ -307,9 +306,9 @@ namespace TalnoNo {
         }
         if (inputManager.OnSelectPress(PlayerIndex)) {
           if (!Helpers.MouseOnControlBar(PlayerIndex) && !OwnerBox.OwnerCity.filterwindow.isActive) {
-            int index = CheckMinePosition(cursorSpot.X, cursorSpot.Y);
+            int index = CheckBarricadePosition(cursorSpot.X, cursorSpot.Y);
             if(index >= 0) { // there is a barricade her
-              DeactivateDynamite(index);
+              DeactivateBarricade(index);
             } else {
               PlaceBarricade(cursorSpot.X, cursorSpot.Y, true);
             }
@@ -339,7 +338,7 @@ namespace TalnoNo {
       return Helpers.GetClosestValidSpot(cursorX, cursorY, world, occupied);
     }
 
-    private int CheckMinePosition(int x, int y) {
+    private int CheckBarricadePosition(int x, int y) {
       for(int i = 0; i < maxBarricade; i++) {
         if(barricades[i].isactive == false) {
           continue;
@@ -352,13 +351,13 @@ namespace TalnoNo {
       return -1;
     }
 
-    private void DeactivateDynamite(int index) {
+    private void DeactivateBarricade(int index) {
       barricades[index].Deactivate(OwnerBox.OwnerCity.gameworld);
       Assets.screenManager.audiomanager.PlaySound("minedelete");
     }
 
     private void PlaceBarricade(int x, int y, bool playSound) {
-      int index = this.GetFreeMineIndex;
+      int index = this.GetFreeBarricadeIndex;
       if(index < 0) {
         Assets.screenManager.audiomanager.PlaySound("clickerror");
         Assets.screenManager.AddScreen(new Popup("NO AVAILABLE BARRICADES", "All barricades have been placed. Click on a placed barricade to remove it."));
@@ -415,7 +414,7 @@ namespace TalnoNo {
       return true;
     }
 
-    private int GetFreeMineCount {
+    private int GetFreeBarricadeCount {
       get {
         int count = 0;
         for(int i = 0; i < maxBarricade; i++) {
@@ -428,7 +427,7 @@ namespace TalnoNo {
       }
     }
 
-    private int GetFreeMineIndex {
+    private int GetFreeBarricadeIndex {
       get {
         for(int i = 0; i < maxBarricade; i++) {
           if(barricades[i].isactive) {
@@ -442,14 +441,14 @@ namespace TalnoNo {
 
     public override void DrawButtonIcon(float offset) {
       // don't bother with "is innactive" opacity setting
-      if(GetFreeMineCount <= 0) {
+      if(GetFreeBarricadeCount <= 0) {
         DrawButtonPlacedIcon(PositionX, PositionY, offset);
       } else {
         DrawButtonUnplacedIcon();
       }
       SFML.Graphics.Color color = this.IsActive ? new SFML.Graphics.Color(255, 255, 255) : new SFML.Graphics.Color(0, 0, 0);
       Assets.screenManager.drawmanager.Draw(Sprites.Barricade.icon, new SFML.Graphics.Vector2(PositionX, PositionY + offset), color, 0f, 1f);
-      this.DrawButtonAmmoCounter(PositionX, PositionY + offset, "" + GetFreeMineCount);
+      this.DrawButtonAmmoCounter(PositionX, PositionY + offset, "" + GetFreeBarricadeCount);
     }
 
     private void DrawButtonAmmoCounter(float baseX, float baseY, string text) {
@@ -478,12 +477,12 @@ namespace TalnoNo {
       this.DrawSelector();
       if (OwnerBox.OwnerCity.cityState == CityScape.CityScapeState.planning) {
         if (this.IsActive) {
-          int i = GetFreeMineIndex;
+          int i = GetFreeBarricadeIndex;
           if(i < 0) {
             return;
           }
           if(cursorSpot != null) {
-            int index = CheckMinePosition(cursorSpot.X, cursorSpot.Y);
+            int index = CheckBarricadePosition(cursorSpot.X, cursorSpot.Y);
             if(index >= 0) { // there is a barricade her
               Assets.screenManager.drawmanager.DrawHelpline("Left-click to remove barricade", ActivateTransition);
               return;
@@ -507,10 +506,10 @@ namespace TalnoNo {
 
       SFML.Graphics.Vector2 first = Helpers.GetCoordsFromWorld(cursorSpot.X * Constants.TILESIZE, cursorSpot.Y * Constants.TILESIZE);
       SFML.Graphics.Vector2 second = Helpers.GetCoordsFromWorld((cursorSpot.X + 3) * Constants.TILESIZE, cursorSpot.Y * Constants.TILESIZE);
-      float first_to_second = (float)Math.Abs(first.X - second.X);
+      float first_to_second = Math.Abs(first.X - second.X);
       float scale = first_to_second / (float)64;
 
-      Color possibleColor = new SFML.Graphics.Color((byte)255, (byte)110, (byte)0);
+      Color possibleColor = new SFML.Graphics.Color(255, 110, 0);
       Assets.screenManager.drawmanager.Draw(Sprites.menu.damageCircle, first, possibleColor, Constants.worldTimer * -0.5f, scale, BlendMode.Add);
     }
 
@@ -560,12 +559,12 @@ namespace TalnoNo {
       if (Helpers.MouseOnControlBar(PlayerIndex)) {
         return;
       }
-      int index = CheckMinePosition(cursorSpot.X, cursorSpot.Y);
+      int index = CheckBarricadePosition(cursorSpot.X, cursorSpot.Y);
       if(index >= 0) { // there is a barricade her
         return;
       }
       Color c = Color.White;
-      if(GetFreeMineCount <= 0) {
+      if(GetFreeBarricadeCount <= 0) {
         c = new SFML.Graphics.Color(255, 60, 60);
       }
 

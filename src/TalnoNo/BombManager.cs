@@ -305,15 +305,15 @@ namespace TalnoNo {
         if(_thinkTransition < 1f){return;}
 
         // get the bomb with the nearest timer
-        float lowestTransition = -1;
+        float highestTransition = -1;
         int chosenBombIndex = -1;
         for(var i = 0; i < bombs.Length; i++){
           // if bomb isn't active, continue
           if(!bombs[i].IsActive){continue;}
           // skip bombs whose fuse has already run out
           if(bombs[i].bombstate != Bomb.BombState.tickingDown){continue;}
-          if(bombs[i].TimeTransition > lowestTransition){
-            lowestTransition = bombs[i].TimeTransition;
+          if(bombs[i].TimeTransition > highestTransition){
+            highestTransition = bombs[i].TimeTransition;
             chosenBombIndex = i;
           }
         }
@@ -331,8 +331,7 @@ namespace TalnoNo {
         _adjustedThinkTransition = 0f;
         _adjustedThinkTime = Math.Max(_thinkTime - FIREDELAY, 0.1f);
 
-        float targetAngle = Helpers.GetVectorAngle(new Vector2(_positionX, _positionY), new Vector2(bombs[chosenBombIndex].TileX * Constants.TILESIZE, bombs[chosenBombIndex].TileY * Constants.TILESIZE));
-        _targetAngle = targetAngle; 
+        _targetAngle = Helpers.GetVectorAngle(new Vector2(_positionX, _positionY), new Vector2(bombs[chosenBombIndex].TileX * Constants.TILESIZE, bombs[chosenBombIndex].TileY * Constants.TILESIZE)); 
         _startAngle = _currentAngle;
 
         _hasFired = false;
@@ -395,10 +394,10 @@ namespace TalnoNo {
       public void Draw(bool isPlaced){
         // if it's placed, stop it from wobbling
         float wobbleAmount = 0f;
-        float wobbleSpeed = 0f;
+        float wobbleAngle = 0f;
         if(!isPlaced){
           wobbleAmount += Helpers.Pulse(8, 4);
-          wobbleSpeed += Helpers.Pulse(0.1f, 2);
+          wobbleAngle += Helpers.Pulse(0.1f, 2);
         }
         
 
@@ -409,7 +408,7 @@ namespace TalnoNo {
           _positionZ + 1,
           0, 0, 
           96, 96, 
-          wobbleSpeed + _feetAngleOffset,
+          wobbleAngle + _feetAngleOffset,
           Sprites.bomb.feet,
           Cardinal.north,
           Color.White
@@ -421,7 +420,7 @@ namespace TalnoNo {
           _positionZ + 4,
           -32, 0, 
           128, 64, 
-          wobbleSpeed + _currentAngle,
+          wobbleAngle + _currentAngle,
           Sprites.bomb.cannon,
           Cardinal.north,
           Color.White

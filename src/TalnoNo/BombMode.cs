@@ -361,8 +361,7 @@ namespace TalnoNo
                 return int.MaxValue;
 
             Vector2 screenPos = Helpers.GetCoordsFromWorld(bldCenter.X, bldCenter.Y, false);
-            int dist = Helpers.GetDistanceSquared(x, y, (int)screenPos.X, (int)screenPos.Y);
-            return dist;
+            return Helpers.GetDistanceSquared(x, y, (int)screenPos.X, (int)screenPos.Y);
         }
 
         public override void GetPosition(out float x, out float y, out float z)

@@ -103,7 +103,7 @@ namespace TalnoNo
                     stateTransition = 0f;
                     calendarModeState = CalendarModeState.done;
                     if (onDone != null)
-                        onDone((object)this, new GenericArgs());
+                        onDone(this, new GenericArgs());
                 }
             }
             #endregion
@@ -125,9 +125,9 @@ namespace TalnoNo
             basePos.Y -= 50f;
 
             Color c = Helpers.fadeColor(Color.White, dateTransition);
-            Vector2 datePos = basePos + new Vector2(0f, -60f);
-            datePos.Y -= fontSizeOffset * 20f;
-            Assets.screenManager.drawmanager.Draw(Sprites.menu.nuevosCrest, datePos, c, 0f, 0.8f + fontSizeOffset * 0.4f);
+            Vector2 crestPos = basePos + new Vector2(0f, -60f);
+            crestPos.Y -= fontSizeOffset * 20f;
+            Assets.screenManager.drawmanager.Draw(Sprites.menu.nuevosCrest, crestPos, c, 0f, 0.8f + fontSizeOffset * 0.4f);
 
             Assets.screenManager.drawmanager.DrawString(Assets.Fonts.accid099, s, basePos, c, 0f, TextAlign.CenterCenter, 4f + fontSizeOffset);
         }

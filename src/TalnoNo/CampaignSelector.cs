@@ -23,19 +23,19 @@ namespace TalnoNo
             transitionOnTime = 0.4f;
             modeModifiers = new bool[Constants.MAXMODIFIERS];
 
-            Point mm = new Point((int)(Helpers.GetScreenCenter().X), (int)(Helpers.GetScreenCenter().Y) - 50);
-            CheckboxButton bshort = new CheckboxButton(mm.X + 110, mm.Y + VP_OFFSET, 80, 50, OnEasy);
+            Point center = new Point((int)(Helpers.GetScreenCenter().X), (int)(Helpers.GetScreenCenter().Y) - 50);
+            CheckboxButton bshort = new CheckboxButton(center.X + 110, center.Y + VP_OFFSET, 80, 50, OnEasy);
             bshort.name = String.Format("Short ({0})", Constants.VICTORYPOINTS_SHORT);
 
-            CheckboxButton bnormal = new CheckboxButton(mm.X + 110, mm.Y + 50 + VP_OFFSET, 80, 50, OnNormal);
+            CheckboxButton bnormal = new CheckboxButton(center.X + 110, center.Y + 50 + VP_OFFSET, 80, 50, OnNormal);
             bnormal.name = String.Format("Normal ({0})", Constants.DEFAULTVICTORYPOINTS);
             bnormal.SetCheck(true);
 
-            CheckboxButton blong = new CheckboxButton(mm.X + 110, mm.Y + 100 + VP_OFFSET, 80, 50, OnLong);
+            CheckboxButton blong = new CheckboxButton(center.X + 110, center.Y + 100 + VP_OFFSET, 80, 50, OnLong);
             blong.name = String.Format("Extended ({0})", Constants.VICTORYPOINTS_LONG);
 
-            customBox = new TextBox(new Vector2(mm.X + 12,
-                                                 mm.Y + 124 + VP_OFFSET), Assets.Fonts.accid036, 1.2f);
+            customBox = new TextBox(new Vector2(center.X + 12,
+                                                 center.Y + 124 + VP_OFFSET), Assets.Fonts.accid036, 1.2f);
             if (Helpers.isDemo) {
                 customBox.maxLength = 0;
             }
@@ -44,79 +44,79 @@ namespace TalnoNo
             }
             customBox.onlyNumbers = true;
 
-            CheckboxButton bhotstart = new CheckboxButton(mm.X + -140, mm.Y + 50 + MODE_OFFSET, 50, 50, OnClickHotstart);
-            bhotstart.name = Constants.CAMPAIGNMODIFIERNAMES[0];
+            CheckboxButton bhotstart = new CheckboxButton(center.X + -140, center.Y + 50 + MODE_OFFSET, 50, 50, OnClickHotstart);
+            bhotstart.name = Constants.CAMPAIGNMODIFIERNAMES[(int)CampaignModifier.hotStart];
             bhotstart.SetTooltip(new string[] {"Goodies from the get-go.\n",
                                                "Begin with all mercs and",
                                                "special abilities."});
 
-            CheckboxButton buyllamas = new CheckboxButton(mm.X + -140, mm.Y + 100 + MODE_OFFSET, 50, 50, OnClickPartyWagon);
-            buyllamas.name = Constants.CAMPAIGNMODIFIERNAMES[3];
-            buyllamas.SetTooltip(new string[] { "Carry an extra merc." });
+            CheckboxButton partyWagon = new CheckboxButton(center.X + -140, center.Y + 100 + MODE_OFFSET, 50, 50, OnClickPartyWagon);
+            partyWagon.name = Constants.CAMPAIGNMODIFIERNAMES[(int)CampaignModifier.partyWagon];
+            partyWagon.SetTooltip(new string[] { "Carry an extra merc." });
 
-            CheckboxButton llamas = new CheckboxButton(mm.X + -140, mm.Y + 150 + MODE_OFFSET, 50, 50, OnClickLlamas);
-            llamas.name = Constants.CAMPAIGNMODIFIERNAMES[4];
+            CheckboxButton llamas = new CheckboxButton(center.X + -140, center.Y + 150 + MODE_OFFSET, 50, 50, OnClickLlamas);
+            llamas.name = Constants.CAMPAIGNMODIFIERNAMES[(int)CampaignModifier.llamas];
             llamas.SetTooltip(new string[] { "Spend scientists to",
                                              "purchase Llama Bombs." });
 
-            CheckboxButton casual = new CheckboxButton(mm.X + 60, mm.Y + 50 + MODE_OFFSET, 50, 50, OnClickCasual);
-            casual.name = Constants.CAMPAIGNMODIFIERNAMES[2];
+            CheckboxButton casual = new CheckboxButton(center.X + 60, center.Y + 50 + MODE_OFFSET, 50, 50, OnClickCasual);
+            casual.name = Constants.CAMPAIGNMODIFIERNAMES[(int)CampaignModifier.casual];
             casual.SetTooltip(new string[] { "A more relaxed zombie apocalypse.",
                                              "Casual mode features slower",
                                              "Zed and longer daytime."});
 
-            CheckboxButton hardcore = new CheckboxButton(mm.X + 60, mm.Y + 100 + MODE_OFFSET, 50, 50, OnClickHardcore);
-            hardcore.name = Constants.CAMPAIGNMODIFIERNAMES[1];
+            CheckboxButton hardcore = new CheckboxButton(center.X + 60, center.Y + 100 + MODE_OFFSET, 50, 50, OnClickHardcore);
+            hardcore.name = Constants.CAMPAIGNMODIFIERNAMES[(int)CampaignModifier.hardcore];
             hardcore.SetTooltip(new string[] {"Looking for a challenge? Hardcore",
                                               "mode gives Zed a speed boost",
                                               "and shortens daytime."});
 
-            CheckboxButton triplets = new CheckboxButton(mm.X + 60, mm.Y + 150 + MODE_OFFSET, 50, 50, OnClickTriplets);
-            triplets.name = Constants.CAMPAIGNMODIFIERNAMES[5];
+            CheckboxButton triplets = new CheckboxButton(center.X + 60, center.Y + 150 + MODE_OFFSET, 50, 50, OnClickTriplets);
+            triplets.name = Constants.CAMPAIGNMODIFIERNAMES[(int)CampaignModifier.triplets];
             triplets.SetTooltip(new string[] {"Carry more than one of",
                                               "the same mercenary type."});
 
-            CheckboxButton permadeath = new CheckboxButton(mm.X + 310, mm.Y + 50 + MODE_OFFSET, 50, 50, OnClickPermadeath);
-            permadeath.name = Constants.CAMPAIGNMODIFIERNAMES[6];
+            CheckboxButton permadeath = new CheckboxButton(center.X + 310, center.Y + 50 + MODE_OFFSET, 50, 50, OnClickPermadeath);
+            permadeath.name = Constants.CAMPAIGNMODIFIERNAMES[(int)CampaignModifier.permadeath];
             permadeath.SetTooltip(new string[] { "Removes ability to",
                                                  "restart missions." });
 
-            CheckboxButton spawning = new CheckboxButton(mm.X + 310, mm.Y + 100 + MODE_OFFSET, 50, 50, OnClickAltSpawn);
-            spawning.name = Constants.CAMPAIGNMODIFIERNAMES[7];
+            CheckboxButton spawning = new CheckboxButton(center.X + 310, center.Y + 100 + MODE_OFFSET, 50, 50, OnClickAltSpawn);
+            spawning.name = Constants.CAMPAIGNMODIFIERNAMES[(int)CampaignModifier.altspawn];
             spawning.SetTooltip(new string[] { "Spawn Zed in the",
                                                "middle of cities." });
 
-            CheckboxButton noquarter = new CheckboxButton(mm.X + 310, mm.Y + 150 + MODE_OFFSET, 50, 50, OnClickNoQuarter);
-            noquarter.name = Constants.CAMPAIGNMODIFIERNAMES[8];
+            CheckboxButton noquarter = new CheckboxButton(center.X + 310, center.Y + 150 + MODE_OFFSET, 50, 50, OnClickNoQuarter);
+            noquarter.name = Constants.CAMPAIGNMODIFIERNAMES[(int)CampaignModifier.noQuarter];
             noquarter.SetTooltip(new string[] { "Zed can invade",
                                                 "any territory." });
 
-            CheckboxButton combatant = new CheckboxButton(mm.X + -140, mm.Y + 200 + MODE_OFFSET, 50, 50, OnClickCombatant);
-            combatant.name = Constants.CAMPAIGNMODIFIERNAMES[9];
+            CheckboxButton combatant = new CheckboxButton(center.X + -140, center.Y + 200 + MODE_OFFSET, 50, 50, OnClickCombatant);
+            combatant.name = Constants.CAMPAIGNMODIFIERNAMES[(int)CampaignModifier.combatant];
             combatant.SetTooltip(new string[] { "Merc roster always includes",
                                                 "at least one offensive unit." });
 
-            CheckboxButton chooser = new CheckboxButton(mm.X + 60, mm.Y + 200 + MODE_OFFSET, 50, 50, OnClickChooser);
-            chooser.name = Constants.CAMPAIGNMODIFIERNAMES[10];
+            CheckboxButton chooser = new CheckboxButton(center.X + 60, center.Y + 200 + MODE_OFFSET, 50, 50, OnClickChooser);
+            chooser.name = Constants.CAMPAIGNMODIFIERNAMES[(int)CampaignModifier.chooser];
             chooser.SetTooltip(new string[] { "Customize your mercenary",
                                               "lineup every month." });
 
-            int buttonX = mm.Y + 350;
-            buttonX = Math.Min(buttonX, Constants.optionsData.VideoHeight-25);
-            MenuButton bCancel = new MenuButton(mm.X - 247, buttonX,
+            int buttonY = center.Y + 350;
+            buttonY = Math.Min(buttonY, Constants.optionsData.VideoHeight-25);
+            MenuButton bCancel = new MenuButton(center.X - 247, buttonY,
                                                 150, 50, OnCancel);
             bCancel.name = "CANCEL";
 
-            MenuButton bStart = new MenuButton(mm.X + 87, buttonX,
+            MenuButton bStart = new MenuButton(center.X + 87, buttonY,
                                                490, 50, OnStart);
             bStart.name = "START";
 
-            kringleButton = new MenuButton(mm.X + 220, buttonX - 65, 230, 50, OnClickKringle);
+            kringleButton = new MenuButton(center.X + 220, buttonY - 65, 230, 50, OnClickKringle);
             kringleButton.name = "KringleJammer";
             kringleButton.SetTooltip(new string[] { "Kris Kringle is", "on the rampage." });
 
             buttons = new MenuButton[] { bshort, bnormal, blong, bCancel, bStart,
-                bhotstart, buyllamas, hardcore, casual, llamas, triplets, permadeath,
+                bhotstart, partyWagon, hardcore, casual, llamas, triplets, permadeath,
                 spawning, noquarter, combatant, chooser };
             Assets.screenManager.audiomanager.PlaySound("whoosh");
 		}
@@ -305,17 +305,17 @@ namespace TalnoNo
 				Assets.screenManager.AddScreen(new Popup("INVALID VALUE", "Victory points must be greater than zero."));
 				return;
 			}
-            modeModifiers[0] = ((CheckboxButton)buttons[IDX_HOTSTART]).IsChecked;
-            modeModifiers[1] = ((CheckboxButton)buttons[IDX_HARDCORE]).IsChecked;
-            modeModifiers[2] = ((CheckboxButton)buttons[IDX_CASUAL]).IsChecked;
-            modeModifiers[3] = ((CheckboxButton)buttons[IDX_PARTYWAGON]).IsChecked;
-            modeModifiers[4] = ((CheckboxButton)buttons[IDX_LLAMAS]).IsChecked;
-            modeModifiers[5] = ((CheckboxButton)buttons[IDX_TRIPLETS]).IsChecked;
-            modeModifiers[6] = ((CheckboxButton)buttons[IDX_PERMADEATH]).IsChecked;
-            modeModifiers[7] = ((CheckboxButton)buttons[IDX_ALTSPAWNING]).IsChecked;
-            modeModifiers[8] = ((CheckboxButton)buttons[IDX_NOQUARTER]).IsChecked;
-            modeModifiers[9] = ((CheckboxButton)buttons[IDX_COMBATANT]).IsChecked;
-            modeModifiers[10] = ((CheckboxButton)buttons[IDX_CHOOSER]).IsChecked;
+            modeModifiers[(int)CampaignModifier.hotStart] = ((CheckboxButton)buttons[IDX_HOTSTART]).IsChecked;
+            modeModifiers[(int)CampaignModifier.hardcore] = ((CheckboxButton)buttons[IDX_HARDCORE]).IsChecked;
+            modeModifiers[(int)CampaignModifier.casual] = ((CheckboxButton)buttons[IDX_CASUAL]).IsChecked;
+            modeModifiers[(int)CampaignModifier.partyWagon] = ((CheckboxButton)buttons[IDX_PARTYWAGON]).IsChecked;
+            modeModifiers[(int)CampaignModifier.llamas] = ((CheckboxButton)buttons[IDX_LLAMAS]).IsChecked;
+            modeModifiers[(int)CampaignModifier.triplets] = ((CheckboxButton)buttons[IDX_TRIPLETS]).IsChecked;
+            modeModifiers[(int)CampaignModifier.permadeath] = ((CheckboxButton)buttons[IDX_PERMADEATH]).IsChecked;
+            modeModifiers[(int)CampaignModifier.altspawn] = ((CheckboxButton)buttons[IDX_ALTSPAWNING]).IsChecked;
+            modeModifiers[(int)CampaignModifier.noQuarter] = ((CheckboxButton)buttons[IDX_NOQUARTER]).IsChecked;
+            modeModifiers[(int)CampaignModifier.combatant] = ((CheckboxButton)buttons[IDX_COMBATANT]).IsChecked;
+            modeModifiers[(int)CampaignModifier.chooser] = ((CheckboxButton)buttons[IDX_CHOOSER]).IsChecked;
 			Assets.screenManager.KillAllScreens();
             Assets.screenManager.AddScreen(new NewGameScreen(vicpoints, modeModifiers));
             TelemetryManager.Newgame(vicpoints, !String.IsNullOrEmpty(Constants.loadedModName), modeModifiers);
@@ -373,9 +373,9 @@ namespace TalnoNo
                                                         new Color(0, 0, 0, 80), 0, TextAlign.CenterTop, 0.6f);
             DrawTitle(pos + new Vector2(0, -200), "VICTORY POINT LIMIT");
 
-            Color oldcolor = GetStringInt(customBox.FinalString) > 0 ? new Color(0, 0, 0, 160) : new Color(0, 0, 0, 64);
+            Color labelColor = GetStringInt(customBox.FinalString) > 0 ? new Color(0, 0, 0, 160) : new Color(0, 0, 0, 64);
             Assets.screenManager.drawmanager.DrawString(Assets.Fonts.accid036, "Custom", customBox.Position + new Vector2(-20, 0) + posOffset,
-                                                        oldcolor, 0, TextAlign.RightTop, 1.2f);
+                                                        labelColor, 0, TextAlign.RightTop, 1.2f);
             Color boxColor = GetStringInt(customBox.FinalString) > 0 ? new Color(255, 255, 255, 212) : new Color(255, 255, 255, 96);
             Assets.screenManager.drawmanager.Draw(Sprites.blank, customBox.Position + new Vector2(-5, 8) + posOffset,
                                                    boxColor, 0, new Vector2(0, 0), new Vector2(125, 34));
@@ -388,9 +388,9 @@ namespace TalnoNo
                 if (m > 2 && m <= 4) {
                     continue;
                 }
-                oldcolor = ((CheckboxButton)buttons[m]).IsChecked ? new Color(0, 0, 0, 160) : new Color(0, 0, 0, 64);
+                labelColor = ((CheckboxButton)buttons[m]).IsChecked ? new Color(0, 0, 0, 160) : new Color(0, 0, 0, 64);
                 Assets.screenManager.drawmanager.DrawString(Assets.Fonts.accid036, buttons[m].name,
-                    new Vector2(buttons[m].PositionX - 35, buttons[m].PositionY - 10) + posOffset, oldcolor, 0, TextAlign.RightCenter, 1.2f);
+                    new Vector2(buttons[m].PositionX - 35, buttons[m].PositionY - 10) + posOffset, labelColor, 0, TextAlign.RightCenter, 1.2f);
 			}
 
             if (Transition >= 1 && ScreenManager.IsTopScreen(this)) {

@@ -82,8 +82,7 @@ namespace TalnoNo
                     ttStrings.Add("\"away missions\" and are");
                     ttStrings.Add("unavailable this month:");
                 }
-                string s = string.Format("- {0}", ownerGeoscape.player1.controlmodes[i].Name);
-                ttStrings.Add(s);
+                ttStrings.Add(string.Format("- {0}", ownerGeoscape.player1.controlmodes[i].Name));
             }
             mercTooltip = ttStrings.ToArray();
             GenerateButtons();
@@ -380,8 +379,7 @@ namespace TalnoNo
 
         public override void Draw(float elapsedTime)
         {
-            Color fadeColor = Helpers.fadeColor(new Color(0, 0, 0, 192), screenTransition);
-            Assets.screenManager.drawmanager.DrawFade(fadeColor);
+            Assets.screenManager.drawmanager.DrawFade(Helpers.fadeColor(new Color(0, 0, 0, 192), screenTransition));
             DrawUnlockButton(zedpediaButton, "NEW ZEDPEDIA ENTRY:", Sprites.question);
             DrawUnlockButton(vignetteButton, "NEW VIGNETTE:", Sprites.camera);
             DrawTickerTape();
@@ -502,15 +500,15 @@ namespace TalnoNo
             float angle = Helpers.Lerp(-0.5f, 0.0f, trans) + Helpers.Pulse(0.05f, 1.0f);
             float scale = Helpers.Lerp(5.0f, 1.0f, tickerMachineTransition);
             float textScale = Helpers.Lerp(48.0f, 3.5f, tickerMachineTransition);
-            float alpha = Helpers.Lerp(-1.8f, 0.0f, trans);
+            float textAngle = Helpers.Lerp(-1.8f, 0.0f, trans);
             Assets.screenManager.drawmanager.Draw(Sprites.tickerMachine, monitorPos, Color.White, angle, scale);
             string dateToDisplay = string.Format("{0} {1}", Helpers.GetMonthName(ownerGeoscape.DateMonth), ownerGeoscape.DateYear+Constants.START_YEAR);
             Assets.screenManager.drawmanager.DrawStringOutline(Assets.Fonts.accid099, dateToDisplay,
-                monitorPos + new Vector2(90, -250), new Color(224, 224, 224), Color.Black, alpha, TextAlign.leftCenter, textScale);
+                monitorPos + new Vector2(90, -250), new Color(224, 224, 224), Color.Black, textAngle, TextAlign.leftCenter, textScale);
             if (!string.IsNullOrEmpty(Constants.loadedModName)) {
                 Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share027, 
                     Constants.loadedModName, 
-                    monitorPos + new Vector2(93, -165), Color.White, alpha, TextAlign.leftCenter, 0.7f);
+                    monitorPos + new Vector2(93, -165), Color.White, textAngle, TextAlign.leftCenter, 0.7f);
             }
         }
 

@@ -38,7 +38,7 @@ namespace TalnoNo
             }
 
             //Carve random lines horizontally and vertically
-            bool carveHoriz = false;
+            bool carveVertical = false;
             for (int a = 0; a < INITIALCARVES; a++)
             {
                 int randX = Helpers.RandInt(MINSIZE, world.Width - MINSIZE);
@@ -47,7 +47,7 @@ namespace TalnoNo
                 //check that no road has been carved nearby
                 if (!CheckSurrounding(randX, randY, world)) { continue; }
 
-                if (carveHoriz)
+                if (carveVertical)
                 {
                     CarveVerticalRoad(randX, randY, world);
                 }
@@ -56,7 +56,7 @@ namespace TalnoNo
                     CarveHorizontalRoad(randX, randY, world);
                 }
 
-                carveHoriz = !carveHoriz;
+                carveVertical = !carveVertical;
             }
 
             //Make sure all blocks are no wider than MAXSIZE
@@ -118,10 +118,10 @@ namespace TalnoNo
             int numBuildings = Helpers.RandInt(Constants.GAME_EXPLOSIVEBUILDING_MIN, Constants.GAME_EXPLOSIVEBUILDING_MAX);
             if (numBuildings <= 0) { return; }
 
-            int[] parkIndexes = GetRandomBuildings(world, numBuildings, 2);
-            for (int a = 0; a < parkIndexes.Length; a++)
+            int[] explosiveIndexes = GetRandomBuildings(world, numBuildings, 2);
+            for (int a = 0; a < explosiveIndexes.Length; a++)
             {
-                world.Buildings[parkIndexes[a]].SetExplosive(true);
+                world.Buildings[explosiveIndexes[a]].SetExplosive(true);
             }
         }
 
@@ -146,10 +146,10 @@ namespace TalnoNo
             {
                 try
                 {
-                    int randomNeighbor = Helpers.RandInt(0, buildingIndexes.Count);
-                    int buildingIndex = buildingIndexes[randomNeighbor];
+                    int randomIndex = Helpers.RandInt(0, buildingIndexes.Count);
+                    int buildingIndex = buildingIndexes[randomIndex];
                     chosenBuildingIndexes.Add(buildingIndex);
-                    buildingIndexes.RemoveAt(randomNeighbor);
+                    buildingIndexes.RemoveAt(randomIndex);
                 }
                 catch{}
             }
@@ -178,8 +178,8 @@ namespace TalnoNo
             {
                 if(parkIndexes.Count <= 0) { continue; }
 
-                int randomNeighbor = Helpers.RandInt(0, parkIndexes.Count);
-                int parkIndex = parkIndexes[randomNeighbor];
+                int randomIndex = Helpers.RandInt(0, parkIndexes.Count);
+                int parkIndex = parkIndexes[randomIndex];
                 for (int b = 0; b < world.Buildings[parkIndex].Points.Length; b++)
                 {
                     SpriteData parkTexture;
@@ -424,10 +424,10 @@ namespace TalnoNo
             }
             return rowSize;
         }
-        static void CarveRoad(int randX, int randY, int carveDirX, int carveDirY, World world)
+        static void CarveRoad(int startX, int startY, int carveDirX, int carveDirY, World world)
         {
             //Carve up to level bounds or until a free position
-            Point carvePos = new Point(randX, randY);
+            Point carvePos = new Point(startX, startY);
             for (int a = 0; a < INITIALCARVES; a++)
             {
                 //Out of bounds, stop ->

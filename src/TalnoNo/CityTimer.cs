@@ -31,7 +31,7 @@ namespace TalnoNo {
 
         public CityTimer(EventHandler<EventArgs> nightevent, float modifier) {
             this.timeModifier = modifier;
-            this.currentTime = GetDaySeconds();
+            this.currentTime = GetPhaseSeconds();
             this.nightEvent = nightevent;
             cricketLoop = Assets.screenManager.audiomanager.GetSound("crickets");
             if (cricketLoop != null) {
@@ -54,7 +54,7 @@ namespace TalnoNo {
             }
         }
         
-        private int GetDaySeconds() {
+        private int GetPhaseSeconds() {
             if (timeState == TimeState.daytime) {
                 return (int)(Constants.DAYTIME_SECONDS * timeModifier);
             } else {
@@ -130,7 +130,7 @@ namespace TalnoNo {
                     Assets.screenManager.audiomanager.PlaySound("rooster1");
                     cricketActive = false;
                 }
-                currentTime = GetDaySeconds();
+                currentTime = GetPhaseSeconds();
             }
         }
 
@@ -145,7 +145,7 @@ namespace TalnoNo {
                 if (currentTime > (float)DAYTRANSITIONTIME) {
                     //full day
                     float progress = currentTime - ((float)DAYTRANSITIONTIME);
-                    progress = progress / (((float)GetDaySeconds()) - (float)DAYTRANSITIONTIME);
+                    progress = progress / (((float)GetPhaseSeconds()) - (float)DAYTRANSITIONTIME);
                     progress = Helpers.Clamp(1f - progress);
                     this.hasPlayedNightTransition = false;
                     return Helpers.Lerp(day, sunset, progress);
@@ -167,7 +167,7 @@ namespace TalnoNo {
                 if (currentTime > (float)DAYTRANSITIONTIME) {
                     //full night
                     float progress = currentTime - ((float)DAYTRANSITIONTIME);
-                    progress = progress / (((float)GetDaySeconds()) - (float)DAYTRANSITIONTIME);
+                    progress = progress / (((float)GetPhaseSeconds()) - (float)DAYTRANSITIONTIME);
                     progress = Helpers.Clamp(1f - progress);
                     return Helpers.Lerp(night, dawn, progress);
                 } else {

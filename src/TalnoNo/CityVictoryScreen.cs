@@ -171,12 +171,12 @@ namespace TalnoNo {
         int height = Constants.optionsData.VideoHeight;
         tipSystem.Activate(width / 2 - 192, height / 2 + 100, 385, 120, Cardinal.south);
       } else if (victorystate == CityScape.VictoryState.insufficientRescued) {
-        int shortMatch = threshold - pplRescued;
+        int shortfall = threshold - pplRescued;
         mainText = "ZED PREVAILS";
-        if (shortMatch > 1) {
-          subText = "You needed to rescue " + shortMatch + " more civilians";
+        if (shortfall > 1) {
+          subText = "You needed to rescue " + shortfall + " more civilians";
         } else {
-          subText = "You needed to rescue just " + shortMatch + " more civilian!";
+          subText = "You needed to rescue just " + shortfall + " more civilian!";
         }
         CreateRestartButton();
       } else {
@@ -201,7 +201,7 @@ namespace TalnoNo {
         maintextColor = Constants.UICOLOR;
         mercButtons = GenerateMercButtons();
       } else {
-        maintextColor = new Color((byte)240, (byte)80, (byte)80);
+        maintextColor = new Color(240, 80, 80);
         mercButtons = new MercButton[0];
       }
 
@@ -228,7 +228,7 @@ namespace TalnoNo {
       DateTime d = new DateTime(t.Ticks);
       string mytime = d.ToString("m:ss");
       StatLine line = new StatLine(loc.X, loc.Y, "Mission time", new string[] { "Total time spent", "in planning and", "evacuation phases." },
-        DrawGenericLine, mytime, 0, new Color((byte)224, (byte)224, (byte)224));
+        DrawGenericLine, mytime, 0, new Color(224, 224, 224));
       statList.Add(line);
 
       if (victorystate == CityScape.VictoryState.scorchedEarthVictory) {
@@ -506,7 +506,7 @@ namespace TalnoNo {
       if (transition <= 0) {
         return;
       }
-      Color fade = Helpers.fadeColor(new Color((byte)0, (byte)0, (byte)0, (byte)224), transition);
+      Color fade = Helpers.fadeColor(new Color(0, 0, 0, 224), transition);
       Assets.screenManager.drawmanager.DrawFade(fade);
       Vector2 textPos = Helpers.GetScreenCenter() + new Vector2(0, -320);
       DrawTitle(textPos);
@@ -558,7 +558,7 @@ namespace TalnoNo {
 
     private void DrawTitle(Vector2 textPos) {
       Color physShadow = Helpers.fadeColor(Color.Black, transition);
-      Color shadow = Helpers.fadeColor(new Color((byte)0, (byte)0, (byte)0, (byte)128), transition);
+      Color shadow = Helpers.fadeColor(new Color(0, 0, 0, 128), transition);
       Color outline = Helpers.fadeColor(Color.White, transition);
       Color color = Helpers.fadeColor(maintextColor, transition);
       textPos.Y += Helpers.PopLerp(-200, 30, 0, transition);
@@ -696,11 +696,11 @@ namespace TalnoNo {
       string labelText = string.Format("{0}:", label);
       Assets.screenManager.drawmanager.DrawString(Assets.Fonts.veteran018, labelText,
         labelPosition + new Vector2(0, -3),
-        new Color((byte)0, (byte)0, (byte)0, (byte)160), 0f, TextAlign.RightCenter, .6f);
+        new Color(0, 0, 0, 160), 0f, TextAlign.RightCenter, .6f);
       if (secondLabel != null) {
         Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, secondLabel,
           labelPosition + new Vector2(100, 24),
-          new Color((byte)0, (byte)0, (byte)0, (byte)224), 0f, TextAlign.RightCenter, .6f);
+          new Color(0, 0, 0, 224), 0f, TextAlign.RightCenter, .6f);
       }
     }
   }

@@ -313,14 +313,14 @@ namespace TalnoNo {
 			messages = new List<Message>();
 		}
 
-		public void AddMessage(string txt, Color txtString, SpriteData img)
+		public void AddMessage(string txt, Color txtColor, SpriteData img)
 		{
 			Message newMessage = new Message();
 			newMessage.state = MessageState.TransitionOn;
 			newMessage.transition = 0f;
 
 			newMessage.text = txt;
-			newMessage.color = txtString;
+			newMessage.color = txtColor;
 			newMessage.image = img;
 			newMessage.timer = DISPLAYTIME;
 
@@ -458,13 +458,13 @@ namespace TalnoNo {
 			content = Helpers.io.RemoveEmptyLines(content);
 			content += "     ";
 
-			nameBank = ParseShader(content);
+			nameBank = ParseNameCategories(content);
 		}
 
 		// Goes through a String, and creates a new entry when text comes across matched with a {} pair. All text within the brackets is then added as an entry in the name dictionary
 		// Any inline comments or remainder newlines after the close of a bracket should be removed by the Helpers.io.Remove EmptyLInes function first
 		// the opening bracket will count all characters as the command until a new line, so this parsing could be better.
-		private string[][] ParseShader(string fileContents)
+		private string[][] ParseNameCategories(string fileContents)
 		{
 			List<string> names = new List<string>();
 			List<string[]> gennames = new List<string[]>();
@@ -602,8 +602,7 @@ namespace TalnoNo {
 		// Retrieves a detail name for Operations (for mocklists),
 		public string GenerateOperationName()
 		{
-			string operationName = GetName("adjective") + GetName("animal");
-			return operationName;
+			return GetName("adjective") + GetName("animal");
 		}
 
 		// Generates your zeppelin name
@@ -614,9 +613,7 @@ namespace TalnoNo {
 
 			num = Helpers.GetSentenceCase(num);
 
-			string zeppName = string.Format("{0} {1} Zeppelin", num, GetName("adjective"));
-
-			return zeppName;
+			return string.Format("{0} {1} Zeppelin", num, GetName("adjective"));
 		}
 
 		public string GenerateContractName()
@@ -639,9 +636,7 @@ namespace TalnoNo {
 			}
 			
 			string numName = Helpers.RandInt(1, 99).ToString() + separator + Helpers.RandInt(100, 99999).ToString();
-			string conName = string.Format("{0} {1} {2}", GetName("contract"), GetName("contracttype"), numName);
-
-			return conName;
+			return string.Format("{0} {1} {2}", GetName("contract"), GetName("contracttype"), numName);
 		}
 
 		public string GenerateSquadName()
@@ -714,8 +709,7 @@ namespace TalnoNo {
 
 		public string GeneratePersonName()
 		{
-			string personName = string.Format("{0} {1}", GetName("surname"), GetName("initialname"));	
-			return personName;
+			return string.Format("{0} {1}", GetName("surname"), GetName("initialname"));
 		}
 
 		public string GenerateCareer()

@@ -2041,13 +2041,13 @@ namespace TalnoNo
         private static SFML.Graphics.Color GetModColor(int R, int G, int B, string keyName)
         {
             int Ri = GetData(R, keyName + "_R");
-            Ri = (int)Helpers.Clamp(Ri, 0, 255);
+            Ri = Helpers.Clamp(Ri, 0, 255);
 
             int Gi = GetData(G, keyName + "_G");
-            Gi = (int)Helpers.Clamp(Gi, 0, 255);
+            Gi = Helpers.Clamp(Gi, 0, 255);
 
             int Bi = GetData(B, keyName + "_B");
-            Bi = (int)Helpers.Clamp(Bi, 0, 255);
+            Bi = Helpers.Clamp(Bi, 0, 255);
 
             return new Color((byte)Ri, (byte)Gi, (byte)Bi);
         }

@@ -1054,7 +1054,7 @@ namespace TalnoNo
             }
 
             int EMPTYROW   = 7;
-            int buttonGap  = 4 + Sprites.menu.modebutton.rectangle.Width;
+            int buttonGap  = BUTTONGAP + Sprites.menu.modebutton.rectangle.Width;
 
             Vector2 buttonPos = new Vector2(buttonStartX(), Constants.optionsData.VideoHeight - Constants.BARHEIGHT / 2 + yOffset);
             for (int i = 0; i < EMPTYROW; i++)

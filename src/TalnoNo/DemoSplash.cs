@@ -27,30 +27,30 @@ namespace TalnoNo
 		public DemoSplash(bool gotoTitlescreen)
 		{
 			Vector2 screenCenter = Helpers.GetScreenCenter();
-			int num = Constants.optionsData.VideoHeight / 2 + 300;
-			num = Math.Min(Constants.optionsData.VideoHeight - 25, num);
+			int buttonY = Constants.optionsData.VideoHeight / 2 + 300;
+			buttonY = Math.Min(Constants.optionsData.VideoHeight - 25, buttonY);
 
-			int width = Constants.optionsData.VideoWidth / 2 - 320;
-			MenuButton menuButton = new MenuButton(width, num, 320, 50, null);
+			int laterButtonX = Constants.optionsData.VideoWidth / 2 - 320;
+			MenuButton laterButton = new MenuButton(laterButtonX, buttonY, 320, 50, null);
 
 			if (gotoTitlescreen)
-				menuButton.onClick += GotoTitlescreen;
+				laterButton.onClick += GotoTitlescreen;
 			else
 			{
-				menuButton.onClick += QuitGame;
+				laterButton.onClick += QuitGame;
 				isQuitScreen = true;
 			}
 
-			menuButton.name = "MAYBE LATER";
+			laterButton.name = "MAYBE LATER";
 
 			moreButton = new MenuButton(Constants.optionsData.VideoWidth / 2 + 310,
 				Constants.optionsData.VideoHeight / 2 + 130, 300, 36, new EventHandler<EventArgs>(OnReviews));
 			moreButton.playClickSound = true;
 
-			MenuButton menuButton2 = new MenuButton(Constants.optionsData.VideoWidth / 2 + 180, num, 600, 50, new EventHandler<EventArgs>(OnBuy));
-			menuButton2.name = "UNLOCK FULL GAME";
+			MenuButton buyButton = new MenuButton(Constants.optionsData.VideoWidth / 2 + 180, buttonY, 600, 50, new EventHandler<EventArgs>(OnBuy));
+			buyButton.name = "UNLOCK FULL GAME";
 
-			buttons = new MenuButton[2] { menuButton, menuButton2 };
+			buttons = new MenuButton[2] { laterButton, buyButton };
 
 			List<DemoBlock> list = new List<DemoBlock>();
 			list.Add(new DemoBlock("Unlimited gameplay"));
@@ -139,31 +139,31 @@ namespace TalnoNo
 
 			Vector2 screenCenter = Helpers.GetScreenCenter();
 
-			Vector2 zero = new Vector2(0f, 0f);
-			zero.X += Helpers.PopLerp(-400f, 50f, 0f, Transition);
+			Vector2 logoOffset = new Vector2(0f, 0f);
+			logoOffset.X += Helpers.PopLerp(-400f, 50f, 0f, Transition);
 
 			Assets.screenManager.drawmanager.Draw(Sprites.loading, screenCenter + new Vector2(-220f, -30f) +
-				zero, color, Helpers.Pulse(0.01f, 2f), 1.1f);
+				logoOffset, color, Helpers.Pulse(0.01f, 2f), 1.1f);
 
-			Vector2 zero2 = new Vector2(0f, 0f);
-			zero2.Y += Helpers.PopLerp(-300f, 50f, 0f, Transition);
+			Vector2 titleOffset = new Vector2(0f, 0f);
+			titleOffset.Y += Helpers.PopLerp(-300f, 50f, 0f, Transition);
 
 			Assets.screenManager.drawmanager.DrawString(Assets.Fonts.fette054,
 				string.Format("Well done, {0}", Constants.profileData.name),
 				screenCenter + new Vector2(0f, -325f) + new Vector2(0f, Helpers.Pulse(3f, 4f)) +
-				zero2, new Color(140, 10, 10), 0f, TextAlign.CenterCenter, 1.5f);
+				titleOffset, new Color(140, 10, 10), 0f, TextAlign.CenterCenter, 1.5f);
 
 			Assets.screenManager.drawmanager.DrawString(Assets.Fonts.accid036,
 				"The Demo may be over... but Zed is still on the warpath!",
 				screenCenter + new Vector2(0f, -285f) + new Vector2(0f, Helpers.Pulse(1f, 4f)) +
-				zero2, new Color(128, 128, 128), 0f, TextAlign.CenterCenter, 1.2f);
+				titleOffset, new Color(128, 128, 128), 0f, TextAlign.CenterCenter, 1.2f);
 
-			Vector2 zero3 = new Vector2(0f, 0f);
-			zero3.X += Helpers.PopLerp(200f, -50f, 0f, Transition);
+			Vector2 featuresOffset = new Vector2(0f, 0f);
+			featuresOffset.X += Helpers.PopLerp(200f, -50f, 0f, Transition);
 			if (!drawReviews)
 			{
 				Assets.screenManager.drawmanager.DrawString(Assets.Fonts.accid036, "What's in the full game?",
-				screenCenter + new Vector2(-40f, -220f) + zero3, Color.Black, 0f, TextAlign.leftTop, 1.2f);
+				screenCenter + new Vector2(-40f, -220f) + featuresOffset, Color.Black, 0f, TextAlign.leftTop, 1.2f);
 			}
 
 			if (currentDemoBlock >= demoBlocks.Length)
@@ -182,7 +182,7 @@ namespace TalnoNo
 			{
 				for (int i = 0; i < demoBlocks.Length; i++)
 				{
-					demoBlocks[i].Draw(zero3);
+					demoBlocks[i].Draw(featuresOffset);
 				}
 			}
 			else
@@ -190,21 +190,21 @@ namespace TalnoNo
 				DrawReviews();
 			}
 
-			Vector2 zero4 = new Vector2(0f, 0f);
-			zero4.Y += Helpers.PopLerp(200f, -50f, 0f, Transition);
+			Vector2 footerOffset = new Vector2(0f, 0f);
+			footerOffset.Y += Helpers.PopLerp(200f, -50f, 0f, Transition);
 
 			Assets.screenManager.drawmanager.DrawString(Assets.Fonts.accid036,
 				"Visit studio.example for more information",
 				screenCenter + new Vector2(0f, 205f) + new Vector2(0f, Helpers.Pulse(2f, 4f)) +
-				zero4, new Color(192, 192, 192), 0f, TextAlign.CenterCenter, 1.2f);
+				footerOffset, new Color(192, 192, 192), 0f, TextAlign.CenterCenter, 1.2f);
 
 			Assets.screenManager.drawmanager.DrawString(Assets.Fonts.accid036,
 				"Available on PC, Mac, and Linux. Unlock the full game today!",
 				screenCenter + new Vector2(0f, 240f) + new Vector2(0f, Helpers.Pulse(4f, 4f)) +
-				zero4, new Color(128, 128, 128), 0f, TextAlign.CenterCenter, 1.2f);
+				footerOffset, new Color(128, 128, 128), 0f, TextAlign.CenterCenter, 1.2f);
 
 			for (int i = 0; i < buttons.Length; i++)
-				buttons[i].Draw(zero4, 1f);
+				buttons[i].Draw(footerOffset, 1f);
 		}
 
 		private void DrawReviews()

@@ -37,7 +37,7 @@ namespace TalnoNo
 			List<MenuButton> buttons = new List<MenuButton>();
 
 			int buttonX = (int)Helpers.GetScreenCenter().X;
-			int startY = GetMercButtonTop();
+			int startY = GetNoteButtonTop();
 
 			for (int i = 0; i < data.Length; i += 3)
 			{
@@ -60,11 +60,11 @@ namespace TalnoNo
 			return buttons.ToArray();
 		}
 
-		void ScrollMercButtons(int offset)
+		void ScrollNoteButtons(int offset)
 		{
 			if (noteButtons == null || noteButtons.Length <= 0)
 				return;
-			int startY = GetMercButtonTop();
+			int startY = GetNoteButtonTop();
 
 			for (int i = 0; i < noteButtons.Length; i++)
 			{
@@ -73,23 +73,23 @@ namespace TalnoNo
 			}
 		}
 
-		int GetMercButtonTop()
+		int GetNoteButtonTop()
 		{
 			return 150;
 		}
 
 		void OnClickEntry(object sender, EventArgs e)
 		{
-			string data = ((MenuButton)sender).parameterStr2;
+			string entryUrl = ((MenuButton)sender).parameterStr2;
 			Assets.screenManager.audiomanager.PlaySound("chime");
 
 			Uri uri;
-			if (!Uri.TryCreate(data, UriKind.Absolute, out uri) ||
+			if (!Uri.TryCreate(entryUrl, UriKind.Absolute, out uri) ||
 				(uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps) ||
 				!Helpers.OpenBrowser(uri.AbsoluteUri))
 			{
 				string title = ((MenuButton)sender).name;
-				Popup popup = new Popup(title, String.Format("Read this entry at: {0}", data));
+				Popup popup = new Popup(title, String.Format("Read this entry at: {0}", entryUrl));
 				Assets.screenManager.AddScreen(popup);
 			}
 		}
@@ -105,9 +105,8 @@ namespace TalnoNo
 			{
 				WebClient webClient = new WebClient();
 				downloadString = webClient.DownloadString(url);
-				string[] lines = downloadString.Split(new string[2] { "\n", "\r\n" },
+				return downloadString.Split(new string[2] { "\n", "\r\n" },
 					StringSplitOptions.RemoveEmptyEntries);
-				return lines;
 			}
 			catch
 			{
@@ -156,27 +155,27 @@ namespace TalnoNo
 			if (inputManager.MouseWheelDown || inputManager.PressDown)
 			{
 				pageOffset = Math.Min(pageOffset - 100, 0);
-				ScrollMercButtons(pageOffset);
+				ScrollNoteButtons(pageOffset);
 			}
 			else if (inputManager.MouseWheelUp || inputManager.PressUp)
 			{
 				pageOffset = Math.Min(pageOffset + 100, 0);
-				ScrollMercButtons(pageOffset);
+				ScrollNoteButtons(pageOffset);
 			}
 			else if (inputManager.PressHome)
 			{
 				pageOffset = 0;
-				ScrollMercButtons(pageOffset);
+				ScrollNoteButtons(pageOffset);
 			}
 			else if (inputManager.PressPgdn)
 			{
 				pageOffset = Math.Min(pageOffset - 500, 0);
-				ScrollMercButtons(pageOffset);
+				ScrollNoteButtons(pageOffset);
 			}
 			else if (inputManager.PressPgup)
 			{
 				pageOffset = Math.Min(pageOffset + 500, 0);
-				ScrollMercButtons(pageOffset);
+				ScrollNoteButtons(pageOffset);
 			}
 
 			exitButton.UpdateInput(elapsedTime, inputManager);

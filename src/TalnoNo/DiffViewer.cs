@@ -122,17 +122,17 @@ namespace TalnoNo
         private List<DisplayValue> ParseInfo(string currentMod)
         {
             
-            Dictionary<string, object> d = GetDictionary("example_mod");
-            Dictionary<string, object> d2 = GetDictionary(currentMod);
+            Dictionary<string, object> defaultManifest = GetDictionary("example_mod");
+            Dictionary<string, object> modManifest = GetDictionary(currentMod);
 
-            if (d == null)
+            if (defaultManifest == null)
             {
                 Assets.screenManager.audiomanager.PlaySound("clickerror");
                 Assets.screenManager.AddScreen(new Popup("ERROR", "Failed to load default example_mod."));
                 ExitScreen();
                 return null;
             }
-            else if (d2 == null)
+            else if (modManifest == null)
             {
                 Assets.screenManager.audiomanager.PlaySound("clickerror");
                 Assets.screenManager.AddScreen(new Popup("ERROR", "Failed to load " + currentMod + " mod."));
@@ -143,12 +143,11 @@ namespace TalnoNo
             List<DisplayValue> final = new List<DisplayValue>();
 
             //compare file1 to default
-            foreach (var item in d2)
+            foreach (var item in modManifest)
             {
                 object originalValue;
-                bool b = StringExists(item.Key,item.Value,d,out originalValue);
 
-                if (b)
+                if (StringExists(item.Key,item.Value,defaultManifest,out originalValue))
                 {
                     //exists and is same value, moving on
                 }
@@ -185,14 +184,13 @@ namespace TalnoNo
                 author = string.Empty;
             }
 
-            string returnValue = string.Format(
+            return string.Format(
 "Author: {0}\n\nFile location: {1}\n\nCreated: {2}\nLast updated: {3}"
             ,author,
             modDir,
             StorageManager.GetFileCreationDates(new []{modDir})[0],
             StorageManager.GetFileDates(new[] {modDir})[0]
                 );
-            return returnValue;
         }
 
         private bool StringExists(string textkey, object value, Dictionary<string, object> baseDictionary, out object originalValue)
@@ -252,24 +250,24 @@ namespace TalnoNo
             raw = Helpers.io.RemoveEmptyLines(raw);
             raw = removeDescription(raw);
 
-            string[] files = raw.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] lines = raw.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
 
-            for (int i = 0; i < files.Length; i++)
+            for (int i = 0; i < lines.Length; i++)
             {
-                files[i] = files[i].Trim();
-                bool isComment = files[i].Contains("//");
+                lines[i] = lines[i].Trim();
+                bool isComment = lines[i].Contains("//");
                 if (isComment)
                 {
-                    files[i] = String.Empty;
+                    lines[i] = String.Empty;
                 }
             }
 
             Dictionary<string, object> configData = new Dictionary<string, object>();
-            for (int i = 0; i < files.Length; i++)
+            for (int i = 0; i < lines.Length; i++)
             {
-                if (String.IsNullOrEmpty(files[i]))
+                if (String.IsNullOrEmpty(lines[i]))
                     continue;
-                string[] keyValue = files[i].Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                string[] keyValue = lines[i].Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
                 if (keyValue.Length < 2 || keyValue.Length> 2)
                     continue;
                 for (int j = 0; j < keyValue.Length; j++)

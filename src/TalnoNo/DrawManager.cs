@@ -367,8 +367,8 @@ namespace TalnoNo
 			
 			if(origin.X == 0f && origin.Y == 0f)
 			{
-				Vector2 size2 = new Vector2(scratchString.GetRect().Width, scratchString2.GetRect().Height);
-				scratchString.Center = Helpers.GetAlignment(textAlign, size2);
+				Vector2 textSize = new Vector2(scratchString.GetRect().Width, scratchString2.GetRect().Height);
+				scratchString.Center = Helpers.GetAlignment(textAlign, textSize);
 			}
 			else
 			{
@@ -378,8 +378,7 @@ namespace TalnoNo
 			scratchString.Scale = new Vector2(size, size);
 			Assets.screenManager.App.Draw(scratchString);
 			
-			float width = scratchString.GetRect().Width;
-			return width;
+			return scratchString.GetRect().Width;
 		}
         #endregion
 
@@ -962,20 +961,20 @@ namespace TalnoNo
 
 			int spaceBetweenColors = 24;
 
-			int boltonsTransition = 0;
+			int totalTextWidth = 0;
 			for(int i = 0; i < texts.Length; i++)
 			{
-				boltonsTransition += (int)GetStringWidth(texts[i], Assets.Fonts.share018, 0.6f);
-				boltonsTransition += spaceBetweenColors;
+				totalTextWidth += (int)GetStringWidth(texts[i], Assets.Fonts.share018, 0.6f);
+				totalTextWidth += spaceBetweenColors;
 			}
-			boltonsTransition -= spaceBetweenColors;
+			totalTextWidth -= spaceBetweenColors;
 
 			Vector2 center = new Vector2(helpLineX, positionY);
 			Color boxColor = Helpers.fadeColor(new Color(0, 0, 0, 192), transition);
-			DrawRoundRectangle(center, boltonsTransition + 32, boxColor, 30);
+			DrawRoundRectangle(center, totalTextWidth + 32, boxColor, 30);
 
 
-			Vector2 stringPos = new Vector2(center.X - boltonsTransition / 2, center.Y);
+			Vector2 stringPos = new Vector2(center.X - totalTextWidth / 2, center.Y);
 
 			for(int i = 0; i < texts.Length; i++)
 			{
@@ -1074,8 +1073,8 @@ namespace TalnoNo
 		{
 			screenPos.Y += Helpers.Pulse(2f, 8f);
 			Color aColor = new Color(255, 60, 60);
-			float iconAlpha = Helpers.PopLerp(0f, 1f, 0.8f, territoryTransition);
-			Assets.screenManager.drawmanager.Draw(Sprites.menu.nosign32, screenPos, aColor, 0f, iconAlpha);
+			float iconScale = Helpers.PopLerp(0f, 1f, 0.8f, territoryTransition);
+			Assets.screenManager.drawmanager.Draw(Sprites.menu.nosign32, screenPos, aColor, 0f, iconScale);
 		}
 
 		#endregion
@@ -1366,7 +1365,7 @@ namespace TalnoNo
 		void DrawPhotoOutline(Vector2 topLeftCorner)
 		{
 			Assets.screenManager.drawmanager.Draw(Sprites.blank, topLeftCorner + new Vector2(-1, -1), new Color(0,0,0,128), 0f, new Vector2(0, 0), new Vector2(554, Constants.PHOTOHEIGHT+2));
-			Assets.screenManager.drawmanager.Draw(Sprites.blank, topLeftCorner, new Color(160, 160, 160), 0f, new Vector2(0, 0), new Vector2(552, Constants.PHOTOHEIGHT));
+			Assets.screenManager.drawmanager.Draw(Sprites.blank, topLeftCorner, new Color(160, 160, 160), 0f, new Vector2(0, 0), new Vector2(Constants.PHOTOWIDTH, Constants.PHOTOHEIGHT));
 		}
 
 		void DrawPhotoEdges(Vector2 topLeftCorner)
@@ -1535,7 +1534,7 @@ namespace TalnoNo
 			Color txtColorFade = Helpers.fadeColor(txtColor, transition);
 			Color bgColorFade = Helpers.fadeColor(bgColor, transition);
 
-			float tooltip_transition = 0f;
+			float maxTextWidth = 0f;
 			if(args == null)
 				args = new object[0];
 			string[] actualText = new string[text.Length];
@@ -1556,11 +1555,11 @@ namespace TalnoNo
 			for(int i = 0; i < actualText.Length; i++)
 			{
 				float w = GetStringWidth(actualText[i], Assets.Fonts.share018, 0.6f);
-				if(w > tooltip_transition)
-					tooltip_transition = w;
+				if(w > maxTextWidth)
+					maxTextWidth = w;
 			}
-			tooltip_transition = (int)tooltip_transition;
-			width = (int)tooltip_transition + 6 * 2;
+			maxTextWidth = (int)maxTextWidth;
+			width = (int)maxTextWidth + 6 * 2;
 			height = 24;
 			if(text.Length > 0)
 				height += ((text.Length-1) * ybuffer);
@@ -1630,8 +1629,7 @@ namespace TalnoNo
 			else if(direction == Cardinal.south)
 				rot = -1.57f;
 			
-			float panels = length / 512;
-			for(float numberOfPanels = panels; numberOfPanels > 0f; numberOfPanels--)
+			for(float numberOfPanels = length / 512; numberOfPanels > 0f; numberOfPanels--)
 			{
 				int panelLength = (int)Helpers.Lerp(0, 512, Math.Min(1f, numberOfPanels));
 				
@@ -1683,18 +1681,18 @@ namespace TalnoNo
 
 			int spriteScalar = 16;
 
-			int starFives = amount % 5;
-			int starRings = amount / 5;
+			int singleStars = amount % 5;
+			int fiveStarBadges = amount / 5;
 
 
-			int starsWidth = (starFives + starRings) * spriteScalar;
+			int starsWidth = (singleStars + fiveStarBadges) * spriteScalar;
 
 			Vector2 starPos = pos + new Vector2(-starsWidth / 2 + spriteScalar / 2, 0);
-			for(int i = 0; i < starFives + starRings; i++)
+			for(int i = 0; i < singleStars + fiveStarBadges; i++)
 			{
 				SpriteData star;
 				float starScale;
-				if(i < starRings)
+				if(i < fiveStarBadges)
 				{ 
 					star = Sprites.menu.star_five;
 					starScale = 0.85f;
@@ -1761,7 +1759,7 @@ namespace TalnoNo
 			int width = (int)_width;
 
 			int buttonHeight = Sprites.menu.modebutton.rectangle.Height;
-			Color tooltipColor = Helpers.fadeColor(Color.White, transition);
+			Color frameColor = Helpers.fadeColor(Color.White, transition);
 			buttonColor = Helpers.fadeColor(buttonColor, transition);
 
 			Point topleft = new Point(centerX + width / -2, centerY + buttonHeight / -2);
@@ -1775,14 +1773,14 @@ namespace TalnoNo
 				int middleWidth = width - sideWidth*2;
 
 				// draw middle part
-				Draw(Sprites.menu.modeframeMiddle, new Vector2(topleft.X + sideWidth, topleft.Y), tooltipColor, 0f, new Vector2(0,0), new Vector2(middleWidth, buttonHeight));
+				Draw(Sprites.menu.modeframeMiddle, new Vector2(topleft.X + sideWidth, topleft.Y), frameColor, 0f, new Vector2(0,0), new Vector2(middleWidth, buttonHeight));
 				Draw(Sprites.menu.modebuttonMiddle, new Vector2(topleft.X + sideWidth, topleft.Y), buttonColor, 0f, new Vector2(0,0), new Vector2(middleWidth, buttonHeight));
 			}
 
 			// draw left and right side
 			Draw(Sprites.menu.modeframe.rectangle.X, Sprites.menu.modeframe.rectangle.Y,
 			Sprites.menu.modeframe.rectangle.X + sideWidth , Sprites.menu.modeframe.rectangle.Y + Sprites.menu.modeframe.rectangle.Height,
-			Sprites.menu.modeframe, topleft1, tooltipColor, 0f, 1f,
+			Sprites.menu.modeframe, topleft1, frameColor, 0f, 1f,
 			new Vector2(0, 0), new Vector2(0, 0));
 
 			Draw(Sprites.menu.modebutton.rectangle.X, Sprites.menu.modebutton.rectangle.Y,
@@ -1793,7 +1791,7 @@ namespace TalnoNo
 			int rightXCoord = Sprites.menu.modebutton.rectangle.X + Sprites.menu.modebutton.rectangle.Width - sideWidth;
 			Draw(rightXCoord, Sprites.menu.modeframe.rectangle.Y,
 			rightXCoord + sideWidth, Sprites.menu.modeframe.rectangle.Y + Sprites.menu.modeframe.rectangle.Height,
-			Sprites.menu.modeframe, topleft2, tooltipColor, 0f, 1f,
+			Sprites.menu.modeframe, topleft2, frameColor, 0f, 1f,
 			new Vector2(0, 0), new Vector2(0, 0));
 
 			Draw(rightXCoord, Sprites.menu.modebutton.rectangle.Y,

@@ -83,8 +83,7 @@ namespace TalnoNo
 				return 0;
 
 			isActive = false;
-			int dmg = Constants.DYNAMITE_DMG;
-			int score = doBombEffects ? world.Detonate(posX, posY, Helpers.Get3x3Footprint, dmg) : 0;
+			int score = doBombEffects ? world.Detonate(posX, posY, Helpers.Get3x3Footprint, Constants.DYNAMITE_DMG) : 0;
 
 			if (doBombEffects)
 			{
@@ -297,8 +296,8 @@ namespace TalnoNo
 			//Find the closest spot to cursor position that is not occupied by a mine
 			if (!Helpers.MouseOnControlBar(PlayerIndex))
 			{
-				bool[,] xpos = OwnerBox.GetOccupiedTiles(GetOccupiedTiles());
-				cursorSpot = Helpers.GetClosestValidSpot(cursorX, cursorY, world, xpos);
+				bool[,] allowedTiles = OwnerBox.GetOccupiedTiles(GetOccupiedTiles());
+				cursorSpot = Helpers.GetClosestValidSpot(cursorX, cursorY, world, allowedTiles);
 			}
 			
 			//Detect click for specialmode
@@ -601,8 +600,7 @@ namespace TalnoNo
 			float diffSize = Math.Abs(cursorPos.X - pos2.X);
 			float scaleFactor = diffSize / 64;
 
-			Color bcolor = Color.Red;
-			Assets.screenManager.drawmanager.Draw(Sprites.menu.damageCircle, cursorPos, bcolor, Constants.worldTimer * -0.5f, scaleFactor, BlendMode.Add);
+			Assets.screenManager.drawmanager.Draw(Sprites.menu.damageCircle, cursorPos, Color.Red, Constants.worldTimer * -0.5f, scaleFactor, BlendMode.Add);
 		}
 
 		public override void Draw3D()

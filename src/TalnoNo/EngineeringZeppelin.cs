@@ -116,25 +116,25 @@ namespace TalnoNo
             }
             float sx = Position.X;
             float sy = Position.Y;
-            float dx, dy;
+            float destX, destY;
             Color c = new Color(0, 160, 0);
-            int cir = 5;
-            int dist = Constants.TILESIZE*2;
+            int speedMultiplier = 5;
+            int segmentLength = Constants.TILESIZE*2;
             if (CanCaptureTerritory()) {
-                dx = geoscape.Territories[geoscape.HoverTerritory].CapitalPosition.X * Constants.TILESIZE;
-                dy = geoscape.Territories[geoscape.HoverTerritory].CapitalPosition.Y * Constants.TILESIZE;
+                destX = geoscape.Territories[geoscape.HoverTerritory].CapitalPosition.X * Constants.TILESIZE;
+                destY = geoscape.Territories[geoscape.HoverTerritory].CapitalPosition.Y * Constants.TILESIZE;
             } else {
                 Gl.glEnd();
                 double goalx, goaly;
                 Helpers.GetWorldFromMouse(Assets.screenManager.inputmanager.MousePos.X, Assets.screenManager.inputmanager.MousePos.Y, out goalx, out goaly);
                 Gl.glBegin(Gl.GL_LINES);
-                dx = (float)goalx;
-                dy = (float)goaly;
+                destX = (float)goalx;
+                destY = (float)goaly;
                 c = Constants.GEOERRORLINECOLOR;
-                cir = 2;
-                dist = Constants.TILESIZE*4;
+                speedMultiplier = 2;
+                segmentLength = Constants.TILESIZE*4;
             }
-            Assets.screenManager.drawmanager.DrawDottedLine(sx, sy, 3, dx, dy, 3, dist, cir, c);
+            Assets.screenManager.drawmanager.DrawDottedLine(sx, sy, 3, destX, destY, 3, segmentLength, speedMultiplier, c);
         }
 
         bool territoryIsNeighbor(int index)

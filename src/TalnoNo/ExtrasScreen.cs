@@ -28,25 +28,25 @@ namespace TalnoNo
 			int exity = Constants.optionsData.VideoHeight / 2 + (HEIGHT / 2) - 40;
 			exity = Math.Min(Constants.optionsData.VideoHeight - 25, exity);
 
-			MenuButton b1 = new MenuButton(Constants.optionsData.VideoWidth / 2, exity, 200, COMICSIZE, OnDone);
-			b1.name = "OK";
+			MenuButton okButton = new MenuButton(Constants.optionsData.VideoWidth / 2, exity, 200, COMICSIZE, OnDone);
+			okButton.name = "OK";
 
-			MenuButton v1 = new MenuButton(Constants.optionsData.VideoWidth / 2 - 105, Constants.optionsData.VideoHeight / 2 + 100, 200, COMICSIZE, OnViewAll);
-			v1.name = "View All";
+			MenuButton viewAllButton = new MenuButton(Constants.optionsData.VideoWidth / 2 - 105, Constants.optionsData.VideoHeight / 2 + 100, 200, COMICSIZE, OnViewAll);
+			viewAllButton.name = "View All";
 
-			MenuButton e1 = new MenuButton(Constants.optionsData.VideoWidth / 2 + 105, Constants.optionsData.VideoHeight / 2 + 100, 200, COMICSIZE, OnEpilogue);
-			e1.name = "Epilogue";
+			MenuButton epilogueButton = new MenuButton(Constants.optionsData.VideoWidth / 2 + 105, Constants.optionsData.VideoHeight / 2 + 100, 200, COMICSIZE, OnEpilogue);
+			epilogueButton.name = "Epilogue";
 
-			MenuButton v2 = new MenuButton(Constants.optionsData.VideoWidth / 2 - 310, exity - 70, 300, COMICSIZE, OnClickVersion);
-			v2.name = "Version history";
+			MenuButton versionButton = new MenuButton(Constants.optionsData.VideoWidth / 2 - 310, exity - 70, 300, COMICSIZE, OnClickVersion);
+			versionButton.name = "Version history";
 
-			MenuButton vd = new MenuButton(Constants.optionsData.VideoWidth / 2, exity - 70, 300, COMICSIZE, OnViewDev);
-			vd.name = "Atom Dev Zombie";
+			MenuButton devZombieButton = new MenuButton(Constants.optionsData.VideoWidth / 2, exity - 70, 300, COMICSIZE, OnViewDev);
+			devZombieButton.name = "Atom Dev Zombie";
 
-			MenuButton nt = new MenuButton(Constants.optionsData.VideoWidth / 2 + 310, exity - 70, 300, COMICSIZE, OnViewNotes);
-			nt.name = "Behind the Scenes";
+			MenuButton notesButton = new MenuButton(Constants.optionsData.VideoWidth / 2 + 310, exity - 70, 300, COMICSIZE, OnViewNotes);
+			notesButton.name = "Behind the Scenes";
 
-			buttons = new MenuButton[] { b1, v1, e1, v2, vd, nt };
+			buttons = new MenuButton[] { okButton, viewAllButton, epilogueButton, versionButton, devZombieButton, notesButton };
 			comicButtons = GenerateComicButtons();
 			availableComics = GenerateAvailableComics();
 		}
@@ -328,7 +328,7 @@ namespace TalnoNo
 			}
 
 			screenCenter += popoffPosition;
-			Assets.screenManager.drawmanager.DrawPaper((int)screenCenter.X - 512, (int)screenCenter.Y - 360, 1024, 720, Constants.PAPERCOLOR);
+			Assets.screenManager.drawmanager.DrawPaper((int)screenCenter.X - 512, (int)screenCenter.Y - 360, WIDTH, HEIGHT, Constants.PAPERCOLOR);
 
 			DrawStats(screenCenter);
 			DrawStatTitle(new Vector2(screenCenter.X, screenCenter.Y - 100), "VIGNETTES");
@@ -406,8 +406,8 @@ namespace TalnoNo
 			lineStart = new Vector2(screenCenter.X + 200, statStartY + STATMARGIN);
 			try
 			{
-				int totalEnemies = Enum.GetValues(typeof(MercTypes)).Length;
-				for (int i = 0; i < totalEnemies; i++)
+				int mercTypeCount = Enum.GetValues(typeof(MercTypes)).Length;
+				for (int i = 0; i < mercTypeCount; i++)
 				{
 					string label = string.Format("{0} kills", Enum.GetName(typeof(MercTypes), i));
 					DrawStatLine(lineStart, 0, label, Constants.profileData.stat_kills[i]);

@@ -38,8 +38,8 @@ namespace TalnoNo
 			loadButton.name = "LOAD";
 			center.Y += 60;
 			
-			MenuButton newButton = 		new MenuButton((int)center.X, (int)center.Y, BUTTONWIDTH, 50, OnClickRename);
-			newButton.name = "RENAME";
+			MenuButton renameButton = 		new MenuButton((int)center.X, (int)center.Y, BUTTONWIDTH, 50, OnClickRename);
+			renameButton.name = "RENAME";
 			center.Y += 60;
 			
 			MenuButton doneButton = 	new MenuButton((int)center.X, (int)center.Y, BUTTONWIDTH, 50, OnClickDone);
@@ -65,7 +65,7 @@ namespace TalnoNo
 			dateButton.SetTooltip(new string[] { "Sort by date." } );
 			
 			
-			menuButtons = new MenuButton[] { infoButton, deleteButton, loadButton, newButton, doneButton, nameButton, dateButton } ;
+			menuButtons = new MenuButton[] { infoButton, deleteButton, loadButton, renameButton, doneButton, nameButton, dateButton } ;
 			
 			Assets.screenManager.audiomanager.PlaySound("whoosh");
 		}
@@ -79,8 +79,8 @@ namespace TalnoNo
 			}
 			
 			// Sort by name.
-			Array.Sort(fileButtons, delegate(FileButton user1, FileButton user2) {
-				return user1.name.CompareTo(user2.name);
+			Array.Sort(fileButtons, delegate(FileButton file1, FileButton file2) {
+				return file1.name.CompareTo(file2.name);
 			});
 			
 			nameReverse = !nameReverse;
@@ -99,8 +99,8 @@ namespace TalnoNo
 			}
 			
 			// Sort by date.
-			Array.Sort(fileButtons, delegate(FileButton user1, FileButton user2) {
-				return user1.datetime.CompareTo(user2.datetime);
+			Array.Sort(fileButtons, delegate(FileButton file1, FileButton file2) {
+				return file1.datetime.CompareTo(file2.datetime);
 			});
 			
 			dateReverse = !dateReverse;
@@ -368,7 +368,7 @@ namespace TalnoNo
 			if(string.IsNullOrEmpty(modTitle))
 				modTitle = "<none>";
 			
-			string title = string.Format(
+			string infoText = string.Format(
 				"Campaign date: {0} {1}\n\n" +
 				"Campaign progress: {6}%\nYour victory points: {2} / {4}\nZed victory points: {3} / {4}\n\n" +
 				"Modifiers:\n{7}\n\n" +
@@ -384,7 +384,7 @@ namespace TalnoNo
 				modTitle
 				);
 			
-			Assets.screenManager.AddScreen(new Popup(fileButtons[selectedFile].name.ToUpper(), title));
+			Assets.screenManager.AddScreen(new Popup(fileButtons[selectedFile].name.ToUpper(), infoText));
 		}
 		
 		void OnClickDone(object sender, EventArgs e)
