@@ -61,8 +61,8 @@ namespace TalnoNo
 			topDown = Math.Min(Constants.optionsData.VideoHeight - 30, topDown);
 
 			#region bottom
-			MenuButton markmod = new MenuButton(center.X - 512 + 210, topDown, 50, 50, OnClickInfo);
-			markmod.SetTooltip("Mod info.", "[Spacebar]");
+			MenuButton infoButton = new MenuButton(center.X - 512 + 210, topDown, 50, 50, OnClickInfo);
+			infoButton.SetTooltip("Mod info.", "[Spacebar]");
 
 			MenuButton done = new MenuButton(center.X - 512 + 110, topDown, 140, 50, OnClickDone);
 			done.name = "BACK";
@@ -76,7 +76,7 @@ namespace TalnoNo
 			download.name = "DOWNLOAD MOD";
 			download.SetTooltip("Save this mod to your", "hard drive. [Enter]");
 
-			menuButtons = new MenuButton[] { markmod, upload, done, download };
+			menuButtons = new MenuButton[] { infoButton, upload, done, download };
 			#endregion
 
 			#region top
@@ -229,8 +229,7 @@ namespace TalnoNo
 			if (!Helpers.IsNetworkAvailable())
 			{
 				Assets.screenManager.audiomanager.PlaySound("clickerror");
-				Popup popupmain = new Popup(Resources.networkproblemtitle, Resources.networkproblemtext);
-				Assets.screenManager.AddScreen(popupmain);
+				Assets.screenManager.AddScreen(new Popup(Resources.networkproblemtitle, Resources.networkproblemtext));
 				return;
 			}
 			if (selectedIndex < 0)
@@ -302,8 +301,7 @@ namespace TalnoNo
 			string text = (String.IsNullOrEmpty(modname) ?
 				"Problem saving mod to hard drive." :
 				String.Format("Problem saving mod \"{0}\" to hard drive.", modname));
-			Popup errorpopup = new Popup("FILE ERROR", text);
-			Assets.screenManager.AddScreen(errorpopup);
+			Assets.screenManager.AddScreen(new Popup("FILE ERROR", text));
 		}
 		void OnClickMod(object sender, EventArgs e)
 		{
@@ -327,8 +325,7 @@ namespace TalnoNo
 			if (!Helpers.IsNetworkAvailable())
 			{
 				Assets.screenManager.audiomanager.PlaySound("clickerror");
-				Popup popupmain = new Popup(Resources.networkproblemtitle, Resources.networkproblemtext);
-				Assets.screenManager.AddScreen(popupmain);
+				Assets.screenManager.AddScreen(new Popup(Resources.networkproblemtitle, Resources.networkproblemtext));
 				return;
 			}
 			CancelClientAsync();
@@ -356,8 +353,7 @@ namespace TalnoNo
 			string infotext = String.Format("Author: {0}\n\nDescription:\n{1}",
 				modEntries[selectedIndex].author,
 				modEntries[selectedIndex].description);
-			Popup newpop = new Popup(modEntries[selectedIndex].name, infotext, 800);
-			Assets.screenManager.AddScreen(newpop);
+			Assets.screenManager.AddScreen(new Popup(modEntries[selectedIndex].name, infotext, 800));
 		}
 		void NoModSelected()
 		{
@@ -385,8 +381,7 @@ namespace TalnoNo
 			{
 				Assets.screenManager.audiomanager.PlaySound("clickerror");
 				string error = String.Format("There was a problem accessing the mod database.\n\nError:\n{0}", exc.Message);
-				Popup popup = new Popup("NETWORK PROBLEM", error);
-				Assets.screenManager.AddScreen(popup);
+				Assets.screenManager.AddScreen(new Popup("NETWORK PROBLEM", error));
 				StartGettingRatings();
 			}
 		}
@@ -955,21 +950,21 @@ namespace TalnoNo
 							basecolor,
 							0, TextAlign.leftTop, 0.60f);
 
-					Color susColor = (modEntries[i].ratingsUp > 0 ? new Color(0, 160, 0) : 
+					Color ratingColor = (modEntries[i].ratingsUp > 0 ? new Color(0, 160, 0) : 
 						new Color(212,212,212));
-					string susString = (modEntries[i].ratingsUp > 0) ? 
+					string ratingText = (modEntries[i].ratingsUp > 0) ? 
 						modEntries[i].ratingsUp.ToString() :
 						"--";
 
 					if (selectedIndex == i)
 					{
-						susColor = Constants.UICOLOR;
+						ratingColor = Constants.UICOLOR;
 					}
 					//Rating As Text
 					Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, 
-						susString,
+						ratingText,
 						drawtext + new Vector2(935, 0),
-						susColor,
+						ratingColor,
 						0, TextAlign.RightTop, 0.60f);
 
 					if (modEntries[i].isDownloaded)
@@ -1009,9 +1004,9 @@ namespace TalnoNo
 				}
 				if (circleTransition > 0)
 				{
-					Color holderre = Helpers.fadeColor(new Color(0, 0, 0, 192), circleTransition);
+					Color spinnerColor = Helpers.fadeColor(new Color(0, 0, 0, 192), circleTransition);
 					Vector2 drawpos = topleft + new Vector2(-18, -18);
-					Assets.screenManager.drawmanager.Draw(Sprites.helicopter.selector, drawpos, holderre, Constants.worldTimer * -6, 1.5f);
+					Assets.screenManager.drawmanager.Draw(Sprites.helicopter.selector, drawpos, spinnerColor, Constants.worldTimer * -6, 1.5f);
 					if (circleTransition >= 1)
 					{
 						if (Helpers.GetDistanceCheap((int)drawpos.X, (int)drawpos.Y,

@@ -96,35 +96,35 @@ namespace TalnoNo
 			item1.name = "Menu";
 			item1.SetTooltip(new string[] { "Menu [ESC]", "----------------", "Game and system options." });
 			worklist.Add(item1);
-			dropY += 40;
+			dropY += BUTTONHEIGHT;
 
 			//Zedpedia
 			MenuButton item7 = new MenuButton(125, Constants.SUPPLYBAR_HEIGHT + dropY + 20, BUTTONWIDTH, BUTTONHEIGHT, OnClickZedpedia);
 			item7.name = "Zedpedia (help)";
 			item7.SetTooltip(new string[] { "Zedpedia [F1]", "----------------", "Collected help files", "and Zed research." });
 			worklist.Add(item7);
-			dropY += 40;
+			dropY += BUTTONHEIGHT;
 
 			//Log of transactions for the entire game
 			MenuButton item2 = new MenuButton(125, Constants.SUPPLYBAR_HEIGHT + dropY + 20, BUTTONWIDTH, BUTTONHEIGHT, OnClickLog);
 			item2.name = "Campaign Log";
 			item2.SetTooltip(new string[] { "Campaign Log [F2]", "----------------", "Recorded campaign log of", "pertinent events." });
 			worklist.Add(item2);
-			dropY += 40;
+			dropY += BUTTONHEIGHT;
 
 			//Victory progress: shows strengths and weaknesses of player based on their stats up to now
 			MenuButton item4 = new MenuButton(125, Constants.SUPPLYBAR_HEIGHT + dropY + 20, BUTTONWIDTH, BUTTONHEIGHT, OnClickVictory);
 			item4.name = "Victory Track";
 			item4.SetTooltip(new string[] { "Victory Track [F3]", "----------------", "View how close to victory", "you currently are." });
 			worklist.Add(item4);
-			dropY += 40;
+			dropY += BUTTONHEIGHT;
 
 			//Upgrade roster
 			MenuButton item6 = new MenuButton(125, Constants.SUPPLYBAR_HEIGHT + dropY + 20, BUTTONWIDTH, BUTTONHEIGHT, OnClickRoster);
 			item6.name = "Mercenary Roster";
 			item6.SetTooltip(new string[] { "Mercenary Roster [F4]", "----------------", "View and upgrade your", "hired mercenaries." });
 			worklist.Add(item6);
-			dropY += 40;
+			dropY += BUTTONHEIGHT;
 
 			//Add or remove players
 			MenuButton item5 = new MenuButton(125, Constants.SUPPLYBAR_HEIGHT + dropY + 20, BUTTONWIDTH, BUTTONHEIGHT, OnClickAddPlayer);
@@ -135,7 +135,7 @@ namespace TalnoNo
 			if (restartevent != null)
 			{
 				restartEvent = restartevent;
-				dropY += 40;
+				dropY += BUTTONHEIGHT;
 				MenuButton item8 = new MenuButton(125, Constants.SUPPLYBAR_HEIGHT + dropY + 20, BUTTONWIDTH, BUTTONHEIGHT, OnClickRestart);
 				item8.name = "Restart mission";
 				item8.SetTooltip(new string[] { "Restart mission [F9]", "----------------", "Restart the current mission." });
@@ -145,14 +145,14 @@ namespace TalnoNo
 			if (concedeevent != null)
 			{
 				concedeEvent = concedeevent;
-				dropY += 40;
+				dropY += BUTTONHEIGHT;
 				MenuButton item9 = new MenuButton(125, Constants.SUPPLYBAR_HEIGHT + dropY + 20, BUTTONWIDTH, BUTTONHEIGHT, OnClickConcede);
 				item9.name = "Concede";
 				item9.SetTooltip(new string[] { "Concede", "----------------", "Abandon this mission." });
 				worklist.Add(item9);
 			}
 
-			dropY += 40;
+			dropY += BUTTONHEIGHT;
 
 			int speedX = 20;
 			MenuButton item11 = new MenuButton(speedX, Constants.SUPPLYBAR_HEIGHT + dropY + 20, BUTTONHEIGHT, BUTTONHEIGHT, OnClickPause);
@@ -232,8 +232,7 @@ namespace TalnoNo
 			{
 				Assets.screenManager.audiomanager.PlaySound("clickerror");
 				string comment = String.Format("It costs {0} scientists to request Llama Bombs. You currently have {1} scientists.", Constants.LLAMA_COST, ownerGeoscape.player1.Scientists);
-				Popup confirm = new Popup("INSUFFICIENT SCIENTISTS", comment);
-				Assets.screenManager.AddScreen(confirm);
+				Assets.screenManager.AddScreen(new Popup("INSUFFICIENT SCIENTISTS", comment));
 				return;
 			}
 			Assets.screenManager.audiomanager.PlaySound("llama");
@@ -403,7 +402,7 @@ namespace TalnoNo
 		{
 			if ((Assets.screenManager.inputmanager.MousePos.X < BUTTONWIDTH &&
 			     Assets.screenManager.inputmanager.MousePos.Y > Constants.SUPPLYBAR_HEIGHT - 1 &&
-			     Assets.screenManager.inputmanager.MousePos.Y < Constants.SUPPLYBAR_HEIGHT + ((dropdownButtons.Length-2) * 40)) ||
+			     Assets.screenManager.inputmanager.MousePos.Y < Constants.SUPPLYBAR_HEIGHT + ((dropdownButtons.Length-2) * BUTTONHEIGHT)) ||
 			    IsRevealButtonHovering(Assets.screenManager.inputmanager))
 			{
 				return true;
@@ -614,7 +613,7 @@ namespace TalnoNo
 													   0.6f);
 
 			//tooltip icons
-			if (Helpers.IsPointInBox((int)amountPos.X - 16, (int)amountPos.X + 30, 0, (int)Constants.SUPPLYBAR_HEIGHT - 5,
+			if (Helpers.IsPointInBox((int)amountPos.X - 16, (int)amountPos.X + 30, 0, Constants.SUPPLYBAR_HEIGHT - 5,
 								 Assets.screenManager.inputmanager.MousePos.X, Assets.screenManager.inputmanager.MousePos.Y))
 			{
 				Assets.screenManager.drawmanager.DrawTooltip(new string[] { "Scientists rescued" });
@@ -633,7 +632,7 @@ namespace TalnoNo
 			//menu bar animations sliding down from top of screen
 			if(displayTransition > 0)
 			{
-		    	float height = Constants.SUPPLYBAR_HEIGHT + (dropdownButtons.Length*40);
+		    	float height = Constants.SUPPLYBAR_HEIGHT + (dropdownButtons.Length*BUTTONHEIGHT);
 				float yDropTransition = Helpers.Lerp(-height, 0, Helpers.smoothstep(displayTransition));
 
 				Vector2 timescalePos = new Vector2(100, dropdownButtons[dropdownButtons.Length-1].PositionY - 20);
@@ -845,7 +844,7 @@ namespace TalnoNo
 			Vector2 position = new Vector2(dropdownButtons[index].PositionX - 125, dropdownButtons[index].PositionY - 20);
 			Color borderColor = new Color(40, 50, 90);
 
-			float height = Constants.SUPPLYBAR_HEIGHT + (dropdownButtons.Length * 40);
+			float height = Constants.SUPPLYBAR_HEIGHT + (dropdownButtons.Length * BUTTONHEIGHT);
 			float yDropTransition = Helpers.Lerp(-height, 0, Helpers.smoothstep(displayTransition));
 			position.Y += yDropTransition;
 

@@ -139,19 +139,18 @@ namespace TalnoNo
 					player.ZeppelinName,
 					SaveFilename
 				});
-				bool flag = false;
-				int num = Enum.GetValues(typeof(CampaignModifier)).Length;
+				bool headerWritten = false;
+				int modifierCount = Enum.GetValues(typeof(CampaignModifier)).Length;
 				for (int i = 0; i < player.GameModifiers.Length; i++)
 				{
-					if (i <= num - 1 && player.GameModifiers[i])
+					if (i <= modifierCount - 1 && player.GameModifiers[i])
 					{
-						if (!flag)
+						if (!headerWritten)
 						{
-							flag = true;
+							headerWritten = true;
 							text += "Campaign modifiers:\n";
 						}
-						string text2 = Constants.CAMPAIGNMODIFIERNAMES[i];
-						text += $"- {text2}\n";
+						text += $"- {Constants.CAMPAIGNMODIFIERNAMES[i]}\n";
 					}
 				}
 				player.AddLog(text);
@@ -285,7 +284,7 @@ namespace TalnoNo
 			else if (currentAssaultTerritory >= 0)
 			{
 				geoControlbox.ActivateMode(GeoControlBox.Mode.deployAssaultZeppelinView, null);
-				((AssaultZeppelin)(object)player.Zeppelins[0]).GotoTerritory(currentAssaultTerritory);
+				((AssaultZeppelin)player.Zeppelins[0]).GotoTerritory(currentAssaultTerritory);
 			}
 			else
 			{
@@ -325,11 +324,11 @@ namespace TalnoNo
 		private void GenerateNewMap()
 		{
 
-			Point[] array = GenerateCapitals();
-			territories = new Territory[array.Length];
+			Point[] capitals = GenerateCapitals();
+			territories = new Territory[capitals.Length];
 			for (int i = 0; i < territories.Length; i++)
 			{
-				territories[i] = new Territory(array[i], i);
+				territories[i] = new Territory(capitals[i], i);
 			}
 			GenerateRegions();
 			for (int j = 0; j < territories.Length; j++)
@@ -364,38 +363,35 @@ namespace TalnoNo
 		private void PopulateGoodies()
 		{
 			List<Goodie> list = new List<Goodie>();
-			int gAME_GOODIEAMOUNT_SNIPERS = Constants.GAME_GOODIEAMOUNT_SNIPERS;
-			for (int i = 0; i < gAME_GOODIEAMOUNT_SNIPERS; i++)
+			for (int i = 0; i < Constants.GAME_GOODIEAMOUNT_SNIPERS; i++)
 			{
 				list.Add(new GdSnipers());
 			}
-			int gAME_GOODIEAMOUNT_INFANTRY = Constants.GAME_GOODIEAMOUNT_INFANTRY;
-			for (int j = 0; j < gAME_GOODIEAMOUNT_INFANTRY; j++)
+			for (int j = 0; j < Constants.GAME_GOODIEAMOUNT_INFANTRY; j++)
 			{
 				list.Add(new GdInfantry());
 			}
-			int gAME_GOODIEAMOUNT_LANDMINES = Constants.GAME_GOODIEAMOUNT_LANDMINES;
-			for (int k = 0; k < gAME_GOODIEAMOUNT_LANDMINES; k++)
+			for (int k = 0; k < Constants.GAME_GOODIEAMOUNT_LANDMINES; k++)
 			{
 				list.Add(new GdLandmine());
 			}
 			while (list.Count > 0)
 			{
-				int num = Helpers.RandInt(0, list.Count);
-				int num2 = FindTerritoryInBounds(list[num].MinX, list[num].MaxX);
-				if (num2 < 0)
+				int goodieIndex = Helpers.RandInt(0, list.Count);
+				int territoryIndex = FindTerritoryInBounds(list[goodieIndex].MinX, list[goodieIndex].MaxX);
+				if (territoryIndex < 0)
 				{
-					list.RemoveAt(num);
+					list.RemoveAt(goodieIndex);
 					continue;
 				}
-				territories[num2].SetGoodie(list[num]);
-				list.RemoveAt(num);
+				territories[territoryIndex].SetGoodie(list[goodieIndex]);
+				list.RemoveAt(goodieIndex);
 			}
 		}
 
 		private void PopulateArtillery()
 		{
-			int gAME_GOODIEAMOUNT_ARTILLERY = 9;
+			int artilleryLocationCount = 9;
 			List<int> list = new List<int>();
 			for (int i = 0; i < territories.Length; i++)
 			{
@@ -404,7 +400,7 @@ namespace TalnoNo
 					list.Add(i);
 				}
 			}
-			for (int j = 0; j < gAME_GOODIEAMOUNT_ARTILLERY; j++)
+			for (int j = 0; j < artilleryLocationCount; j++)
 			{
 				int index = Helpers.RandInt(0, list.Count);
 				territories[list[index]].SetArtyLocation();
@@ -413,11 +409,11 @@ namespace TalnoNo
 
 		private int FindTerritoryInBounds(float minX, float maxX)
 		{
-			int num = (int)((float)regions.GetLength(0) * minX);
-			int num2 = (int)((float)regions.GetLength(0) * maxX);
+			int minTileX = (int)((float)regions.GetLength(0) * minX);
+			int maxTileX = (int)((float)regions.GetLength(0) * maxX);
 			for (int i = 0; i < territories.Length; i++)
 			{
-				if (territories[i].CapitalPosition.X >= num && territories[i].CapitalPosition.X <= num2 && territories[i].goodie1 == null && territories[i].ArtyLocations == null)
+				if (territories[i].CapitalPosition.X >= minTileX && territories[i].CapitalPosition.X <= maxTileX && territories[i].goodie1 == null && territories[i].ArtyLocations == null)
 				{
 					return i;
 				}
@@ -488,18 +484,18 @@ namespace TalnoNo
 
 		private void InitializeGeo()
 		{
-			int num = 0;
-			int num2 = -1;
+			int maxCapitalX = 0;
+			int homeTerritory = -1;
 			for (int i = 0; i < territories.Length; i++)
 			{
-				if (territories[i].CapitalPosition.X > num)
+				if (territories[i].CapitalPosition.X > maxCapitalX)
 				{
-					num = territories[i].CapitalPosition.X;
-					num2 = i;
+					maxCapitalX = territories[i].CapitalPosition.X;
+					homeTerritory = i;
 				}
 			}
-			territories[num2].SetOwner(Faction.human);
-			territories[num2].SetHumanBase(true);
+			territories[homeTerritory].SetOwner(Faction.human);
+			territories[homeTerritory].SetHumanBase(true);
 			for (int j = 0; j < territories.Length; j++)
 			{
 				territories[j].SetNeighbors(Helpers.GetAllFreeNeighbors(this, j, null));
@@ -525,90 +521,90 @@ namespace TalnoNo
 
 		private SpriteData GetTileSprite(int x, int y, int territoryIndex, out Cardinal direction)
 		{
-			bool flag = BelongsToTile(x - 1, y - 1, territoryIndex);
-			bool flag2 = BelongsToTile(x, y - 1, territoryIndex);
-			bool flag3 = BelongsToTile(x + 1, y - 1, territoryIndex);
-			bool flag4 = BelongsToTile(x - 1, y, territoryIndex);
-			bool flag5 = BelongsToTile(x + 1, y, territoryIndex);
-			bool flag6 = BelongsToTile(x - 1, y + 1, territoryIndex);
-			bool flag7 = BelongsToTile(x, y + 1, territoryIndex);
-			bool flag8 = BelongsToTile(x + 1, y + 1, territoryIndex);
-			if (!flag7 && !flag4 && !flag5)
+			bool sameSW = BelongsToTile(x - 1, y - 1, territoryIndex);
+			bool sameS = BelongsToTile(x, y - 1, territoryIndex);
+			bool sameSE = BelongsToTile(x + 1, y - 1, territoryIndex);
+			bool sameW = BelongsToTile(x - 1, y, territoryIndex);
+			bool sameE = BelongsToTile(x + 1, y, territoryIndex);
+			bool sameNW = BelongsToTile(x - 1, y + 1, territoryIndex);
+			bool sameN = BelongsToTile(x, y + 1, territoryIndex);
+			bool sameNE = BelongsToTile(x + 1, y + 1, territoryIndex);
+			if (!sameN && !sameW && !sameE)
 			{
 				direction = Cardinal.north;
 				return Sprites.geoscape.tileDeadend;
 			}
-			if (!flag2 && !flag4 && !flag5)
+			if (!sameS && !sameW && !sameE)
 			{
 				direction = Cardinal.south;
 				return Sprites.geoscape.tileDeadend;
 			}
-			if (!flag4 && !flag7 && !flag2)
+			if (!sameW && !sameN && !sameS)
 			{
 				direction = Cardinal.west;
 				return Sprites.geoscape.tileDeadend;
 			}
-			if (!flag5 && !flag7 && !flag2)
+			if (!sameE && !sameN && !sameS)
 			{
 				direction = Cardinal.east;
 				return Sprites.geoscape.tileDeadend;
 			}
-			if (!flag7 && !flag4 && flag5 && flag2)
+			if (!sameN && !sameW && sameE && sameS)
 			{
 				direction = Cardinal.north;
 				return Sprites.geoscape.tileCorner;
 			}
-			if (!flag7 && flag4 && !flag5 && flag2)
+			if (!sameN && sameW && !sameE && sameS)
 			{
 				direction = Cardinal.east;
 				return Sprites.geoscape.tileCorner;
 			}
-			if (flag7 && !flag4 && flag5 && !flag2)
+			if (sameN && !sameW && sameE && !sameS)
 			{
 				direction = Cardinal.west;
 				return Sprites.geoscape.tileCorner;
 			}
-			if (flag7 && flag4 && !flag5 && !flag2)
+			if (sameN && sameW && !sameE && !sameS)
 			{
 				direction = Cardinal.south;
 				return Sprites.geoscape.tileCorner;
 			}
-			if (!flag5)
+			if (!sameE)
 			{
 				direction = Cardinal.south;
 				return Sprites.geoscape.tileStraight;
 			}
-			if (!flag4)
+			if (!sameW)
 			{
 				direction = Cardinal.north;
 				return Sprites.geoscape.tileStraight;
 			}
-			if (!flag7)
+			if (!sameN)
 			{
 				direction = Cardinal.east;
 				return Sprites.geoscape.tileStraight;
 			}
-			if (!flag2)
+			if (!sameS)
 			{
 				direction = Cardinal.west;
 				return Sprites.geoscape.tileStraight;
 			}
-			if (!flag6)
+			if (!sameNW)
 			{
 				direction = Cardinal.north;
 				return Sprites.geoscape.tileElbow;
 			}
-			if (!flag8)
+			if (!sameNE)
 			{
 				direction = Cardinal.east;
 				return Sprites.geoscape.tileElbow;
 			}
-			if (!flag3)
+			if (!sameSE)
 			{
 				direction = Cardinal.south;
 				return Sprites.geoscape.tileElbow;
 			}
-			if (!flag)
+			if (!sameSW)
 			{
 				direction = Cardinal.west;
 				return Sprites.geoscape.tileElbow;
@@ -665,13 +661,13 @@ namespace TalnoNo
 			{
 				return;
 			}
-			bool[] array = new bool[territories.Length];
-			int num = 0;
-			for (int i = 0; i < 8192; i++)
+			bool[] finished = new bool[territories.Length];
+			int finishedCount = 0;
+			for (int i = 0; i < ATTEMPTS; i++)
 			{
 				for (int j = 0; j < territories.Length; j++)
 				{
-					if (array[j])
+					if (finished[j])
 					{
 						continue;
 					}
@@ -689,15 +685,15 @@ namespace TalnoNo
 					FindRegionCandidate(list.ToArray(), out int outX, out int outY);
 					if (outX < 0 || outY < 0)
 					{
-						array[j] = true;
-						num++;
+						finished[j] = true;
+						finishedCount++;
 					}
 					else if (outX >= 0 && outX <= regions.GetLength(0) - 1 && outY >= 0 && outY <= regions.GetLength(1) - 1)
 					{
 						regions[outX, outY] = j;
 					}
 				}
-				if (num >= territories.Length)
+				if (finishedCount >= territories.Length)
 				{
 					break;
 				}
@@ -750,22 +746,22 @@ namespace TalnoNo
 				return;
 			}
 			ShuffleArray(currentPoints);
-			int num = 0;
+			int pointIndex = 0;
 			for (int i = 0; i < currentPoints.Length; i++)
 			{
 				int[] randomSearchDirections = getRandomSearchDirections();
 				for (int j = 0; j < randomSearchDirections.Length; j++)
 				{
-					int num2 = currentPoints[num].X + Helpers.surroundingCross(randomSearchDirections[j]).X;
-					int num3 = currentPoints[num].Y + Helpers.surroundingCross(randomSearchDirections[j]).Y;
-					if (IsTileInBorders(num2, num3) && regions[num2, num3] < 0)
+					int candidateX = currentPoints[pointIndex].X + Helpers.surroundingCross(randomSearchDirections[j]).X;
+					int candidateY = currentPoints[pointIndex].Y + Helpers.surroundingCross(randomSearchDirections[j]).Y;
+					if (IsTileInBorders(candidateX, candidateY) && regions[candidateX, candidateY] < 0)
 					{
-						outX = num2;
-						outY = num3;
+						outX = candidateX;
+						outY = candidateY;
 						return;
 					}
 				}
-				num++;
+				pointIndex++;
 			}
 			outX = -1;
 			outY = -1;
@@ -774,21 +770,21 @@ namespace TalnoNo
 		private int[] getRandomSearchDirections()
 		{
 			List<int> list = new List<int>();
-			for (int i = 0; i < 8192; i++)
+			for (int i = 0; i < ATTEMPTS; i++)
 			{
-				int num = Helpers.RandInt(0, 4);
-				bool flag = true;
+				int direction = Helpers.RandInt(0, 4);
+				bool isNew = true;
 				for (int j = 0; j < list.Count; j++)
 				{
-					if (list[j] == num)
+					if (list[j] == direction)
 					{
-						flag = false;
+						isNew = false;
 						break;
 					}
 				}
-				if (flag)
+				if (isNew)
 				{
-					list.Add(num);
+					list.Add(direction);
 					if (list.Count >= 4)
 					{
 						return list.ToArray();
@@ -814,19 +810,19 @@ namespace TalnoNo
 
 		private Point generateCandidateCity(List<Point> existingCities)
 		{
-			for (int i = 0; i < 8192; i++)
+			for (int i = 0; i < ATTEMPTS; i++)
 			{
 				Point point = new Point(Helpers.RandInt(BORDERBUFFER, width - BORDERBUFFER), Helpers.RandInt(BORDERBUFFER, height - BORDERBUFFER));
-				bool flag = true;
+				bool farEnough = true;
 				for (int j = 0; j < existingCities.Count; j++)
 				{
 					if (Helpers.GetDistanceCheap(point.X, point.Y, existingCities[j].X, existingCities[j].Y, CITYBUFFER))
 					{
-						flag = false;
+						farEnough = false;
 						break;
 					}
 				}
-				if (flag)
+				if (farEnough)
 				{
 					return point;
 				}
@@ -908,16 +904,16 @@ namespace TalnoNo
 				else
 				{
 					territories[hoverTerritory].IncreaseZombieLevel(1f);
-					int num = territories[hoverTerritory].ZombieLevel;
-					if (num < 0)
+					int level = territories[hoverTerritory].ZombieLevel;
+					if (level < 0)
 					{
-						num = 0;
+						level = 0;
 					}
-					if (num > Constants.CITYPOPULATIONS.Length - 1)
+					if (level > Constants.CITYPOPULATIONS.Length - 1)
 					{
-						num = Constants.CITYPOPULATIONS.Length - 1;
+						level = Constants.CITYPOPULATIONS.Length - 1;
 					}
-					territories[hoverTerritory].SetPopulation(Constants.CITYPOPULATIONS[num]);
+					territories[hoverTerritory].SetPopulation(Constants.CITYPOPULATIONS[level]);
 				}
 			}
 			if (!inputManager.PressX)
@@ -945,10 +941,10 @@ namespace TalnoNo
 				{
 					continue;
 				}
-				int num = regions[point.X, point.Y];
-				if (territories[num].ZombieLevel > 0 && !list.Contains(num))
+				int territoryIndex = regions[point.X, point.Y];
+				if (territories[territoryIndex].ZombieLevel > 0 && !list.Contains(territoryIndex))
 				{
-					list.Add(num);
+					list.Add(territoryIndex);
 				}
 			}
 			return list.ToArray();
@@ -1068,8 +1064,7 @@ namespace TalnoNo
 				geoscapeState = GeoscapeState.refugeeSelection;
 				bool isDecimated = victoryState == CityScape.VictoryState.allZombiesGone || victoryState == CityScape.VictoryState.scorchedEarthVictory;
 				refugeeMode.SetupData(territoryIndex, peopleRescued, isDecimated);
-				int num = peopleRescued / 10;
-				player.AddHumanScore(num);
+				player.AddHumanScore(peopleRescued / 10);
 				if (victoryState == CityScape.VictoryState.scorchedEarthVictory)
 				{
 					player.AddScientists(Constants.GAME_ASSAULTSCIENTISTREWARD);
@@ -1077,9 +1072,9 @@ namespace TalnoNo
 			}
 			else
 			{
-				int justX = Regions.GetLength(0) / 2 * Constants.TILESIZE;
-				int justY = Regions.GetLength(1) / 2 * Constants.TILESIZE;
-				camera.ChoreoMoveTo(justX, justY, 2f, 1f, false);
+				int mapCenterX = Regions.GetLength(0) / 2 * Constants.TILESIZE;
+				int mapCenterY = Regions.GetLength(1) / 2 * Constants.TILESIZE;
+				camera.ChoreoMoveTo(mapCenterX, mapCenterY, 2f, 1f, false);
 			}
 			if (victoryState == CityScape.VictoryState.scorchedEarthVictory || victoryState == CityScape.VictoryState.allZombiesGone)
 			{
@@ -1130,13 +1125,13 @@ namespace TalnoNo
 					{
 						continue;
 					}
-					Color color2 = territories[regions[j, i]].LandColor;
-					color2 = Helpers.Lerp(color2, Color.Black, 0.1f);
+					Color landColor = territories[regions[j, i]].LandColor;
+					landColor = Helpers.Lerp(landColor, Color.Black, 0.1f);
 					if (Constants.optionsData.isNetbookMode && territories[regions[j, i]].ZombieLevel <= 0 && territories[regions[j, i]].Owner == Faction.none)
 					{
 						continue;
 					}
-					Assets.screenManager.drawmanager.DrawTile(j * Constants.TILESIZE, i * Constants.TILESIZE, 0f, regionSprites[j, i], regionSpriteDirections[j, i], color2);
+					Assets.screenManager.drawmanager.DrawTile(j * Constants.TILESIZE, i * Constants.TILESIZE, 0f, regionSprites[j, i], regionSpriteDirections[j, i], landColor);
 				}
 			}
 			Gl.glEnd();
@@ -1158,10 +1153,10 @@ namespace TalnoNo
 					{
 						if (hoverTerritory == Regions[l, k])
 						{
-							Color color3 = new Color(byte.MaxValue, byte.MaxValue, byte.MaxValue, 128);
-							color3 = Helpers.Lerp(color3, Color.White, 0.5f + Helpers.Pulse(0.49f, 8f));
-							color3 = Helpers.fadeColor(color3, territories[hoverTerritory].HoverTransition);
-							Assets.screenManager.drawmanager.DrawTile(l * Constants.TILESIZE, k * Constants.TILESIZE, 2f, Sprites.blank, Cardinal.north, color3);
+							Color hoverColor = new Color(byte.MaxValue, byte.MaxValue, byte.MaxValue, 128);
+							hoverColor = Helpers.Lerp(hoverColor, Color.White, 0.5f + Helpers.Pulse(0.49f, 8f));
+							hoverColor = Helpers.fadeColor(hoverColor, territories[hoverTerritory].HoverTransition);
+							Assets.screenManager.drawmanager.DrawTile(l * Constants.TILESIZE, k * Constants.TILESIZE, 2f, Sprites.blank, Cardinal.north, hoverColor);
 						}
 					}
 				}
@@ -1243,10 +1238,10 @@ namespace TalnoNo
 				Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din015, "ELEPHANTBIRD Cannon", vector + new SFML.Graphics.Vector2(38f, 0f), new Color(0, 0, 0, 160), 0f, TextAlign.leftTop, 0.5f);
 				vector.Y += 28f;
 			}
-			SFML.Graphics.Vector2 vector2 = vector + new SFML.Graphics.Vector2(0f, 32f);
+			SFML.Graphics.Vector2 awayHeaderPos = vector + new SFML.Graphics.Vector2(0f, 32f);
 			vector.Y += 32f;
 			vector.Y += 24f;
-			bool flag = false;
+			bool anyAway = false;
 			for (int j = 0; j < player.controlmodes.Length; j++)
 			{
 				if (!player.controlmodes[j].IsAvailable)
@@ -1256,12 +1251,12 @@ namespace TalnoNo
 					vector.Y += 16f;
 					Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din015, player.controlmodes[j].Name, vector + new SFML.Graphics.Vector2(38f, 0f), new Color(0, 0, 0, 64), 0f, TextAlign.leftTop, 0.5f);
 					vector.Y += 28f;
-					flag = true;
+					anyAway = true;
 				}
 			}
-			if (flag)
+			if (anyAway)
 			{
-				Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din015, "ON AWAY MISSIONS", vector2, new Color(0, 0, 0, 96), 0f, TextAlign.leftTop, 0.5f);
+				Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din015, "ON AWAY MISSIONS", awayHeaderPos, new Color(0, 0, 0, 96), 0f, TextAlign.leftTop, 0.5f);
 			}
 		}
 

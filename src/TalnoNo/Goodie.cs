@@ -134,20 +134,20 @@ namespace TalnoNo
             }
 
             //Mercs face
-            Color testColor2 = Helpers.Lerp(Constants.MERCSCOLOR, Color.White, transition);
-            Color testColor3 = Helpers.Lerp(Color.White, Constants.MERCSCOLOR, transition);
+            Color middleColor = Helpers.Lerp(Constants.MERCSCOLOR, Color.White, transition);
+            Color edgeColor = Helpers.Lerp(Color.White, Constants.MERCSCOLOR, transition);
 
             //Mercs back/border
             Assets.screenManager.drawmanager.Draw(Sprites.menu.circle40,
-                newpos, testColor3, 0, darkLayer + 0.07f);
+                newpos, edgeColor, 0, darkLayer + 0.07f);
 
             //Mercs middle
             Assets.screenManager.drawmanager.Draw(Sprites.menu.circle40,
-                newpos, testColor2, 0, darkLayer);
+                newpos, middleColor, 0, darkLayer);
 
             //Mercs image
             Assets.screenManager.drawmanager.Draw(iconImage,
-                newpos, testColor3, 0, layer);
+                newpos, edgeColor, 0, layer);
         }
 
         public void DrawInfoBox(int tileX, int tileY)

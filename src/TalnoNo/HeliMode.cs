@@ -322,9 +322,9 @@ namespace TalnoNo
             if (this.destinationX < 0 || this.destinationY < 0)
                     return;
 
-            int goddieX = destinationX * Constants.TILESIZE;
-            int goddieY  = destinationY * Constants.TILESIZE;
-            Vector2 screenPosition = Helpers.GetCoordsFromWorld(goddieX, goddieY, 1, true);
+            int landingX = destinationX * Constants.TILESIZE;
+            int landingY  = destinationY * Constants.TILESIZE;
+            Vector2 screenPosition = Helpers.GetCoordsFromWorld(landingX, landingY, 1, true);
             screenPosition.X -= 24;
             screenPosition.Y -= 24;
             DrawSquadHotkey(screenPosition);

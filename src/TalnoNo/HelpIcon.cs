@@ -135,16 +135,16 @@ namespace TalnoNo
             Color colorText = new Color(224, 224, 224);
             Color colorShadow = Color.Black;
 
-            float textOutlineThickness = 0.7f;
-            float itemSpin = 1.0f;
+            float textScale = 0.7f;
+            float glowScale = 1.0f;
 
             if (isHovering)
             {
                 colorIconOutline = Helpers.Lerp(new Color(255, 255, 255, 160), Color.White, 0.5f + Helpers.Pulse(0.49f, 12f));
                 colorIcon = Helpers.Lerp(new Color(255, 170, 0), new Color(255, 200, 0), 0.5f + Helpers.Pulse(0.49f, 12f));
                 colorText = Color.White;
-                textOutlineThickness = 0.75f;
-                itemSpin = 1.5f;
+                textScale = 0.75f;
+                glowScale = 1.5f;
             }
 
             Vector2 drawPos = GetItemPos(itemIndex);
@@ -176,8 +176,8 @@ namespace TalnoNo
             }
             // Glow
 
-            Assets.screenManager.drawmanager.Draw(Sprites.particles.lightFlare, drawPos, colorIcon, Constants.worldTimer * -0.6f, itemSpin - 0.3f + Helpers.Pulse(0.1f, 8f), BlendMode.Add);
-            Assets.screenManager.drawmanager.Draw(Sprites.particles.lightFlare, drawPos, Helpers.Lerp(colorIcon, Color.White, 0.5f), Constants.worldTimer * -0.2f, itemSpin + Helpers.Pulse(0.1f, 8f), BlendMode.Add);
+            Assets.screenManager.drawmanager.Draw(Sprites.particles.lightFlare, drawPos, colorIcon, Constants.worldTimer * -0.6f, glowScale - 0.3f + Helpers.Pulse(0.1f, 8f), BlendMode.Add);
+            Assets.screenManager.drawmanager.Draw(Sprites.particles.lightFlare, drawPos, Helpers.Lerp(colorIcon, Color.White, 0.5f), Constants.worldTimer * -0.2f, glowScale + Helpers.Pulse(0.1f, 8f), BlendMode.Add);
 
             float buttonScale = isHovering ? 1.03f : 0.93f;
 
@@ -187,8 +187,8 @@ namespace TalnoNo
 
             Vector2 textDrawPos = drawPos + new Vector2(-32, -4);
 
-            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share027, displayName, textDrawPos + new Vector2(2, 2), colorShadow, 0, TextAlign.RightCenter, textOutlineThickness);
-            Assets.screenManager.drawmanager.DrawStringOutline(Assets.Fonts.share027, displayName, textDrawPos, colorText, new Color(0,0, 0,64), 0, TextAlign.RightCenter, textOutlineThickness);
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share027, displayName, textDrawPos + new Vector2(2, 2), colorShadow, 0, TextAlign.RightCenter, textScale);
+            Assets.screenManager.drawmanager.DrawStringOutline(Assets.Fonts.share027, displayName, textDrawPos, colorText, new Color(0,0, 0,64), 0, TextAlign.RightCenter, textScale);
         }
     }
 }

@@ -64,9 +64,9 @@ namespace TalnoNo
             statMoveSpeed = 2 - movespeed;
         }
 
-        public void SetDeathEvent(EventHandler<GenericArgs> onSelect)
+        public void SetDeathEvent(EventHandler<GenericArgs> onDeath)
         {
-            onDeathEvent = onSelect;
+            onDeathEvent = onDeath;
         }
 
         public override void OnDeath()

@@ -420,9 +420,9 @@ namespace TalnoNo
 
 			float Scale = 1.2f + Helpers.Pulse(0.1f, 8);
 
-			Vector2 worldCoords = Helpers.GetCoordsFromWorld(cursorSpot.X * Constants.TILESIZE, cursorSpot.Y * Constants.TILESIZE);
+			Vector2 screenPos = Helpers.GetCoordsFromWorld(cursorSpot.X * Constants.TILESIZE, cursorSpot.Y * Constants.TILESIZE);
 
-			Assets.screenManager.drawmanager.Draw(Sprites.menu.infantrySelector, worldCoords, Constants.INFANTRYCOLOR, 0, Scale);
+			Assets.screenManager.drawmanager.Draw(Sprites.menu.infantrySelector, screenPos, Constants.INFANTRYCOLOR, 0, Scale);
 		}
 
         public override void DrawButtonIcon(float offset)

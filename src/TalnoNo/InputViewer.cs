@@ -78,19 +78,19 @@ namespace TalnoNo
             {
                 if (keyboardState[i])
                 {
-                    string point = string.Empty;
+                    string keyName = string.Empty;
                     try
                     {
-                        point = ((KeyCode)i).ToString();
+                        keyName = ((KeyCode)i).ToString();
                     }
                     catch
                     {
                     }
 
-                    string s = string.Format("pressed: {0}       {1}", i, point);
+                    string s = string.Format("pressed: {0}       {1}", i, keyName);
 
                     Assets.screenManager.drawmanager.DrawString(Assets.Fonts.accid036, s, new Vector2(450, j), 
-                        string.IsNullOrEmpty(point) ? Color.Black : new Color(255, 160, 0), 0, TextAlign.leftTop, 1.2f);
+                        string.IsNullOrEmpty(keyName) ? Color.Black : new Color(255, 160, 0), 0, TextAlign.leftTop, 1.2f);
                     j += 30;
                 }
             }

@@ -114,7 +114,7 @@ namespace TalnoNo {
             }
         }
 
-        private bool llamafour_check() {
+        private bool HasFourZombieTargets() {
             int targetCount = 0;
             for (int i = 0; i < llamaTerritories.Length; i++) {
                 if (ownerGeoscape.Territories[llamaTerritories[i]].ZombieLevel > 0) {

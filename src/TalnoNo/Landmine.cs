@@ -134,11 +134,11 @@ namespace TalnoNo
 			if (!this.isActive)
                 return;
 
-			int scale = (int)Helpers.PopLerp(0, MINESIZE + 20, MINESIZE, activationTransition);
+			int size = (int)Helpers.PopLerp(0, MINESIZE + 20, MINESIZE, activationTransition);
 
             //Draw base
 			Assets.screenManager.drawmanager.DrawPoly(this.positionX * Constants.TILESIZE, this.positionY * Constants.TILESIZE, 1f,
-                0, 0, scale, scale, this.angle, Sprites.mine.bomb, Cardinal.north, Constants.MINECOLOR);
+                0, 0, size, size, this.angle, Sprites.mine.bomb, Cardinal.north, Constants.MINECOLOR);
 			
 			//Draw light
 			//Flashing white light while idle, fast red/cyan blinking once triggered
@@ -148,10 +148,9 @@ namespace TalnoNo
 
 				if(flash)
 				{
-					Color flashColor = Color.White;
 
 					Assets.screenManager.drawmanager.DrawPoly(this.positionX * Constants.TILESIZE, this.positionY * Constants.TILESIZE, 1f,
-						0, 0, scale, scale, this.angle, Sprites.mine.light, Cardinal.north, flashColor);
+						0, 0, size, size, this.angle, Sprites.mine.light, Cardinal.north, Color.White);
 				}
 
 			}
@@ -161,7 +160,7 @@ namespace TalnoNo
 				Color color = blink? Color.Red : new Color(0,255,255);
 
 				Assets.screenManager.drawmanager.DrawPoly(this.positionX * Constants.TILESIZE, this.positionY * Constants.TILESIZE, 1f,
-					0, 0, scale, scale, this.angle, Sprites.mine.light, Cardinal.north, color);
+					0, 0, size, size, this.angle, Sprites.mine.light, Cardinal.north, color);
 			}
         }
     }

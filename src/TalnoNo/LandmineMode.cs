@@ -245,14 +245,14 @@ namespace TalnoNo
         {
             get
             {
-                int index = 0;
+                int freeCount = 0;
                 for(int i=0;i<this.maxMines;i++)
                 {
                     if (!this.landMines[i].isactive)
-                        index++;
+                        freeCount++;
                 }
 
-                return index;
+                return freeCount;
             }
         }
 
@@ -367,9 +367,9 @@ namespace TalnoNo
 			Vector2 drawPos = Helpers.GetCoordsFromWorld(cursorSpot.X * Constants.TILESIZE, cursorSpot.Y * Constants.TILESIZE);
 
 			//falloff
-			Vector2 falloffSize = Helpers.GetCoordsFromWorld((cursorSpot.X + 5) * Constants.TILESIZE, cursorSpot.Y * Constants.TILESIZE);
+			Vector2 falloffEdgePos = Helpers.GetCoordsFromWorld((cursorSpot.X + 5) * Constants.TILESIZE, cursorSpot.Y * Constants.TILESIZE);
 
-			float distance = System.Math.Abs(drawPos.X - falloffSize.X);
+			float distance = System.Math.Abs(drawPos.X - falloffEdgePos.X);
 
 			float scale = distance / 128f;
 
@@ -409,8 +409,8 @@ namespace TalnoNo
                 color = new Color(255, 60, 60);
 
 			float scale = 0.8f + Helpers.Pulse(0.05f, 8);
-			Vector2 worldCoords = Helpers.GetCoordsFromWorld(cursorSpot.X * Constants.TILESIZE, cursorSpot.Y * Constants.TILESIZE);
-			Assets.screenManager.drawmanager.Draw(Sprites.mine.selector, worldCoords, color, 0, scale, BlendMode.Add);
+			Vector2 screenPos = Helpers.GetCoordsFromWorld(cursorSpot.X * Constants.TILESIZE, cursorSpot.Y * Constants.TILESIZE);
+			Assets.screenManager.drawmanager.Draw(Sprites.mine.selector, screenPos, color, 0, scale, BlendMode.Add);
 
 			DrawRadius();
         }

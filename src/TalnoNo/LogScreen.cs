@@ -23,8 +23,7 @@ namespace TalnoNo
         public LogScreen(Player player)
         {
             logText = player.CampaignLog;
-            int stringHeight = (int)Assets.screenManager.drawmanager.GetStringHeight(logText, Assets.Fonts.share018, 0.6f);
-            pageHeight = stringHeight;
+            pageHeight = (int)Assets.screenManager.drawmanager.GetStringHeight(logText, Assets.Fonts.share018, 0.6f);
             int buttonX = Constants.optionsData.VideoWidth / 2 + WINDOWWIDTH / 2 + LEFTMARGIN + 20;
             int buttonY = Constants.optionsData.VideoHeight - 110;
             MenuButton export = new MenuButton(buttonX, buttonY, BUTTONWIDTH, 30, OnClickExport);
@@ -148,11 +147,11 @@ namespace TalnoNo
         {
             desiredPos = ClampScrollPos(desiredPos);
             // list has moved
-            bool flag = desiredPos != listOffset;
+            bool hasMoved = desiredPos != listOffset;
             listOffsetTarget = desiredPos;
             listOffsetOrigin = listOffset;
             listTransition = 0f;
-            return flag;
+            return hasMoved;
         }
 
         private float ClampScrollPos(float desiredPos)
@@ -185,17 +184,17 @@ namespace TalnoNo
             Assets.screenManager.drawmanager.DrawFade(veilColor);
             // calculate height and draw window and title
             int screenWidth = Constants.optionsData.VideoWidth;
-            Vector2 vector2 = new Vector2(screenWidth / 2 - WINDOWWIDTH / 2, 40);
+            Vector2 windowPos = new Vector2(screenWidth / 2 - WINDOWWIDTH / 2, 40);
             if(Transition < 1f)
             {
-                vector2.Y = Helpers.PopLerp(Constants.optionsData.VideoHeight, vector2.Y - 30f, vector2.Y, Transition);
+                windowPos.Y = Helpers.PopLerp(Constants.optionsData.VideoHeight, windowPos.Y - 30f, windowPos.Y, Transition);
             }
-            vector2.Y += listOffset;
+            windowPos.Y += listOffset;
             int windowHeight = pageHeight + HEADERHEIGHT + FOOTERHEIGHT;
             windowHeight = System.Math.Max(windowHeight, Constants.optionsData.VideoHeight - 100);
-            Assets.screenManager.drawmanager.DrawPaper(vector2.X, vector2.Y, WINDOWWIDTH, windowHeight, Constants.PAPERCOLOR);
+            Assets.screenManager.drawmanager.DrawPaper(windowPos.X, windowPos.Y, WINDOWWIDTH, windowHeight, Constants.PAPERCOLOR);
             // title at top of window
-            Vector2 texPos = new Vector2(vector2.X + WINDOWWIDTH / 2, vector2.Y);
+            Vector2 texPos = new Vector2(windowPos.X + WINDOWWIDTH / 2, windowPos.Y);
             texPos.Y += 50f;
             Assets.screenManager.drawmanager.Draw(Sprites.menu.nuevosCrest56x56, texPos, Color.White, 0, 1f);
             texPos.Y += 45f;
@@ -203,7 +202,7 @@ namespace TalnoNo
             texPos.Y += 20f;
             Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din015, "NUEVOS AIRES DEPT. OF TRUTH", texPos, new Color(0, 0, 0, 160), 0, TextAlign.CenterBottom, 0.4f);
             // draw log text
-            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, logText, new Vector2(vector2.X + LEFTMARGIN, vector2.Y + HEADERHEIGHT), new Color(0, 0, 0, 192), 0, TextAlign.leftTop, 0.6f);
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, logText, new Vector2(windowPos.X + LEFTMARGIN, windowPos.Y + HEADERHEIGHT), new Color(0, 0, 0, 192), 0, TextAlign.leftTop, 0.6f);
             // draw menu buttons
             for (int i = 0; i < menuButtons.Length; i++)
             {
@@ -223,10 +222,10 @@ namespace TalnoNo
             {
                 pos.X += displacement;
             }
-            Color color2 = (!menuButtons[index].IsHovering) ? Constants.UICOLOR : new Color(0, 0, 0);
-            Color dColor = (!menuButtons[index].IsHovering) ? new Color(0, 0, 0) : Constants.UICOLOR;
-            this.ScreenManager.drawmanager.DrawRoundRectangle(new Vector2(menuButtons[index].PositionX + displacement, (float)menuButtons[index].PositionY), menuButtons[index].Width, dColor, 30);
-            this.ScreenManager.drawmanager.DrawString(Assets.Fonts.din018, menuButtons[index].name, pos + new Vector2(0, -4), color2, 0f, TextAlign.CenterCenter, 0.6f);
+            Color textColor = (!menuButtons[index].IsHovering) ? Constants.UICOLOR : new Color(0, 0, 0);
+            Color buttonColor = (!menuButtons[index].IsHovering) ? new Color(0, 0, 0) : Constants.UICOLOR;
+            this.ScreenManager.drawmanager.DrawRoundRectangle(new Vector2(menuButtons[index].PositionX + displacement, (float)menuButtons[index].PositionY), menuButtons[index].Width, buttonColor, 30);
+            this.ScreenManager.drawmanager.DrawString(Assets.Fonts.din018, menuButtons[index].name, pos + new Vector2(0, -4), textColor, 0f, TextAlign.CenterCenter, 0.6f);
         }
     }
 }

@@ -159,11 +159,11 @@ namespace TalnoNo {
                     new Vector2(mercButtons[i].PositionX + 30, mercButtons[i].PositionY - 3 + sPopOffset.Y), 
                     isChecked ? new Color(0, 0, 0, 224) : new Color(0, 0, 0, 128),
                     0, TextAlign.leftTop, 0.6f);
-                int playerXp = player.controlmodes[i].Xp;
-                int playerLevel = player.controlmodes[i].Level;
-                int nextLevelXp = Constants.LEVELMILESTONES[Math.Max(playerLevel - 1, 0)];
-                string playerLevelString = string.Format("XP: {0}/{1}", playerXp, nextLevelXp);
-                Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din018, playerLevelString,
+                int mercXp = player.controlmodes[i].Xp;
+                int mercLevel = player.controlmodes[i].Level;
+                int nextLevelXp = Constants.LEVELMILESTONES[Math.Max(mercLevel - 1, 0)];
+                string xpString = string.Format("XP: {0}/{1}", mercXp, nextLevelXp);
+                Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din018, xpString,
                     new Vector2(mercButtons[i].PositionX + 400, mercButtons[i].PositionY - 20 + sPopOffset.Y),
                      isChecked ? new Color(0, 0, 0, 224) : new Color(0, 0, 0, 112), 
                      0, TextAlign.RightTop, 0.6f); 

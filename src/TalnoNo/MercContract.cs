@@ -162,36 +162,36 @@ namespace TalnoNo
             string contractName = string.Format("Contract {0} of {1}", contractNumber - 1, MAXCONTRACTS - 1);
             this.ScreenManager.drawmanager.DrawString(Assets.Fonts.dustismoi015, contractName, textPos, new Color(0, 0, 0, 96), 0f, TextAlign.CenterTop, 0.5f);
             // photo
-            int photoHeight = 85;
+            int photoOffsetY = 85;
             if (goodie.PhotoImage != null)
             {
-                this.ScreenManager.drawmanager.DrawPhoto(pos + new Vector2(24, photoHeight), goodie.PhotoImage);
+                this.ScreenManager.drawmanager.DrawPhoto(pos + new Vector2(24, photoOffsetY), goodie.PhotoImage);
             }
             // name
-            Vector2 vector = pos + new Vector2(300, 315);
+            Vector2 namePos = pos + new Vector2(300, 315);
             string showString = goodie.SquadName;
             // outline only works for ints, so shadow instead
-            this.ScreenManager.drawmanager.DrawString(Assets.Fonts.fette027, showString, vector + new Vector2(3f, 3f), Color.Black, 0f, TextAlign.CenterTop, 0.9f);
-            this.ScreenManager.drawmanager.DrawStringOutline(Assets.Fonts.fette027, showString, vector, Constants.UICOLOR, Color.Black, 0f, TextAlign.CenterTop, 0.9f);
+            this.ScreenManager.drawmanager.DrawString(Assets.Fonts.fette027, showString, namePos + new Vector2(3f, 3f), Color.Black, 0f, TextAlign.CenterTop, 0.9f);
+            this.ScreenManager.drawmanager.DrawStringOutline(Assets.Fonts.fette027, showString, namePos, Constants.UICOLOR, Color.Black, 0f, TextAlign.CenterTop, 0.9f);
             // description
-            Vector2 texPos2 = (pos + new Vector2(300f, 375f));
-            texPos2.Y += 15f;
-            this.ScreenManager.drawmanager.DrawString(Assets.Fonts.veteran018, goodie.Description, texPos2, Color.Black, 0f, TextAlign.CenterTop, 0.6f);
-            texPos2.Y += 23f;
+            Vector2 descriptionPos = (pos + new Vector2(300f, 375f));
+            descriptionPos.Y += 15f;
+            this.ScreenManager.drawmanager.DrawString(Assets.Fonts.veteran018, goodie.Description, descriptionPos, Color.Black, 0f, TextAlign.CenterTop, 0.6f);
+            descriptionPos.Y += 23f;
             if (mercContractState == MercContractState.normal)
             {
                 Color clickHereColor = menuButtons[0].IsHovering ? new Color(0, 144, 255) : new Color(0, 0, 0, 96);
                 float scaleFactor = menuButtons[0].IsHovering ? 0.6f : 0.57f;
-                this.ScreenManager.drawmanager.DrawString(Assets.Fonts.din018, "CLICK HERE TO RENAME", texPos2, clickHereColor, 0f, TextAlign.CenterTop, scaleFactor);
+                this.ScreenManager.drawmanager.DrawString(Assets.Fonts.din018, "CLICK HERE TO RENAME", descriptionPos, clickHereColor, 0f, TextAlign.CenterTop, scaleFactor);
             }
-            texPos2.Y += 45f;
-            this.ScreenManager.drawmanager.DrawString(Assets.Fonts.veteran018, "IN WITNESS WHEREOF, the parties hereto have executed", texPos2, Color.Black, 0f, TextAlign.CenterTop, 0.6f);
-            texPos2.Y += 20f;
-            this.ScreenManager.drawmanager.DrawString(Assets.Fonts.veteran018, "this Contract to the Agreement for mercenary services.", texPos2, Color.Black, 0f, TextAlign.CenterTop, 0.6f);
+            descriptionPos.Y += 45f;
+            this.ScreenManager.drawmanager.DrawString(Assets.Fonts.veteran018, "IN WITNESS WHEREOF, the parties hereto have executed", descriptionPos, Color.Black, 0f, TextAlign.CenterTop, 0.6f);
+            descriptionPos.Y += 20f;
+            this.ScreenManager.drawmanager.DrawString(Assets.Fonts.veteran018, "this Contract to the Agreement for mercenary services.", descriptionPos, Color.Black, 0f, TextAlign.CenterTop, 0.6f);
             // signature area
-            Vector2 texPos3 = new Vector2(menubuttons[1].PositionX, menubuttons[1].PositionY) + new Vector2(-125, -35);
-            texPos3 += displacement;
-            this.ScreenManager.drawmanager.DrawSignatureLine(texPos3, menuButtons[1].IsHovering, signatureTransition, Transition, player.Name);
+            Vector2 signaturePos = new Vector2(menubuttons[1].PositionX, menubuttons[1].PositionY) + new Vector2(-125, -35);
+            signaturePos += displacement;
+            this.ScreenManager.drawmanager.DrawSignatureLine(signaturePos, menuButtons[1].IsHovering, signatureTransition, Transition, player.Name);
             // tooltip text for signing button
             if (menuButtons[1].IsHovering && mercContractState == MercContractState.normal)
             {

@@ -38,7 +38,7 @@ namespace TalnoNo {
 
         // For activating item
         private float[] signatureTransition;
-        private int[] purchaeableOffset;
+        private int[] purchaseableOffset;
         private Vector2[] purchaseablePositions;
         private float[] purchaseableTransition;
         private Vector2 hirePos;
@@ -92,9 +92,9 @@ namespace TalnoNo {
 
             purchaseableTransition = new float[purchaseables.Length];
 
-            purchaeableOffset = new int[purchaseables.Length];
-            for (int i = 0; i < purchaeableOffset.Length; i++) {
-                purchaeableOffset[i] = Helpers.RandInt(-48, 48);
+            purchaseableOffset = new int[purchaseables.Length];
+            for (int i = 0; i < purchaseableOffset.Length; i++) {
+                purchaseableOffset[i] = Helpers.RandInt(-48, 48);
             }
 
             signatureTransition = new float[purchaseables.Length];
@@ -131,8 +131,8 @@ namespace TalnoNo {
             mercsScreenState = MercsScreenState.signing;
             stateTransition = 0;
 
-            int i = purchaseables[index].originTerritory;
-            ownerGeoscape.Territories[i].ClearGoodie();
+            int territoryIndex = purchaseables[index].originTerritory;
+            ownerGeoscape.Territories[territoryIndex].ClearGoodie();
 
             purchaseables[index].isPurchased = true;
         }
@@ -157,9 +157,9 @@ namespace TalnoNo {
         }
 
         private void DoneSigning() {
-            bool squadNames = purchaseables[selectedIndex].RequiresNaming(ownerGeoscape.player1);
+            bool requiresNaming = purchaseables[selectedIndex].RequiresNaming(ownerGeoscape.player1);
 
-            if (squadNames) {
+            if (requiresNaming) {
                 string title = purchaseables[selectedIndex].shortname;
                 this.ScreenManager.AddScreen(new NameSelector(title, OnSelectName));
             } else {
@@ -334,8 +334,8 @@ namespace TalnoNo {
             Vector2 topLeft = screenCenter + new Vector2(-130f, -310f);
 
             float transition = Helpers.smoothstep(Math.Min(purchaseableTransition[index], Transition));
-            int TEMP_OFFSETWIDTH = Constants.optionsData.VideoWidth - (int)topLeft.X;
-            Vector2 offset = new Vector2(Helpers.Lerp((float)TEMP_OFFSETWIDTH, 0, transition), Helpers.Lerp((float)purchaeableOffset[index], 0, transition));
+            int offscreenWidth = Constants.optionsData.VideoWidth - (int)topLeft.X;
+            Vector2 offset = new Vector2(Helpers.Lerp((float)offscreenWidth, 0, transition), Helpers.Lerp((float)purchaseableOffset[index], 0, transition));
             topLeft += offset;
 
             Assets.screenManager.drawmanager.DrawPaper(topLeft.X, topLeft.Y, DESC_WIDTH, DESC_HEIGHT, Constants.PAPERCOLOR);
@@ -391,9 +391,9 @@ namespace TalnoNo {
 
             float desc_transition = 0;
             if (Transition < 1) {
-                int TEMP_OFFSETX = Constants.optionsData.VideoWidth + LIST_X;
+                int offscreenX = Constants.optionsData.VideoWidth + LIST_X;
                 float transition = Helpers.smoothstep(Transition);
-                desc_transition = Helpers.Lerp((float)TEMP_OFFSETX * -1, 0, transition);
+                desc_transition = Helpers.Lerp((float)offscreenX * -1, 0, transition);
                 topLeft.X += desc_transition;
             }
 

@@ -521,13 +521,13 @@ namespace TalnoNo
 				                                      index == selectedMod ? Constants.UICOLOR : Color.Black, 0.0f, 0.8f);
 			}
 			
-			int hover = modButtons[index].IsHovering ? 15: 0;
+			int hoverIndent = modButtons[index].IsHovering ? 15: 0;
 			Color textColor = index == selectedMod ? Constants.UICOLOR : Color.Black;
 			Color infoColor = index == selectedMod ? Constants.UICOLOR : (modButtons[index].IsHovering ? new Color(64, 64, 64) : new Color(128, 128, 128));
 			
 			// Draw name, description and date.
 			Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, modEntries[index].NameDisplay, 
-			                                            new Vector2(left + hover + 26, modButtons[index].PositionY - 3), 
+			                                            new Vector2(left + hoverIndent + 26, modButtons[index].PositionY - 3), 
 			                                            textColor, 0.0f, TextAlign.leftCenter, 0.6f);
 			
 			Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, modEntries[index].descriptionDisplay, 

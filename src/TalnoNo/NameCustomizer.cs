@@ -90,15 +90,15 @@ namespace TalnoNo
             displacement.Y = Helpers.PopLerp(distanceFromOrigin, -40f, 0f, Transition);
             center += displacement;
             // popup window
-            Vector2 vector2 = center + new Vector2(0 - windowWidth / 2, 0 - windowHeight / 2);
-            Assets.screenManager.drawmanager.DrawPaper(vector2.X, vector2.Y, windowWidth, windowHeight, Constants.PAPERCOLOR);
+            Vector2 windowPos = center + new Vector2(0 - windowWidth / 2, 0 - windowHeight / 2);
+            Assets.screenManager.drawmanager.DrawPaper(windowPos.X, windowPos.Y, windowWidth, windowHeight, Constants.PAPERCOLOR);
             // textbox
-            Vector2 vector3 = center + new Vector2(0 - boxWidth / 2, 0 - boxHeight / 2) + displacement;
-            vector3.Y -= 5f;
-            Assets.screenManager.drawmanager.Draw(Sprites.blank, vector3, new Color(255, 255, 255, 64), 0f, new Vector2(0f, 0f), new Vector2(boxWidth, boxHeight));
+            Vector2 textBoxPos = center + new Vector2(0 - boxWidth / 2, 0 - boxHeight / 2) + displacement;
+            textBoxPos.Y -= 5f;
+            Assets.screenManager.drawmanager.Draw(Sprites.blank, textBoxPos, new Color(255, 255, 255, 64), 0f, new Vector2(0f, 0f), new Vector2(boxWidth, boxHeight));
             textBox.Draw(elapsedTime, displacement, Transition);
             // title text
-            Vector2 position = vector2 + new Vector2(windowWidth / 2, 30);
+            Vector2 position = windowPos + new Vector2(windowWidth / 2, 30);
             string show = string.Format(menuTitle);
             Assets.screenManager.drawmanager.DrawString(Assets.Fonts.dustismoi018, show, position, Color.Black, 0f, TextAlign.CenterCenter, 0.6f);
             // draw buttons

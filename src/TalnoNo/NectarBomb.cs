@@ -135,10 +135,10 @@ namespace TalnoNo
 
 			for (int i = 0; i < nectarTiles.Length; i++)
 			{
-				int maxters = world.zombietile[nectarTiles[i].X, nectarTiles[i].Y].maxIndex;
-				if (maxters <= 0) continue;
+				int zombieCount = world.zombietile[nectarTiles[i].X, nectarTiles[i].Y].maxIndex;
+				if (zombieCount <= 0) continue;
 
-				for (int j = 0; j < maxters; j++)
+				for (int j = 0; j < zombieCount; j++)
 				{
 					if (world.zombietile[nectarTiles[i].X, nectarTiles[i].Y] == null) continue;
 					if (world.zombietile[nectarTiles[i].X, nectarTiles[i].Y].characterIndex == null) continue;
@@ -147,12 +147,12 @@ namespace TalnoNo
 					if (world.persons[zombIndex] == null) continue;
 					if (world.persons[zombIndex].IsDead) continue;
 
-					float xxx = 0;
-					float yyy = 0;
-					try { xxx = world.persons[zombIndex].Position.X; yyy = world.persons[zombIndex].Position.Y; }
+					float zombieX = 0;
+					float zombieY = 0;
+					try { zombieX = world.persons[zombIndex].Position.X; zombieY = world.persons[zombIndex].Position.Y; }
 					catch { continue; }
 
-					Assets.screenManager.particlemanager.DoNectarZombieglow(xxx, yyy);
+					Assets.screenManager.particlemanager.DoNectarZombieglow(zombieX, zombieY);
 
 					if (world.persons[zombIndex].finalDestinationX == x && world.persons[zombIndex].finalDestinationY == y) continue;
 

@@ -164,12 +164,12 @@ namespace TalnoNo
 			//left-click: place or remove the device
 			if ((inputManager.OnSelectPress(PlayerIndex)) && (!OwnerBox.OwnerCity.filterwindow.isActive))
 			{
-				int onExistingBomb = IsCursorOnExistingBomb(cursorSpot);
+				int existingBombIndex = IsCursorOnExistingBomb(cursorSpot);
 				//if there's already one there, remove it
-				if (onExistingBomb >= 0)
+				if (existingBombIndex >= 0)
 				{
 					Assets.screenManager.audiomanager.PlaySound("minedelete");
-					nectarBombs[onExistingBomb].Deactivate();
+					nectarBombs[existingBombIndex].Deactivate();
 					nectarmodeState = NectarModeState.orders;
 					return;
 				}

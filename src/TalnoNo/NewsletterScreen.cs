@@ -83,9 +83,9 @@ namespace TalnoNo {
             Assets.screenManager.audiomanager.PlaySound("cheering");
             Helpers.OpenBrowser(url, true);
 
-            string generic = ((MenuButton)sender).parameterStr2;
-            if (!string.IsNullOrEmpty(generic)) {
-                TelemetryManager.Generic(generic);
+            string telemetryTag = ((MenuButton)sender).parameterStr2;
+            if (!string.IsNullOrEmpty(telemetryTag)) {
+                TelemetryManager.Generic(telemetryTag);
             }
         }
 

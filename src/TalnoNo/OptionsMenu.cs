@@ -213,7 +213,7 @@ namespace TalnoNo
             Vector2 transitionOffset = new Vector2(0, 0);
             transitionOffset.X += Helpers.PopLerp(Constants.optionsData.VideoWidth - (Helpers.GetScreenCenter().X - 250), -30, 0, Transition);
 
-            ScreenManager.drawmanager.DrawPaper(Helpers.GetScreenCenter().X - 250 + transitionOffset.X, Helpers.GetScreenCenter().Y - 300, 500, 600, Constants.PAPERCOLOR);
+            ScreenManager.drawmanager.DrawPaper(Helpers.GetScreenCenter().X - 250 + transitionOffset.X, Helpers.GetScreenCenter().Y - 300, WINDOWWIDTH, WINDOWHEIGHT, Constants.PAPERCOLOR);
 
             for (int i = 0; i < menuButtons.Length; ++i) {
                 menuButtons[i].Draw(transitionOffset, 1);

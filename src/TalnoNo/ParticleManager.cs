@@ -170,37 +170,37 @@ namespace TalnoNo
         // Infantry muzzleflash
         public void DoInfantryMuzzle(float x, float y, float z, float moveAngle)
         {
-            Vector2 temp = Helpers.GetAngledVector(16, moveAngle);
-            temp.X = x + temp.X; temp.Y = y + temp.Y;
+            Vector2 muzzleStart = Helpers.GetAngledVector(16, moveAngle);
+            muzzleStart.X = x + muzzleStart.X; muzzleStart.Y = y + muzzleStart.Y;
             Vector2 muzzleEnd = Helpers.GetAngledVector(48, moveAngle);
 
             AddGenericParticle(Sprites.particles.muzzleflash, 0.1f, Color.White, Color.White, 32, Helpers.RandInt(64, 96), moveAngle, 0,
-                temp.X, temp.Y, z,
-                temp.X + muzzleEnd.X, temp.Y + muzzleEnd.Y, z);
+                muzzleStart.X, muzzleStart.Y, z,
+                muzzleStart.X + muzzleEnd.X, muzzleStart.Y + muzzleEnd.Y, z);
         }
 
         // Sniper muzzleflash
         public void DoSniperMuzzle(float x, float y, float z, float moveAngle)
         {
-            Vector2 temp = Helpers.GetAngledVector(16, moveAngle);
-            temp.X = x + temp.X; temp.Y = y + temp.Y;
+            Vector2 muzzleStart = Helpers.GetAngledVector(16, moveAngle);
+            muzzleStart.X = x + muzzleStart.X; muzzleStart.Y = y + muzzleStart.Y;
             Vector2 muzzleEnd = Helpers.GetAngledVector(48, moveAngle);
 
             AddGenericParticle(Sprites.particles.muzzleflash, 0.1f, Color.White, Color.White, 48, 48 * 2, moveAngle, 0,
-                temp.X, temp.Y, z + 3,
-                temp.X + muzzleEnd.X, temp.Y + muzzleEnd.Y, z + 3);
+                muzzleStart.X, muzzleStart.Y, z + 3,
+                muzzleStart.X + muzzleEnd.X, muzzleStart.Y + muzzleEnd.Y, z + 3);
         }
 
         // Santa muzzleflash
         public void DoSantaMuzzle(float x, float y, float z, float moveAngle)
         {
-            Vector2 temp = Helpers.GetAngledVector(16, moveAngle);
-            temp.X = x + temp.X; temp.Y = y + temp.Y;
+            Vector2 muzzleStart = Helpers.GetAngledVector(16, moveAngle);
+            muzzleStart.X = x + muzzleStart.X; muzzleStart.Y = y + muzzleStart.Y;
             Vector2 muzzleEnd = Helpers.GetAngledVector(48, moveAngle);
 
             AddGenericParticle(Sprites.particles.muzzleflash, 0.1f, Color.White, Color.White, 48 + 24, 48 * 2 + 32, moveAngle, 0,
-                temp.X, temp.Y, z + 3,
-                temp.X + muzzleEnd.X, temp.Y + muzzleEnd.Y, z + 3);
+                muzzleStart.X, muzzleStart.Y, z + 3,
+                muzzleStart.X + muzzleEnd.X, muzzleStart.Y + muzzleEnd.Y, z + 3);
         }
 
         public void DoArtilleryCannon(float x, float y, float z, float moveAngle)
@@ -218,13 +218,13 @@ namespace TalnoNo
                 bx, by, z + 2,
                 bx, by, z + 2);
 
-            Vector2 temp = Helpers.GetAngledVector(16, moveAngle);
-            temp.X = bx + temp.X; temp.Y = by + temp.Y;
+            Vector2 muzzleStart = Helpers.GetAngledVector(16, moveAngle);
+            muzzleStart.X = bx + muzzleStart.X; muzzleStart.Y = by + muzzleStart.Y;
             Vector2 muzzleEnd = Helpers.GetAngledVector(48 * 8, moveAngle);
 
             AddGenericParticle(Sprites.particles.muzzleflash, 0.1f, Color.White, Color.White, 48 * 2 + 32, 48 * 8, moveAngle, 0,
-                temp.X, temp.Y, z + 3,
-                temp.X + muzzleEnd.X, temp.Y + muzzleEnd.Y, z + 3);
+                muzzleStart.X, muzzleStart.Y, z + 3,
+                muzzleStart.X + muzzleEnd.X, muzzleStart.Y + muzzleEnd.Y, z + 3);
 
             for (int i = 0; i < 16; i++)
             {
@@ -269,8 +269,7 @@ namespace TalnoNo
 
         public void DoSuperzombieRing(float x, float y, float z)
         {
-            Color color = getDustColor;
-            DoArtilleryRing(x, y, z, color, Helpers.RandFloat(64, 128), 48);
+            DoArtilleryRing(x, y, z, getDustColor, Helpers.RandFloat(64, 128), 48);
         }
 
         public void DoArtilleryRing(float x, float y, float z)
@@ -285,9 +284,9 @@ namespace TalnoNo
         {
             for (int i = 0; i < smokeAmount; i++)
             {
-                Vector2 ar = new Vector2(x, y);
-                Vector2 start = OffsetRing(ar, 16);
-                float angle = Helpers.GetVectorAngle(ar, start);
+                Vector2 center = new Vector2(x, y);
+                Vector2 start = OffsetRing(center, 16);
+                float angle = Helpers.GetVectorAngle(center, start);
                 float fx = start.X + (float)(Math.Cos(angle) * moveDistance);
                 float fy = start.Y + (float)(Math.Sin(angle) * moveDistance);
 
@@ -363,10 +362,10 @@ namespace TalnoNo
 
         private void DoCrumblePuff(float posX, float posY, int centerX, int centerY)
         {
-            float aa = Helpers.GetVectorAngle(new Vector2(centerX, centerY), new Vector2(posX, posY));
-            float aadist = Helpers.RandFloat(80, 112);
-            float fx = posX + (float)(Math.Cos(aa) * aadist);
-            float fy = posY + (float)(Math.Sin(aa) * aadist);
+            float angle = Helpers.GetVectorAngle(new Vector2(centerX, centerY), new Vector2(posX, posY));
+            float moveDistance = Helpers.RandFloat(80, 112);
+            float fx = posX + (float)(Math.Cos(angle) * moveDistance);
+            float fy = posY + (float)(Math.Sin(angle) * moveDistance);
 
             Color newColor = getDustColor;
             AddGenericParticle(Sprites.particles.smoke1, Helpers.RandFloat(1f, 5f),
@@ -401,9 +400,9 @@ namespace TalnoNo
 
             for (int i = 0; i < 48 * 16 / 3; i++)
             {
-                Vector2 ar = new Vector2(x, y);
-                Vector2 start = OffsetRing(ar, 48);
-                float angle = Helpers.GetVectorAngle(ar, start);
+                Vector2 center = new Vector2(x, y);
+                Vector2 start = OffsetRing(center, 48);
+                float angle = Helpers.GetVectorAngle(center, start);
 
                 float moveDistance = Helpers.RandFloat(48 * 10, 48 * 10 + 32);
                 float fx = start.X + (float)(Math.Cos(angle) * moveDistance);
@@ -441,9 +440,9 @@ namespace TalnoNo
 
             for (int i = 0; i < 128; i++)
             {
-                Vector2 ar = new Vector2(x, y);
-                Vector2 start = OffsetRing(ar, 16);
-                float angle = Helpers.GetVectorAngle(ar, start);
+                Vector2 center = new Vector2(x, y);
+                Vector2 start = OffsetRing(center, 16);
+                float angle = Helpers.GetVectorAngle(center, start);
 
                 float moveDistance = Helpers.RandFloat(80, 112);
                 float fx = start.X + (float)(Math.Cos(angle) * moveDistance);
@@ -490,9 +489,9 @@ namespace TalnoNo
             // outside ring of smoky dust
             for (int i = 0; i < 32; i++)
             {
-                Vector2 ar = new Vector2(x, y);
-                Vector2 start = OffsetRing(ar, 48);
-                float angle = Helpers.GetVectorAngle(ar, start);
+                Vector2 center = new Vector2(x, y);
+                Vector2 start = OffsetRing(center, 48);
+                float angle = Helpers.GetVectorAngle(center, start);
 
                 float moveDistance = Helpers.RandFloat(192, 256);
                 float fx = start.X + (float)(Math.Cos(angle) * moveDistance);

@@ -39,7 +39,7 @@ namespace TalnoNo
 
             BreadCrumb crumb;
 
-            int x, y, newCost, temp;
+            int x, y, newCost, candidateCost;
 
             BreadCrumb first = new BreadCrumb(start.X, start.Y); // Origin point of the pathing.
             first.cost = 0;
@@ -90,12 +90,12 @@ namespace TalnoNo
                             if (first.posY != crumb.posY)
                                 newCost += 100;
 
-                            temp = first.cost + newCost + Helpers.GetDistanceSquared(crumb.posX, crumb.posY, end.X, end.Y);
+                            candidateCost = first.cost + newCost + Helpers.GetDistanceSquared(crumb.posX, crumb.posY, end.X, end.Y);
 
-                            if (temp < crumb.cost)
+                            if (candidateCost < crumb.cost)
                             {
                                 // This is a worthwhile path. Store it.
-                                crumb.cost = temp;
+                                crumb.cost = candidateCost;
                                 crumb.next = first;
                             }
 

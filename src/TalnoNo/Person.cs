@@ -44,8 +44,8 @@ namespace TalnoNo
         {
             this.glowOffset = Helpers.RandInt(0, 128);
             
-            Point position = roadtiles[Helpers.random.Next(roadtiles.Length)];
-            this.SetPosition(position.X, position.Y);
+            Point startTile = roadtiles[Helpers.random.Next(roadtiles.Length)];
+            this.SetPosition(startTile.X, startTile.Y);
             this.position = this.GetPositionOffset(this.TilePosition.X, this.TilePosition.Y);
             
             this.skincolor = Constants.HUMANCOLOR;

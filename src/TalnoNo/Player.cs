@@ -134,8 +134,7 @@ namespace TalnoNo
             {
                 for (int x = 0; x < upgradeables[w].Length; x++)
                 {
-                    int pointtoset = upgradeables[w][x];
-                    controlModes[w].SetUpgradeablePoints(x, pointtoset);
+                    controlModes[w].SetUpgradeablePoints(x, upgradeables[w][x]);
                 }
             }
 
@@ -903,11 +902,11 @@ namespace TalnoNo
             {
                 if (Helpers.GameFlag(CampaignModifier.combatant, gameModifiers))
                 {
-                    int mercOrNot = GuaranteeOffensiveMerc(baseList);
-                    if (mercOrNot >= 0)
+                    int offensiveMercIndex = GuaranteeOffensiveMerc(baseList);
+                    if (offensiveMercIndex >= 0)
                     {
-                        currentList.Add(mercOrNot);
-                        baseList.Remove(mercOrNot);
+                        currentList.Add(offensiveMercIndex);
+                        baseList.Remove(offensiveMercIndex);
                     }
                 }
             }
@@ -979,10 +978,9 @@ namespace TalnoNo
             }
 
             // Pick a random survivor from the above list.
-            int itemToBring = candidates[Helpers.RandInt(0, candidates.Length)];
 
             // Send it back to the calling function.
-            return itemToBring;
+            return candidates[Helpers.RandInt(0, candidates.Length)];
         }
 
 
@@ -1417,24 +1415,24 @@ namespace TalnoNo
         // Called when the campaign ends.
         public void VictoryEndGame()
         {
-            Faction player;
+            Faction winner;
             if (humanScore > zombieScore)                       // Print the victor in the log.
             {
-                player = Faction.human;
+                winner = Faction.human;
             }
             else if (zombieScore > humanScore)
             {
-                player = Faction.zombie;
+                winner = Faction.zombie;
             }
             else
             {
-                player = Faction.none;
+                winner = Faction.none;
             }
 
             TelemetryManager.Endgame(missionCount, humanScore, zombieScore);
 
             string title, text;
-            switch(player)
+            switch(winner)
             {
                 case Faction.human:
                     title = "CAMPAIGN VICTORY!";
