@@ -23,8 +23,8 @@ namespace TalnoNo
         private float rotationAngle = 0;
         private float rotationAngleTarget = 0;
         private float rotationAngleOrigin = 0;
-        private float rotatationTransition = 0;
-        private float statRotatationTime = 3;
+        private float rotationTransition = 0;
+        private float statRotationTime = 3;
         private float statRefireTime = 2;
         private float refireDeviationTime = 0.2f;
         private float thinkTimer = 0;
@@ -109,7 +109,7 @@ namespace TalnoNo
             focusPosY = save_focusY;
 
             StartRotation(save_focusX, save_focusY);
-            this.rotatationTransition = 0.9f;
+            this.rotationTransition = 0.9f;
             this.sniperCharacter.SnapToFinalPosition();
             rotationAngle = a;
         }
@@ -206,11 +206,11 @@ namespace TalnoNo
             this.focusPosTargetX = -1;
             this.focusPosTargetY = -1;
 
-            this.rotatationTransition = 1;
+            this.rotationTransition = 1;
             this.sniperModeState = SniperModeState.normal;
 
             this.statRefireTime = this.upgradeables[0].GetCurrentValue();
-            this.statRotatationTime = this.upgradeables[1].GetCurrentValue();
+            this.statRotationTime = this.upgradeables[1].GetCurrentValue();
 
             for (int i = 0; i < this.splatSounds.Length; ++i)
             {
@@ -323,7 +323,7 @@ namespace TalnoNo
                     this.focusPosX = cursorX;
                     this.focusPosY = cursorY;
                     this.StartRotation(cursorX, cursorY);
-                    this.rotatationTransition = 0.9f;
+                    this.rotationTransition = 0.9f;
                     this.sniperCharacter.SnapToFinalPosition();
                     rotationAngle = targetAngle;
                     this.visibleTiles = this.GenerateFiringArc(this.rotationAngle);
@@ -375,8 +375,8 @@ namespace TalnoNo
 
             if (this.sniperModeState == SniperModeState.rotating)
             {
-                rotatationTransition = Helpers.Clamp(rotatationTransition + Helpers.GetDelta(gameTime, statRotatationTime));
-                rotationAngle = Helpers.TurnToFaceTransition(rotationAngleOrigin, rotationAngleTarget, rotatationTransition);
+                rotationTransition = Helpers.Clamp(rotationTransition + Helpers.GetDelta(gameTime, statRotationTime));
+                rotationAngle = Helpers.TurnToFaceTransition(rotationAngleOrigin, rotationAngleTarget, rotationTransition);
 
                 this.repositionDisplayTimer -= elapsedTime;
                 if (this.repositionDisplayTimer <= 0)
@@ -385,7 +385,7 @@ namespace TalnoNo
                     this.visibleTiles = this.GenerateFiringArc(this.rotationAngle);
                 }
 
-                if (rotatationTransition >= 1)
+                if (rotationTransition >= 1)
                 {
                     this.visibleTiles = GenerateFiringArc(this.rotationAngle);
                     this.sniperModeState = SniperModeState.normal;
@@ -396,7 +396,7 @@ namespace TalnoNo
         }
 
         // Snipe zombies
-        private void UpdateSniperBrain(float elapsedTime)
+        private void UpdateSniperBrain(float gameTime)
         {
             if (this.sniperModeState != SniperModeState.normal)
                 return;
@@ -404,7 +404,7 @@ namespace TalnoNo
             if (this.OwnerBox.OwnerCity.levelIsDone)
                 return;
 
-            this.thinkTimer = Helpers.Clamp(this.thinkTimer + Helpers.GetDelta(elapsedTime, this.nextThinkTimer));
+            this.thinkTimer = Helpers.Clamp(this.thinkTimer + Helpers.GetDelta(gameTime, this.nextThinkTimer));
             if (this.thinkTimer < 1f)
                 return;
 
@@ -531,7 +531,7 @@ namespace TalnoNo
                 new SFML.Graphics.Vector2(tileX, tileY),
                 new SFML.Graphics.Vector2(targetTileX, targetTileY));
 
-            this.rotatationTransition = 0;
+            this.rotationTransition = 0;
             this.rotationAngleTarget = targetAngle;
             this.rotationAngleOrigin = this.rotationAngle;
 
@@ -540,7 +540,7 @@ namespace TalnoNo
             this.focusPosTargetX = targetTileX;
             this.focusPosTargetY = targetTileY;
 
-            this.sniperCharacter.MoveOrder(this.rotationAngleTarget, statRotatationTime);
+            this.sniperCharacter.MoveOrder(this.rotationAngleTarget, statRotationTime);
         }
 
         private void AddSniperTiles(float startX, float startY, float endX, float endY, List<Point> pointList)
@@ -655,9 +655,9 @@ namespace TalnoNo
         {
             if (this.IsHovering && this.bldIndex >= 0)
             {
-                float originTileX = Helpers.Lerp(this.focusPosOriginX, this.focusPosTargetX, this.rotatationTransition);
-                float originTileY = Helpers.Lerp(this.focusPosOriginY, this.focusPosTargetY, this.rotatationTransition);
-                SFML.Graphics.Vector2 s = Helpers.GetCoordsFromWorld(originTileX * Constants.TILESIZE, originTileY * Constants.TILESIZE);
+                float focusTileX = Helpers.Lerp(this.focusPosOriginX, this.focusPosTargetX, this.rotationTransition);
+                float focusTileY = Helpers.Lerp(this.focusPosOriginY, this.focusPosTargetY, this.rotationTransition);
+                SFML.Graphics.Vector2 s = Helpers.GetCoordsFromWorld(focusTileX * Constants.TILESIZE, focusTileY * Constants.TILESIZE);
                 DrawFocusIcon(s, 1);
             }
 
@@ -723,9 +723,9 @@ namespace TalnoNo
             if (this.sniperModeState == SniperModeState.planRotating)
                 return;
 
-            float originTileX = Helpers.Lerp(this.focusPosOriginX, this.focusPosTargetX, this.rotatationTransition);
-            float originTileY = Helpers.Lerp(this.focusPosOriginY, this.focusPosTargetY, this.rotatationTransition);
-            SFML.Graphics.Vector2 s = Helpers.GetCoordsFromWorld(originTileX * Constants.TILESIZE, originTileY * Constants.TILESIZE);
+            float focusTileX = Helpers.Lerp(this.focusPosOriginX, this.focusPosTargetX, this.rotationTransition);
+            float focusTileY = Helpers.Lerp(this.focusPosOriginY, this.focusPosTargetY, this.rotationTransition);
+            SFML.Graphics.Vector2 s = Helpers.GetCoordsFromWorld(focusTileX * Constants.TILESIZE, focusTileY * Constants.TILESIZE);
             float size = (this.IsActive) ? 1 : Helpers.Lerp(3, 1, this.hoverTransition);
             DrawFocusIcon(s, size);
         }
@@ -834,23 +834,23 @@ namespace TalnoNo
                 }
                 else
                 {
-                    DrawBombButton(offset);
+                    DrawSniperButton(offset);
                 }
             }
         }
 
         private void DrawPlanningButton(float offset)
         {
-            DrawBombButton(offset);
+            DrawSniperButton(offset);
         }
 
         private void DrawReloadButton(float offset)
         {
             Assets.screenManager.drawmanager.DrawRing(new SFML.Graphics.Vector2(this.PositionX, this.PositionY + offset),
-                SFML.Graphics.Color.White, this.rotatationTransition, 14, 0.1f, 0.7f);
+                SFML.Graphics.Color.White, this.rotationTransition, 14, 0.1f, 0.7f);
         }
 
-        private void DrawBombButton(float offset)
+        private void DrawSniperButton(float offset)
         {
             SFML.Graphics.Color c = (this.IsActive) ? SFML.Graphics.Color.White : SFML.Graphics.Color.Black;
             Assets.screenManager.drawmanager.Draw(Sprites.sniper.icon, new SFML.Graphics.Vector2(this.PositionX, this.PositionY + offset)

@@ -39,8 +39,7 @@ namespace TalnoNo
             {
                 if (ownerGeoscape.player1.MissionCount >= 4 || ownerGeoscape.DateMonth >= 3)
                 {
-                    Screen screen = new DemoSplash(true);
-                    Assets.screenManager.AddScreen(screen);
+                    Assets.screenManager.AddScreen(new DemoSplash(true));
 
                     return;
                 }
@@ -146,23 +145,23 @@ namespace TalnoNo
         private int[] TallyZombieRegions()
         {
             //this code assumes that x and y are treated the same
-            List<int> region = new List<int>();
+            List<int> territoryIndices = new List<int>();
 
             for (int t = 0; t < ownerGeoscape.Territories.Length; t++)
             {
                 if (ownerGeoscape.Territories[t].ZombieLevel > 0)
                 {
-                    region.Add(t);
+                    territoryIndices.Add(t);
                 }
             }
 
-            int[] sortArray = new int[region.Count];
+            int[] sortArray = new int[territoryIndices.Count];
             for (int i = 0; i < sortArray.Length; i ++)
             {
-                sortArray[i] = ownerGeoscape.Territories[region[i]].CapitalPosition.X;
+                sortArray[i] = ownerGeoscape.Territories[territoryIndices[i]].CapitalPosition.X;
             }
 
-            int[] resultArray = region.ToArray();
+            int[] resultArray = territoryIndices.ToArray();
             Array.Sort(sortArray, resultArray);
 
             return resultArray;
@@ -171,28 +170,28 @@ namespace TalnoNo
         private int[] TallyHumanRegions()
         {
             //this code assumes that x and y are treated the same
-            List<int> region = new List<int>();
+            List<int> territoryIndices = new List<int>();
 
             for (int t = 0; t < ownerGeoscape.Territories.Length; t++)
             {
                 if (ownerGeoscape.Territories[t].Owner == Faction.human && ownerGeoscape.Territories[t].ZombieLevel <= 0)
                 {
-                    region.Add(t);
+                    territoryIndices.Add(t);
                 }
             }
 
-            if (region.Count <= 0)
+            if (territoryIndices.Count <= 0)
             {
                 return null;
             }
 
-            int[] sortArray = new int[region.Count];
+            int[] sortArray = new int[territoryIndices.Count];
             for (int i = 0; i < sortArray.Length; i++)
             {
-                sortArray[i] = ownerGeoscape.Territories[region[i]].CapitalPosition.X;
+                sortArray[i] = ownerGeoscape.Territories[territoryIndices[i]].CapitalPosition.X;
             }
 
-            int[] resultArray = region.ToArray();
+            int[] resultArray = territoryIndices.ToArray();
             Array.Sort(sortArray, resultArray);
 
             Array.Reverse(resultArray);            //its reverse you're looking for!
@@ -278,9 +277,9 @@ namespace TalnoNo
                 Assets.screenManager.drawmanager.Draw(Sprites.menu.nuevosCrest, new Vector2(Helpers.GetScreenCenter().X, 60), Color.White, 0, crestSize);
 
                 float fontSize = Helpers.PopLerp(0.0f, 2.1f, 1.8f, titleTransition);
-                string upkeepString = "Territory Scoring";
-                Assets.screenManager.drawmanager.DrawString(Assets.Fonts.accid063, upkeepString, new Vector2(Helpers.GetScreenCenter().X + 3, 101), Color.Black, 0, TextAlign.CenterCenter, fontSize);
-                Assets.screenManager.drawmanager.DrawStringOutline(Assets.Fonts.accid063, upkeepString, new Vector2(Helpers.GetScreenCenter().X, 98), Color.White, Color.Black, 0, TextAlign.CenterCenter, fontSize);
+                string titleString = "Territory Scoring";
+                Assets.screenManager.drawmanager.DrawString(Assets.Fonts.accid063, titleString, new Vector2(Helpers.GetScreenCenter().X + 3, 101), Color.Black, 0, TextAlign.CenterCenter, fontSize);
+                Assets.screenManager.drawmanager.DrawStringOutline(Assets.Fonts.accid063, titleString, new Vector2(Helpers.GetScreenCenter().X, 98), Color.White, Color.Black, 0, TextAlign.CenterCenter, fontSize);
             }
         }
     }

@@ -66,7 +66,7 @@ namespace TalnoNo
         {
             if (pointMilestone > maxPoints) return;
 
-            int x = 15;
+            int hoverHalfSize = 15;
             Vector2 drawPos = startPos;
 
             float xDistPerPoint = (float)barWidth / (float)maxPoints;
@@ -80,7 +80,7 @@ namespace TalnoNo
             bool isHovering = false;
             if (drawTooltip)
             {
-                if (mousex > (drawPos.X - x) && mousex < (drawPos.X + x) && mousey > (drawPos.Y - x) && mousey < (drawPos.Y + x))
+                if (mousex > (drawPos.X - hoverHalfSize) && mousex < (drawPos.X + hoverHalfSize) && mousey > (drawPos.Y - hoverHalfSize) && mousey < (drawPos.Y + hoverHalfSize))
                 {
                     Assets.screenManager.drawmanager.DrawTooltip(Assets.screenManager.inputmanager.MousePos.X, Constants.optionsData.VideoHeight - 220, tooltip, null, Constants.TOOLTIPCOLOR, 1.0f);                    
                     isHovering = true;
@@ -526,8 +526,7 @@ namespace TalnoNo
 
         private void ComicEvent(object sender, EventArgs e)
         {
-            Screen comic = new ComicScreen("superzombie", null);
-            Assets.screenManager.AddScreen(comic);
+            Assets.screenManager.AddScreen(new ComicScreen("superzombie", null));
         }
 
         #endregion Methods

@@ -28,12 +28,12 @@ namespace TalnoNo
 
             int boxsize = 32;
 
-            int col = panelX + offsetX;
-            int row = panelY + offsetY;
+            int centerX = panelX + offsetX;
+            int centerY = panelY + offsetY;
 
             isHovering = false;
 
-            if (mouseX > col - boxsize && mouseX < col + boxsize && mouseY > row - boxsize && mouseY < row + boxsize)
+            if (mouseX > centerX - boxsize && mouseX < centerX + boxsize && mouseY > centerY - boxsize && mouseY < centerY + boxsize)
             {
                 isHovering = true;
             }

@@ -86,8 +86,7 @@ namespace TalnoNo
 				candidateIndices.Add(i);
 			}
 			if (candidateIndices.Count <= 0) return -1;
-			int result = Helpers.RandInt(0, candidateIndices.Count);
-			return candidateIndices[result];
+			return candidateIndices[Helpers.RandInt(0, candidateIndices.Count)];
 		}
 
 		int[] GetAssaultTerritories()
@@ -148,30 +147,30 @@ namespace TalnoNo
 			if (ownerGeoscape.player1.ActiveCard.VirulentExplosions) return UniformWave(Constants.GAME_MAXZOMBIELEVEL);
 			if (ownerGeoscape.DateMonth <= 0 && ownerGeoscape.DateYear <= 0 &&
 				!ownerGeoscape.player1.MilestoneFlag(MilestoneTypes.VM_BigOutbreaks)) { return UniformWave(1); }
-			int newOutbreakMax = Constants.NEWOUTBREAKLEVELS[ownerGeoscape.DateMonth][0];
-			int newOutbreakMin = Constants.NEWOUTBREAKLEVELS[ownerGeoscape.DateMonth][1];
+			int levelMin = Constants.NEWOUTBREAKLEVELS[ownerGeoscape.DateMonth][0];
+			int levelMax = Constants.NEWOUTBREAKLEVELS[ownerGeoscape.DateMonth][1];
 			bool hotStart = Helpers.GameFlag(CampaignModifier.hotStart, ownerGeoscape.player1.GameModifiers);
 			if (!ownerGeoscape.player1.MilestoneFlag(MilestoneTypes.VM_BigOutbreaks) && !hotStart)
 			{
 				// Initially until player has cleared out his VM,
 				// only small outbreaks. Both hot start (easy mode) and cold start (normal mode) though, at Jan/Feb.
-				newOutbreakMax = 1;
-				newOutbreakMin = 2;
+				levelMin = 1;
+				levelMax = 2;
 			}
 			if (Helpers.isDemo)
 			{
-				newOutbreakMax = 2;
-				newOutbreakMin = 3;
+				levelMin = 2;
+				levelMax = 3;
 			}
 			if (Constants.CASCADE_OUTBREAKS)
 			{
-				newOutbreakMax = 1;
-				newOutbreakMin = 4;
+				levelMin = 1;
+				levelMax = 4;
 			}
 			List<int> resultList = new List<int>();
-			for (int newOutbreakIndex = 0; newOutbreakIndex < this.newOutbreakMax; newOutbreakIndex++)
+			for (int i = 0; i < this.newOutbreakMax; i++)
 			{
-				resultList.Add(Helpers.RandInt(newOutbreakMax, newOutbreakMin));
+				resultList.Add(Helpers.RandInt(levelMin, levelMax));
 			}
 			resultList.Sort();
 			return resultList.ToArray();
@@ -279,10 +278,10 @@ namespace TalnoNo
 		{
 			if (e == null) return;
 			int territoryIndex = e.int01;
-			int remainingZeds = e.int02;
+			int levelIncrease = e.int02;
 			if (territoryIndex > (ownerGeoscape.Territories.Length - 1)) return;
 			if (ownerGeoscape.Territories[territoryIndex].ZombieLevel >= Constants.GAME_MAXZOMBIELEVEL) return;
-			ownerGeoscape.Territories[territoryIndex].IncreaseZombieLevel(remainingZeds);
+			ownerGeoscape.Territories[territoryIndex].IncreaseZombieLevel(levelIncrease);
 			int territoryZombieLevel = ownerGeoscape.Territories[territoryIndex].ZombieLevel;
 			int territoryPopulation = GetPopulation(ownerGeoscape.Territories[territoryIndex].ZombieLevel);
 			ownerGeoscape.Territories[territoryIndex].SetPopulation(territoryPopulation);
@@ -385,14 +384,13 @@ namespace TalnoNo
 					}
 					else posVec = new Vector2(trayPos.X, trayPos.Y);
 
-					Color alphaVec = Helpers.Lerp(Color.White, new Color(255, 255, 255, 0), newOutbreakTransition[i]);
-					Assets.screenManager.drawmanager.Draw(Sprites.particles.glow16, posVec, alphaVec,
+					Color glowColor = Helpers.Lerp(Color.White, new Color(255, 255, 255, 0), newOutbreakTransition[i]);
+					Assets.screenManager.drawmanager.Draw(Sprites.particles.glow16, posVec, glowColor,
 						0, 5.0f);
 					Assets.screenManager.drawmanager.Draw(Sprites.geoscape.outbreakIcon, posVec, Color.White,
 						0, iconScale);
 					
-					string outbreakLevel = newOutbreakLevels[i].ToString();
-					Assets.screenManager.drawmanager.DrawString(Assets.Fonts.accid027, outbreakLevel,
+					Assets.screenManager.drawmanager.DrawString(Assets.Fonts.accid027, newOutbreakLevels[i].ToString(),
 						posVec + new Vector2(0, textYOffset),
 						Color.White, 0, TextAlign.CenterCenter, textScale);
 				}
