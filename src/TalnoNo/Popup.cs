@@ -190,8 +190,8 @@ namespace TalnoNo
 
             ScreenManager.drawmanager.DrawFade (Helpers.fadeColor (new Color(0, 0, 0, 128), Transition));
 
-            int ex = 48;
-            ScreenManager.drawmanager.Draw (Sprites.menu.glowBox, new Vector2 (screenCenter.X - windowWidth / 2 - ex, screenCenter.Y - windowHeight / 2 - ex), new Color(0,0,0,160), 0, new Vector2(0, 0), new Vector2(windowWidth + ex*2, windowHeight + ex*2));
+            int glowMargin = 48;
+            ScreenManager.drawmanager.Draw (Sprites.menu.glowBox, new Vector2 (screenCenter.X - windowWidth / 2 - glowMargin, screenCenter.Y - windowHeight / 2 - glowMargin), new Color(0,0,0,160), 0, new Vector2(0, 0), new Vector2(windowWidth + glowMargin*2, windowHeight + glowMargin*2));
 
             ScreenManager.drawmanager.DrawPaper (screenCenter.X - windowWidth / 2, screenCenter.Y - windowHeight / 2, windowWidth, windowHeight, Constants.PAPERCOLOR);
 

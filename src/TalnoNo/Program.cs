@@ -103,14 +103,14 @@ namespace TalnoNo
                 if (Constants.GetManifestDictionary(modOption) && !string.IsNullOrEmpty(modOption))
                 {
                     string modName;
-                    string modDescription; string modDate;
+                    string modAuthor; string modDescription;
 
-                    string loadedGameFilePath = StorageManager.GetModFullPath(modOption);
+                    string modPath = StorageManager.GetModFullPath(modOption);
 
-                    if (Helpers.LoadModDataFile(loadedGameFilePath, out modDescription, out modName, out modDate))
+                    if (Helpers.LoadModDataFile(modPath, out modAuthor, out modName, out modDescription))
                     {
                         Constants.loadedModName = modOption;
-                        Constants.loadedModPath = loadedGameFilePath;
+                        Constants.loadedModPath = modPath;
                     }     
                 }
             }

@@ -473,8 +473,7 @@ namespace TalnoNo
 
                 if (territoryIsValid(i))
                 {
-                    SFML.Graphics.Color markerColor = SFML.Graphics.Color.Green;
-                    Assets.screenManager.drawmanager.DrawAvailableTerritory(drawPos, hoverTransition, markerColor);
+                    Assets.screenManager.drawmanager.DrawAvailableTerritory(drawPos, hoverTransition, SFML.Graphics.Color.Green);
                 }
                 else
                 {

@@ -307,11 +307,11 @@ namespace TalnoNo
             selectedItem = -1;
         }
 
-        public void DoUnlockKey(Type ev)
+        public void DoUnlockKey(Type itemType)
         {
             for (int i = researchPool.Count - 1; i >= 0; i--)
             {
-                if (researchPool[i].GetType() != ev)
+                if (researchPool[i].GetType() != itemType)
                 {
                     continue;
                 }
@@ -445,7 +445,7 @@ namespace TalnoNo
             Assets.screenManager.drawmanager.DrawFramedButton(
                 menuButtons[0].PositionX, 
                 menuButtons[0].PositionY,
-                150f,
+                DONEBUTTONWIDTH,
                 menuButtons[0].IsHovering ? Constants.DONECOLORHOVER : Constants.DONECOLOR, 1f);
 
             Assets.screenManager.drawmanager.DrawString(

@@ -385,8 +385,7 @@ namespace TalnoNo
             {
                 if (screens != null && screens.Count > 0)
                 {
-                    string result = screens[screens.Count - 1].GetType().Name;
-                    return result;
+                    return screens[screens.Count - 1].GetType().Name;
                 }
             }
             catch { }
@@ -458,8 +457,7 @@ namespace TalnoNo
             {
                 if (Helpers.isDemo)
                 {
-                    Popup popup = new Popup("LOCKED IN DEMO", "Unlock the full game to access the debug menu.");
-                    Assets.screenManager.AddScreen(popup);
+                    Assets.screenManager.AddScreen(new Popup("LOCKED IN DEMO", "Unlock the full game to access the debug menu."));
                     return;
                 }
                 AddScreen(new DebugMenu());

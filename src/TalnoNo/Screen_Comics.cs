@@ -56,7 +56,7 @@ namespace TalnoNo
         /// <param name="filename"></param>
         private void LoadFile (string filename)
         {
-            ComicInfo[] comicarray = ParseFiles(filename);
+            ComicInfo[] comicarray = ParseFile(filename);
             if (comicarray == null || comicarray.Length <= 0)
             {
                 DoneScreen();
@@ -71,7 +71,7 @@ namespace TalnoNo
         /// Parses a comic file, containing a comic entry (and other misc comic data)
         /// </summary>
         /// <param name="filename"></param>
-        private ComicInfo[] ParseFiles (string filename)
+        private ComicInfo[] ParseFile (string filename)
         {
             string fileContents = Helpers.io.GetFileContents(Helpers.ContentPath("content", "comics", filename + ".txt"));
             if (fileContents == null || fileContents.Length <= 0)
@@ -240,8 +240,7 @@ namespace TalnoNo
                 string fileData = fileContents.Substring(0, openBracket);
 
                 //comment strip and empty line strip that content
-                string[] lineData = Helpers.CommentStrip(fileData);
-                return lineData;
+                return Helpers.CommentStrip(fileData);
             }
             catch
             {

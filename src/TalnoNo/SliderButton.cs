@@ -103,9 +103,9 @@ namespace TalnoNo
             Assets.screenManager.drawmanager.DrawFramedButton(this, offset, false, Constants.UI_BUTTONIDLE, Constants.UI_BUTTONIDLEGLOW, 1f);
 
             System.Drawing.Rectangle sliderBounds = GetSliderBoundary();
-            int bounds0 = sliderBounds.X;
-            int bounds1 = sliderBounds.X + sliderBounds.Width;
-            float sliderPos = Helpers.Lerp((float)bounds0, (float)bounds1, sliderTransition);
+            int sliderLeft = sliderBounds.X;
+            int sliderRight = sliderBounds.X + sliderBounds.Width;
+            float sliderPos = Helpers.Lerp((float)sliderLeft, (float)sliderRight, sliderTransition);
 
             Assets.screenManager.drawmanager.Draw(Sprites.menu.sliderBar,
                 new Vector2(sliderPos, positionY) + offset,

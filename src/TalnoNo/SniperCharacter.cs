@@ -124,10 +124,10 @@ namespace TalnoNo
                     drawPosX, drawPosY, bldHeight,
                     Constants.PERSONHEIGHT, Constants.SNIPERCOLOR.R, Constants.SNIPERCOLOR.G, Constants.SNIPERCOLOR.B);
 
-                float sizeDelta = Helpers.Pulse(0.05f + i * 0.05f, 0.3f + i * 0.1f, i * 0.2f);
+                float angleWobble = Helpers.Pulse(0.05f + i * 0.05f, 0.3f + i * 0.1f, i * 0.2f);
                 Assets.screenManager.drawmanager.DrawPoly(drawPosX, drawPosY, 
                     bldHeight + 5, -256f, 0f, 512, 4,
-                    angle + sizeDelta, Sprites.sniper.laser, Cardinal.north, Constants.SNIPERCOLOR);
+                    angle + angleWobble, Sprites.sniper.laser, Cardinal.north, Constants.SNIPERCOLOR);
             }
         }
     }

@@ -482,13 +482,13 @@ namespace TalnoNo
             float angle;
             switch (arrowDir)
             {
-                case 1: // north
+                case (int)Cardinal.north:
                     angle = 1.57f;
                     break;
-                case 8: // south
+                case (int)Cardinal.south:
                     angle = -1.57f;
                     break;
-                case 4://west
+                case (int)Cardinal.west:
                     angle = 0;
                     break;
                 default:
@@ -498,20 +498,18 @@ namespace TalnoNo
 
             Vector2 drawCenter = Helpers.GetCoordsFromWorld(position.X * Constants.TILESIZE, position.Y * Constants.TILESIZE);
 
-            Vector2 smg = Helpers.GetAngledVector(Helpers.Pulse(2f, 4f), angle);
+            drawCenter += Helpers.GetAngledVector(Helpers.Pulse(2f, 4f), angle);
 
-            drawCenter += smg;
+            Vector2 step = Helpers.GetAngledVector(20, angle);
 
-            Vector2 mg = Helpers.GetAngledVector(20, angle);
-
-            float arrowX = drawCenter.X + mg.X;
-            float arrowY = drawCenter.Y + mg.Y;
+            float arrowX = drawCenter.X + step.X;
+            float arrowY = drawCenter.Y + step.Y;
 
 
-            mg = Helpers.GetAngledVector(20, angle);
+            step = Helpers.GetAngledVector(20, angle);
 
-            float skullX = arrowX + mg.X;
-            float skullY = arrowY + mg.Y;
+            float skullX = arrowX + step.X;
+            float skullY = arrowY + step.Y;
 
 
             float pulse = spawnManagerState == SpawnManagerState.spawning ? 0.8f + Helpers.Pulse(0.1f, 16) : 0.8f;

@@ -201,8 +201,7 @@ namespace TalnoNo
 			try
 			{
 				FileInfo fi = new FileInfo(filename);
-				DateTime time = fi.LastWriteTime;
-				return time.ToShortDateString();
+				return fi.LastWriteTime.ToShortDateString();
 			}
 			catch{}
 			
@@ -341,10 +340,10 @@ namespace TalnoNo
 			{
 				string loadedname;
 				string loadedauthor;
-				string loadeddate;
+				string loadeddescription;
 				
 				string modpath = GetModFullPath(modName);
-				if (Helpers.LoadModDataFile(modpath, out loadedauthor, out loadedname, out loadeddate))
+				if (Helpers.LoadModDataFile(modpath, out loadedauthor, out loadedname, out loadeddescription))
 				{
 					// these values are used to indicate that mods are in use and return to default for jsondata
 					Assets.screenManager.audiomanager.PlaySound("elephantready");
@@ -353,8 +352,7 @@ namespace TalnoNo
 					Constants.loadedModPath = modpath;
 					
 					// start the game
-					CampaignData data = LoadCampaignData(((YesNoPopup)sender).paramStr2);
-					StartCampaign(data);
+					StartCampaign(LoadCampaignData(((YesNoPopup)sender).paramStr2));
 					return;
 				}	
 			}
@@ -677,8 +675,8 @@ namespace TalnoNo
 			// C:\Users\[user name]\AppData\Roaming\AtomZombieData // Windows 7
 			// /Users/[user name]/Library/Application Support/AtomZombieSmasher/data/blah.dat  // OSX
 
-			string envvar = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-			return Path.Combine(envvar, SETTINGSDIRECTORY);
+			string appDataPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+			return Path.Combine(appDataPath, SETTINGSDIRECTORY);
 		}
 			
 		static bool SerializeObject(string subdirectory, string filename, DataFormat objectToSerialize)

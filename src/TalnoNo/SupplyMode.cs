@@ -120,8 +120,7 @@ namespace TalnoNo
 				return;
 			}
 
-			int value = e.int01;
-			ownerGeoscape.player1.AddSupplies(value);
+			ownerGeoscape.player1.AddSupplies(e.int01);
 		}
 		#endregion
 

@@ -202,8 +202,8 @@ namespace TalnoNo {
             this.capitalPosition = capPos;
             population = Helpers.RandInt(Constants.GAME_POPULATIONMIN, Constants.GAME_POPULATIONMAX);
 
-            int ppop = population % 10;
-            population -= ppop;
+            int remainder = population % 10;
+            population -= remainder;
 
             territorySeed = Helpers.RandInt(Int32.MinValue, Int32.MaxValue);
             GenerateColor(Constants.GEOUNCLAIMEDCOLOR, 0.2f);
@@ -301,10 +301,10 @@ namespace TalnoNo {
                 return;
             }
             int max = 700;
-            float temp = (float) population / (float) max;
+            float populationFraction = (float) population / (float) max;
 
             Color darkerColor = Helpers.Lerp(Color.Black, baseColor, darkModifier);
-            landColor = Helpers.Lerp(darkerColor, baseColor, temp);
+            landColor = Helpers.Lerp(darkerColor, baseColor, populationFraction);
         }
 
         public void Update(float elapsedTime, bool isHover) {
@@ -512,12 +512,12 @@ namespace TalnoNo {
             pos.X = (int) pos.X;
             pos.Y = (int) pos.Y - 22;
 
-            string nasty = string.Format("{0}", population);
+            string populationText = string.Format("{0}", population);
 
             Assets.screenManager.drawmanager.DrawBorder((int) pos.X - 17, (int) pos.Y - 9, 34, 18, textColor);
             Assets.screenManager.drawmanager.Draw(Sprites.blank, new Vector2(pos.X - 17, pos.Y - 9), borderColor, 0.0f, new Vector2(0.0f, 0.0f), new Vector2(34, 18));
 
-            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, nasty, pos + new Vector2(0.0f, -3.0f), textColor, 0.0f, TextAlign.CenterCenter, 0.6f);
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, populationText, pos + new Vector2(0.0f, -3.0f), textColor, 0.0f, TextAlign.CenterCenter, 0.6f);
         }
 
         public void DrawResearchFactor() {
@@ -530,12 +530,12 @@ namespace TalnoNo {
             pos.X = (int) pos.X;
             pos.Y = (int) pos.Y + 22;
 
-            string nasty = string.Format("{0}x", researchFactor + 1.0f);
+            string factorText = string.Format("{0}x", researchFactor + 1.0f);
 
             Assets.screenManager.drawmanager.DrawBorder((int) pos.X - 17, (int) pos.Y - 9, 34, 18, textColor);
             Assets.screenManager.drawmanager.Draw(Sprites.blank, new Vector2(pos.X - 17, pos.Y - 9), borderColor, 0.0f, new Vector2(0.0f, 0.0f), new Vector2(34, 18));
 
-            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, nasty, pos + new Vector2(0.0f, -3.0f), textColor, 0.0f, TextAlign.CenterCenter, 0.6f);
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, factorText, pos + new Vector2(0.0f, -3.0f), textColor, 0.0f, TextAlign.CenterCenter, 0.6f);
         }
 
         private void DrawTurrets() {

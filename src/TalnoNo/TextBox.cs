@@ -77,17 +77,17 @@ namespace TalnoNo
 		/// </summary>
 		void CreateString(InputManager inputManager)
 		{
-			string width = inputManager.TextInput;
+			string typedText = inputManager.TextInput;
 			
-			if (width.Length > 1) return;
-			if (width.Length <= 0) return;
+			if (typedText.Length > 1) return;
+			if (typedText.Length <= 0) return;
 			if (onlyNumbers)
 			{
-				if (!IsNumber(width)) return;
+				if (!IsNumber(typedText)) return;
 			}
 			
-			if (!allowQuestionmark && string.Compare(width, "?") == 0) return;
-			if (!allowQuote && string.Compare(width, "\"") == 0) return;
+			if (!allowQuestionmark && string.Compare(typedText, "?") == 0) return;
+			if (!allowQuote && string.Compare(typedText, "\"") == 0) return;
 			
 			if (cursorIndex >= finalString.Length)
 			{
@@ -96,7 +96,7 @@ namespace TalnoNo
 			else
 			{
 				// insert text
-				finalString = finalString.Insert(cursorIndex, width);
+				finalString = finalString.Insert(cursorIndex, typedText);
 			}
 			
 			CursorIndexRight();
@@ -229,13 +229,13 @@ namespace TalnoNo
 					correctedString = Assets.screenManager.drawmanager.StringWrap(finalString, maxWidth, fontName, fontSize);
 				}
 				
-				var find = position + Assets.screenManager.drawmanager.GetCharacterPosition(correctedString, cursorIndex, fontName, fontSize);
+				var targetPos = position + Assets.screenManager.drawmanager.GetCharacterPosition(correctedString, cursorIndex, fontName, fontSize);
 				
 				int amount = inputManager.PressUp ? -16 : 70;
 				
-				find.Y += amount;
+				targetPos.Y += amount;
 				
-				int c = IndexClosestToPoint(find, inputManager);
+				int c = IndexClosestToPoint(targetPos, inputManager);
 				if (c >= 0) cursorIndex = c;
 			}
 		}

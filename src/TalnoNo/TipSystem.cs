@@ -115,9 +115,9 @@ namespace TalnoNo
             Assets.screenManager.drawmanager.Draw(Sprites.blank, drawPos, Color.Black, 0.0f, new Vector2(0, 0), new Vector2(width, height));
             Assets.screenManager.drawmanager.DrawBorder((int)drawPos.X, (int)drawPos.Y, width, height, Constants.UI_BUTTONIDLEGLOW);
 
-            string tipNum = string.Format("Asa Willingdon's Smasher Tip #{0}", tipIndex + 1);
+            string tipHeading = string.Format("Asa Willingdon's Smasher Tip #{0}", tipIndex + 1);
 
-            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, tipNum, new Vector2(drawPos.X + 10, drawPos.Y + 5), new Color(212, 212, 212), 0, TextAlign.leftTop, 0.6f);
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, tipHeading, new Vector2(drawPos.X + 10, drawPos.Y + 5), new Color(212, 212, 212), 0, TextAlign.leftTop, 0.6f);
             Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, tipArray[tipIndex], new Vector2(drawPos.X + 10, drawPos.Y + 25), new Color(160,160,160), 0, TextAlign.leftTop, 0.6f);
 
             DrawButtons(transOffset);

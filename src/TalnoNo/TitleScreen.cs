@@ -98,11 +98,11 @@ namespace TalnoNo
 			newsletter1.name = "Join us";
 			newsletter1.playClickSound = true;
 			
-			MenuButton newsletter2 = new MenuButton(0, 0, 220, 32, OnClickMoregames);
-			newsletter2.name = "More games";
-			newsletter2.playClickSound = true;
+			MenuButton moreGames = new MenuButton(0, 0, 220, 32, OnClickMoregames);
+			moreGames.name = "More games";
+			moreGames.playClickSound = true;
 			
-			socialButtons = new MenuButton[] { newsletter1, newsletter2 };
+			socialButtons = new MenuButton[] { newsletter1, moreGames };
 			
 			menuButtons = new MenuButton[]
 			{

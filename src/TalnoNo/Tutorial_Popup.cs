@@ -126,14 +126,14 @@ namespace TalnoNo
             this.isActive = true;
 
             string[] lines = this.textDescription.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-            int w = 10;
+            int widestLine = 10;
             for (int i = 0; i < lines.Length; i++)
             {
-                int test = (int)Assets.screenManager.drawmanager.GetStringWidth(lines[i], Assets.Fonts.share018, 0.6f);
-                if (test > w)
-                    w = test;
+                int lineWidth = (int)Assets.screenManager.drawmanager.GetStringWidth(lines[i], Assets.Fonts.share018, 0.6f);
+                if (lineWidth > widestLine)
+                    widestLine = lineWidth;
             }
-            bgWidth = w;
+            bgWidth = widestLine;
             bgHeight = (int)Assets.screenManager.drawmanager.GetStringHeight(textDescription, Assets.Fonts.share018, 0.6f);
         }
 

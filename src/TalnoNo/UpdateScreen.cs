@@ -75,9 +75,7 @@ namespace TalnoNo {
 		}
 		
 		private bool PatcherExistsOnServer(float versionNumber) {
-			string patchpath = GetPatcherFullPath(versionNumber);
-			
-			return Helpers.FileExistsOnServer(patchpath);
+			return Helpers.FileExistsOnServer(GetPatcherFullPath(versionNumber));
 		}
 
 		float GetLatestVersionNumber(string[] result) {
@@ -96,21 +94,21 @@ namespace TalnoNo {
 		}
 
 		void DoUpdatePopup(string[] results) {
-			string strings = string.Empty;
+			string message = string.Empty;
 
 			for (int i = 0; i < results.Length; i++) {
 				if (i <= 0) {
 					// Include version number at top.
-					strings += string.Format("Your version: v{0}\nNew version: v{1}\n\n", Resources.version, results[0]);
+					message += string.Format("Your version: v{0}\nNew version: v{1}\n\n", Resources.version, results[0]);
 				} else {
-					strings += results[i];
-					strings += System.Environment.NewLine;
+					message += results[i];
+					message += System.Environment.NewLine;
 				}
 			}
 
-			strings += "\nDownload and install the update now?";
+			message += "\nDownload and install the update now?";
 
-			Popup confirmpopup = new YesNoPopup("NEW UPDATE AVAILABLE!", strings,
+			Popup confirmpopup = new YesNoPopup("NEW UPDATE AVAILABLE!", message,
 			                                    OnClickNo, OnClickYes);
 			confirmpopup.transitionOffTime = 0.1f;
 			Assets.screenManager.AddScreen(confirmpopup);
@@ -135,9 +133,7 @@ namespace TalnoNo {
 				WebClient c = new WebClient();
 				webpage = c.DownloadString(url);
 				
-				string[] data = webpage.Split(new string[]{"\n"}, StringSplitOptions.RemoveEmptyEntries);
-
-				return data;
+				return webpage.Split(new string[]{"\n"}, StringSplitOptions.RemoveEmptyEntries);
 			} catch {
 			}
 

@@ -152,10 +152,10 @@ namespace TalnoNo
             if (this.addHoverTransition > 0f)
             {
                 Color clr = Helpers.fadeColor(new Color(0, 0, 0, 160), this.addHoverTransition);
-                string textstring2 = string.Format("{0} {1}", GetNextStat(), unitName);
+                string nextStatText = string.Format("{0} {1}", GetNextStat(), unitName);
                 Vector2 textpos = this.ui_position + new Vector2(offset + ADDPOS_OFFSET + 40, 0);
                 Assets.screenManager.drawmanager.Draw(Sprites.menu.arrow, textpos + new Vector2(Helpers.Pulse(3f, 5f), 3), clr, 3.14f, 1f);
-                Assets.screenManager.drawmanager.DrawString(Assets.Fonts.veteran027, textstring2, textpos + new Vector2(18, 0), clr, 0f, TextAlign.leftCenter, 0.65f);
+                Assets.screenManager.drawmanager.DrawString(Assets.Fonts.veteran027, nextStatText, textpos + new Vector2(18, 0), clr, 0f, TextAlign.leftCenter, 0.65f);
             }
 
             Vector2 barpos = ui_position + new Vector2(16, 0);
@@ -173,7 +173,7 @@ namespace TalnoNo
 
             if (AddButtonAvailable())
             {
-                Vector2 addpos = ui_position + new Vector2(105 + offset, 0);
+                Vector2 addpos = ui_position + new Vector2(ADDPOS_OFFSET + offset, 0);
                 if (flashAnimationTransition < 1f)
                 {
                     float flashRadius = Helpers.Lerp(12f, 0f, flashAnimationTransition);

@@ -118,8 +118,8 @@ namespace TalnoNo {
 			if (Helpers.UploadMod(modEntries[selectedIndex].name, modFilePath)) {
 				Assets.screenManager.audiomanager.PlaySound("elephantready");
 
-				string strings = string.Format("Your mod \"{0}\" is now available on the gamestudio.example servers.", modEntries[selectedIndex].name);
-				Assets.screenManager.AddScreen(new Popup("MOD UPLOADED!", strings));
+				string message = string.Format("Your mod \"{0}\" is now available on the gamestudio.example servers.", modEntries[selectedIndex].name);
+				Assets.screenManager.AddScreen(new Popup("MOD UPLOADED!", message));
 
 				GenerateServerData();
 			} else {
@@ -161,13 +161,13 @@ namespace TalnoNo {
 		public override void Initialize () {
 			string[] modDataFolders = StorageManager.GetModArray();
 
-			Vector2 modH = getScreenCenter() + new Vector2(-(float)(WIDTH/2), -(float)(HEIGHT/2)) + new Vector2(30, 30);
+			Vector2 listTopLeft = getScreenCenter() + new Vector2(-(float)(WIDTH/2), -(float)(HEIGHT/2)) + new Vector2(30, 30);
 			List<MenuButton> buttonList = new List<MenuButton>();
 			List<ModEntry> entryList = new List<ModEntry>();
 			int count = 0;
 			for (int i = 0; i < modDataFolders.Length; i++) {
-				string modFile, modName, modDescription;
-				if (Helpers.LoadModDataFile(modDataFolders[i], out modFile, out modName, out modDescription) == false) {
+				string modAuthor, modName, modDescription;
+				if (Helpers.LoadModDataFile(modDataFolders[i], out modAuthor, out modName, out modDescription) == false) {
 					continue;
 				}
 
@@ -175,10 +175,10 @@ namespace TalnoNo {
 					continue;
 				}
 
-				MenuButton modButton = new MenuButton((int)modH.X + BUTTONWIDTH/2, (int)modH.Y + (count * BUTTONHEIGHT), BUTTONWIDTH, BUTTONHEIGHT, OnClickMod);
+				MenuButton modButton = new MenuButton((int)listTopLeft.X + BUTTONWIDTH/2, (int)listTopLeft.Y + (count * BUTTONHEIGHT), BUTTONWIDTH, BUTTONHEIGHT, OnClickMod);
 
-				if (string.IsNullOrEmpty(modFile)) {
-					modFile = "<Unknown author>";
+				if (string.IsNullOrEmpty(modAuthor)) {
+					modAuthor = "<Unknown author>";
 				}
 
 				if (string.IsNullOrEmpty(modDescription)) {
@@ -189,7 +189,7 @@ namespace TalnoNo {
 				entry.name = modName;
 				entry.SetNameDisplay(220);
 
-				entry.author = modFile;
+				entry.author = modAuthor;
 				entry.SetAuthorDisplay(135);
 
 				entry.description = modDescription;
@@ -271,8 +271,8 @@ namespace TalnoNo {
 			Assets.screenManager.audiomanager.PlaySound("cashbeep");
 
 			// Show pop-up with mod's full description.
-			string strings = string.Format("Author: {0}\n\nDescription:\n{1}", modEntries[selectedIndex].author, modEntries[selectedIndex].description);
-			Popup popup = new Popup(modEntries[selectedIndex].name, strings, 800);
+			string message = string.Format("Author: {0}\n\nDescription:\n{1}", modEntries[selectedIndex].author, modEntries[selectedIndex].description);
+			Popup popup = new Popup(modEntries[selectedIndex].name, message, 800);
 
 			Assets.screenManager.AddScreen(popup);
 		}
@@ -363,15 +363,15 @@ namespace TalnoNo {
 		private void UpdateListPosition(int index) {
 			Vector2 top = GetListTop();
 			top.Y -= (BUTTONHEIGHT * index) + 11;
-			int popY = (int)GetListTop().Y;
+			int listTopY = (int)GetListTop().Y;
 			for (int i = 0; i < modButtons.Length; i++) {
 				modButtons[i].SetPosition(modButtons[i].PositionX, (int)top.Y);
 				top.Y += (BUTTONHEIGHT);
-				if (modButtons[i].PositionY < popY) {
+				if (modButtons[i].PositionY < listTopY) {
 					modButtons[i].active = false;
 					continue;
 				}
-				if (modButtons[i].PositionY > popY + BOXHEIGHT - 11) {
+				if (modButtons[i].PositionY > listTopY + BOXHEIGHT - 11) {
 					modButtons[i].active = false;
 					continue;
 				}
@@ -396,9 +396,9 @@ namespace TalnoNo {
 		}
 
 		Vector2 getScreenCenter() {
-			float width = Math.Max(Constants.optionsData.VideoWidth / 2, 774f);
+			float centerX = Math.Max(Constants.optionsData.VideoWidth / 2, 774f);
 			
-			return new Vector2(width, Constants.optionsData.VideoHeight / 2);
+			return new Vector2(centerX, Constants.optionsData.VideoHeight / 2);
 		}
 
 		public override void Draw(float elapsedTime) {
@@ -413,12 +413,12 @@ namespace TalnoNo {
 
 			Assets.screenManager.drawmanager.DrawPaper((gc.X - WIDTH / 2), (gc.Y - HEIGHT / 2), WIDTH, HEIGHT, Constants.PAPERCOLOR);
 
-			Vector2 modH = getScreenCenter() + new Vector2(-(float)(WIDTH/2), -(float)(HEIGHT/2)) + new Vector2(30, 30) + transOff;
+			Vector2 listTopLeft = getScreenCenter() + new Vector2(-(float)(WIDTH/2), -(float)(HEIGHT/2)) + new Vector2(30, 30) + transOff;
 
-			Assets.screenManager.drawmanager.Draw(Sprites.blank, modH + new Vector2(-1, -1), Color.Black, 0f, new Vector2(0, 0), new Vector2(BUTTONWIDTH + 2, BOXHEIGHT + 2));
-			Assets.screenManager.drawmanager.Draw(Sprites.blank, modH, Color.White, 0f, new Vector2(0, 0), new Vector2(BUTTONWIDTH, BOXHEIGHT));
+			Assets.screenManager.drawmanager.Draw(Sprites.blank, listTopLeft + new Vector2(-1, -1), Color.Black, 0f, new Vector2(0, 0), new Vector2(BUTTONWIDTH + 2, BOXHEIGHT + 2));
+			Assets.screenManager.drawmanager.Draw(Sprites.blank, listTopLeft, Color.White, 0f, new Vector2(0, 0), new Vector2(BUTTONWIDTH, BOXHEIGHT));
 
-			Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din018, "SELECT MOD TO UPLOAD:", modH + new Vector2(0, -25), new Color(0, 0, 0, 128), 0f, TextAlign.leftTop, 0.6f);
+			Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din018, "SELECT MOD TO UPLOAD:", listTopLeft + new Vector2(0, -25), new Color(0, 0, 0, 128), 0f, TextAlign.leftTop, 0.6f);
 
 			for (int i = 0; i < modButtons.Length; i++) {
 				if (!modButtons[i].active) {
@@ -447,16 +447,16 @@ namespace TalnoNo {
 					xaddUI = 12f;
 				}
 
-				Vector2 buildPos = new Vector2((int)(modButtons[i].PositionX - modButtons[i].Width/2) + 5, (int)(modButtons[i].PositionY - modButtons[i].Height/2)) + transOff;
+				Vector2 rowTextPos = new Vector2((modButtons[i].PositionX - modButtons[i].Width/2) + 5, modButtons[i].PositionY - modButtons[i].Height/2) + transOff;
 				
-				Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, modEntries[i].nameDisplay, buildPos + new Vector2(xaddUI, 0), onColor, 0f, TextAlign.leftTop, 0.6f);
+				Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, modEntries[i].nameDisplay, rowTextPos + new Vector2(xaddUI, 0), onColor, 0f, TextAlign.leftTop, 0.6f);
 
-				Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, modEntries[i].authorDisplay, buildPos + new Vector2(240, 0), onColor, 0f, TextAlign.leftTop, 0.6f);
+				Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, modEntries[i].authorDisplay, rowTextPos + new Vector2(240, 0), onColor, 0f, TextAlign.leftTop, 0.6f);
 			}
 
 			if (Transition >= 1f) {
 				if (modButtons == null || modButtons.Length <= 0) {
-					Assets.screenManager.drawmanager.DrawString(Assets.Fonts.dustismo036, "No mods found.", modH + new Vector2(BUTTONWIDTH/2, 288), Color.Black, 0f, TextAlign.CenterCenter, 1.2f);
+					Assets.screenManager.drawmanager.DrawString(Assets.Fonts.dustismo036, "No mods found.", listTopLeft + new Vector2(BUTTONWIDTH/2, 288), Color.Black, 0f, TextAlign.CenterCenter, 1.2f);
 				}
 			}
 			

@@ -419,8 +419,7 @@ namespace TalnoNo
                 this.ScreenManager.drawmanager.Draw(Sprites.gradient, barPosition, color, 0, new Vector2(0, 0), new Vector2(barWidth, barHeight));
             }
 
-            string amtStr = amount.ToString();
-            this.ScreenManager.drawmanager.DrawString(Assets.Fonts.din027, amtStr, position + new Vector2(32, -5), Helpers.Lerp(color, Color.Black, .5f), 0, TextAlign.leftCenter, .9f);
+            this.ScreenManager.drawmanager.DrawString(Assets.Fonts.din027, amount.ToString(), position + new Vector2(32, -5), Helpers.Lerp(color, Color.Black, .5f), 0, TextAlign.leftCenter, .9f);
 
 
             for (int i = 0; i < milestones.Length; i++)

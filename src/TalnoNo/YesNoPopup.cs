@@ -21,15 +21,15 @@ namespace TalnoNo {
 
             Vector2 center = Helpers.GetScreenCenter();
             int posX = (int)center.X;
-            int posY = (int)center.Y + this.textBoxHeight / 2 + 30 + 23;
+            int posY = (int)center.Y + this.textBoxHeight / 2 + 30 + TEXT_OFFSET_Y;
 
-            MenuButton bb = new MenuButton(posX + 80, posY, 60, 60, OnOK);
-            bb.name = "OK";
+            MenuButton okButton = new MenuButton(posX + 80, posY, 60, 60, OnOK);
+            okButton.name = "OK";
 
-            MenuButton bb2 = new MenuButton(posX - 80, posY, 60, 60, OnNo);
-            bb2.name = "NO";
+            MenuButton noButton = new MenuButton(posX - 80, posY, 60, 60, OnNo);
+            noButton.name = "NO";
 
-            this.buttons = new MenuButton[] { bb, bb2 };
+            this.buttons = new MenuButton[] { okButton, noButton };
             this.InitializeButtons();
         }
 

@@ -216,7 +216,7 @@ namespace TalnoNo {
                     .6f);
                 int imageX = Convert.ToInt32(strippedInfoSection[(int) EntryInfo.imageX]);
                 int imageY = Convert.ToInt32(strippedInfoSection[(int) EntryInfo.imageY]);
-                var entry = new ZedpediaEntry(
+                return new ZedpediaEntry(
                     strippedInfoSection[(int) EntryInfo.entryname],
                     strippedInfoSection[(int) EntryInfo.headingname],
                     placementIndex,
@@ -228,7 +228,6 @@ namespace TalnoNo {
                     imageY,
                     filename
                     );
-                return entry;
             } catch {
             }
 

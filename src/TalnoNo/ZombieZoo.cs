@@ -394,20 +394,20 @@ namespace TalnoNo
         public ZombieZoo_Splash()
         {
             int buttonY = Constants.optionsData.VideoHeight / 2 + 120;
-            MenuButton button1 = new MenuButton(Constants.optionsData.VideoWidth / 2 - 145, buttonY, 190, 50, OnCancel);
-            button1.name = "Main menu";
-            MenuButton button3 = new MenuButton(
+            MenuButton menuButton = new MenuButton(Constants.optionsData.VideoWidth / 2 - 145, buttonY, 190, 50, OnCancel);
+            menuButton.name = "Main menu";
+            MenuButton devButton = new MenuButton(
                 Constants.optionsData.VideoWidth / 2 + 100
                 , buttonY, 275, 50, OnDev);
-            button3.name = "Atom Dev Kringle";
+            devButton.name = "Atom Dev Kringle";
             buttonY += 60;
-            MenuButton button2 = new MenuButton(Constants.optionsData.VideoWidth / 2, buttonY,
+            MenuButton startButton = new MenuButton(Constants.optionsData.VideoWidth / 2, buttonY,
                 495, 50, OnStart);
-            button2.name = "EMBARK ON ROAD OF RAMPAGE";
+            startButton.name = "EMBARK ON ROAD OF RAMPAGE";
             buttons = new MenuButton[3];
-            buttons[0] = button1;
-            buttons[1] = button3;
-            buttons[2] = button2;
+            buttons[0] = menuButton;
+            buttons[1] = devButton;
+            buttons[2] = startButton;
         }
         private void OnDev(object sender, EventArgs e)
         {
@@ -478,10 +478,10 @@ namespace TalnoNo
             Vector2 paperoffset = new Vector2(0, 0);
             if (this.Transition < 1)
             {
-                paperoffset.X += Helpers.PopLerp((float)(Constants.optionsData.VideoWidth - (screenCenter.X - 256)), -40, 0, Transition);
+                paperoffset.X += Helpers.PopLerp(Constants.optionsData.VideoWidth - (screenCenter.X - 256), -40, 0, Transition);
             }
             screenCenter += paperoffset;
-            Assets.screenManager.drawmanager.DrawPaper((float)((int)screenCenter.X - (int)(WIDTH / 2)), (float)((int)screenCenter.Y - (int)(HEIGHT / 2)), WIDTH, HEIGHT, Constants.PAPERCOLOR);
+            Assets.screenManager.drawmanager.DrawPaper((float)((int)screenCenter.X - (WIDTH / 2)), (float)((int)screenCenter.Y - (HEIGHT / 2)), WIDTH, HEIGHT, Constants.PAPERCOLOR);
             //draw title
             int texty = -190;
             Assets.screenManager.drawmanager.DrawString(Assets.Fonts.fette036, "KRINGLEJAMMER",
@@ -611,9 +611,9 @@ namespace TalnoNo
             Vector2 screenCenter = Helpers.GetScreenCenter();
             Vector2 paperoffset = new Vector2(0, 0);
             {
-                paperoffset.Y = Helpers.PopLerp((float)(Constants.optionsData.VideoHeight - (screenCenter.Y-HEIGHT/2)), -40, 0, Transition);
+                paperoffset.Y = Helpers.PopLerp(Constants.optionsData.VideoHeight - (screenCenter.Y-HEIGHT/2), -40, 0, Transition);
             }
-            Assets.screenManager.drawmanager.DrawPaper((float)(screenCenter.X - WIDTH / 2), (float)(screenCenter.Y - HEIGHT / 2 + paperoffset.Y), WIDTH, HEIGHT, Constants.PAPERCOLOR);
+            Assets.screenManager.drawmanager.DrawPaper(screenCenter.X - WIDTH / 2, screenCenter.Y - HEIGHT / 2 + paperoffset.Y, WIDTH, HEIGHT, Constants.PAPERCOLOR);
             Assets.screenManager.drawmanager.DrawString(Assets.Fonts.fette036, "ADD/REMOVE PLAYERS",
                 new Vector2(screenCenter.X, screenCenter.Y - HEIGHT / 2 + paperoffset.Y - 30f),
                 new Color(212, 212, 212), 0f, TextAlign.CenterCenter, 1.2f);
@@ -684,7 +684,7 @@ namespace TalnoNo
                 new Vector2(posX, posY+48)+offset, new Color(255,255,255,128),
                 0f, 1.0f);
 
-            Vector2 drawpoint = new Vector2(posX, posY + 110);
+            Vector2 drawpoint = new Vector2(posX, posY + ENTRYOFFSET);
             DrawLineEntry(drawpoint+offset, "Select", "left click");
             drawpoint.Y += LINEHEIGHT;
             DrawLineEntry(drawpoint + offset, "Action", "right click");

@@ -105,13 +105,13 @@ namespace TalnoNo
             filterWindow = new FilterWindow(geoscape.player1, new EventHandler<EventArgs>(geoscape.SaveGameAndQuit), new EventHandler<EventArgs>(OnClickRestart), new EventHandler<EventArgs>(OnClickConcede));
             this.rescueThreshold = rescuethreshold;
             this.randomSeed = seed;
-            float overridehack = geoscape.player1.ActiveCard.DaytimeModifier;
+            float daytimeModifier = geoscape.player1.ActiveCard.DaytimeModifier;
             if(Helpers.GameFlag(CampaignModifier.casual, geoscape.player1.GameModifiers))
-                overridehack *= Constants.DAYTIME_MODIFIER_CASUAL;
+                daytimeModifier *= Constants.DAYTIME_MODIFIER_CASUAL;
             if (Helpers.GameFlag(CampaignModifier.hardcore, geoscape.player1.GameModifiers))
-                overridehack *= Constants.DAYTIME_MODIFIER_HARDCORE;
+                daytimeModifier *= Constants.DAYTIME_MODIFIER_HARDCORE;
 
-            cityTimer = new CityTimer(new EventHandler<EventArgs>(OnNighttime), overridehack );
+            cityTimer = new CityTimer(new EventHandler<EventArgs>(OnNighttime), daytimeModifier );
             this.missionType = missiontype;
             this.cityVictoryScreen = new CityVictoryScreen(geoscape.player1);
             cityStatusbar = new CityStatusbar(rescuethreshold);
@@ -412,14 +412,14 @@ namespace TalnoNo
 
         protected virtual void OnDonePlanning(object sender, EventArgs e)
         {
-            string[] whocares = controlBox.ReadyForAction();
-            if (whocares != null)   //some merc isn't placed
+            string[] unplacedUnits = controlBox.ReadyForAction();
+            if (unplacedUnits != null)   //some merc isn't placed
             {
                 Assets.screenManager.audiomanager.PlaySound("clickerror");
                 string thestring = "Before commencing evacuation operation, please place the following units:\n\n";
-                for (int i = 0; i < whocares.Length; i++)
+                for (int i = 0; i < unplacedUnits.Length; i++)
                 {
-                    thestring += string.Format("- {0}\n", whocares[i]);
+                    thestring += string.Format("- {0}\n", unplacedUnits[i]);
                 }
                 thestring += "\n";
 

@@ -420,11 +420,11 @@ namespace TalnoNo
 				                                      new Vector2(profileButtons[index].Width, profileButtons[index].Height));
 			}
 			
-			int hover = profileButtons[index].IsHovering ? 15: 0;
+			int hoverIndent = profileButtons[index].IsHovering ? 15: 0;
 			
 			// Draw name, and mark the profile in use.
 			Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, profileButtons[index].name, 
-			                                            new Vector2(x + hover + 5 - profileButtons[index].Width/2 , profileButtons[index].PositionY - 3), 
+			                                            new Vector2(x + hoverIndent + 5 - profileButtons[index].Width/2 , profileButtons[index].PositionY - 3), 
 			                                            index == selectedProfile ? Constants.UICOLOR : Color.Black, 0.0f, TextAlign.leftCenter, 0.6f);
 			
 			if (Constants.profileData != null && string.Compare(profileButtons[index].name, Constants.profileData.name, true) == 0)

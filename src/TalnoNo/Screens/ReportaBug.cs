@@ -82,11 +82,11 @@ namespace TalnoNo {
             }
         }
 
-        void ShowErrorMessage(string assertMsg) {
+        void ShowErrorMessage(string errorDetail) {
             ScreenManager.audiomanager.PlaySound("clickerror");
             string body = "There was a problem sending your message. Please check your internet connection.";
-            if (assertMsg != null) {
-                body += "\n\nError:\n\"" + assertMsg + "\"";
+            if (errorDetail != null) {
+                body += "\n\nError:\n\"" + errorDetail + "\"";
             }
             ScreenManager.AddScreen(new Popup("CONNECTION ERROR", body));
         }

@@ -106,25 +106,25 @@ namespace TalnoNo
 
             Vector2 offset = new Vector2(0f, 0f);
             if (Transition < 1f)
-                    offset.Y = Helpers.PopLerp(((startpos.Y - 300f + 600f) * -1f), 40f, 0f, Transition);
+                    offset.Y = Helpers.PopLerp(((startpos.Y - HEIGHT / 2 + HEIGHT) * -1f), 40f, 0f, Transition);
 
             startpos += offset;
 
             //message box backing
-            Assets.screenManager.drawmanager.DrawPaper(startpos.X - 275f, startpos.Y - 300f, 550f, 600f, Constants.PAPERCOLOR);
+            Assets.screenManager.drawmanager.DrawPaper(startpos.X - WIDTH / 2, startpos.Y - HEIGHT / 2, WIDTH, HEIGHT, Constants.PAPERCOLOR);
 
             //title
             if (curPage <= 0)
-                Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din027, title, new Vector2(startpos.X - 225f, startpos.Y - 300f + TEXTTOPMARGIN - 27f), Color.Black, 0f, TextAlign.leftTop, 0.75f);
+                Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din027, title, new Vector2(startpos.X - 225f, startpos.Y - HEIGHT / 2 + TEXTTOPMARGIN - 27f), Color.Black, 0f, TextAlign.leftTop, 0.75f);
 
             //text
-            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, text[curPage], new Vector2(startpos.X - 225f, startpos.Y - 300f + TEXTTOPMARGIN), new Color(0, 0, 0, 160), 0f, TextAlign.leftTop, 0.6f);
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, text[curPage], new Vector2(startpos.X - 225f, startpos.Y - HEIGHT / 2 + TEXTTOPMARGIN), new Color(0, 0, 0, 160), 0f, TextAlign.leftTop, 0.6f);
 
             //text - page number
             if (text.Length > 1)
             {
                 string page = String.Format("PAGE {0} OF {1}", curPage + 1, this.text.Length);
-                Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din018, page, new Vector2(startpos.X, startpos.Y + 300f + 16f), new Color(212, 212, 212), 0f, TextAlign.CenterCenter, 0.6f);
+                Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din018, page, new Vector2(startpos.X, startpos.Y + HEIGHT / 2 + 16f), new Color(212, 212, 212), 0f, TextAlign.CenterCenter, 0.6f);
             }
 
             //buttons
@@ -135,7 +135,7 @@ namespace TalnoNo
 
                 Assets.screenManager.drawmanager.Draw(Sprites.helicopter.play, new Vector2(buttons[i].PositionX, buttons[i].PositionY + offset.Y), buttons[i].IsHovering ? new Color(255, 120, 0) : new Color(212, 212, 212), i > 0 ? 0f : 3.14f, buttons[i].IsHovering ? 1.3f : 1f);
             }
-            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din018, "DONE", new Vector2(startpos.X + 275f, startpos.Y + 300f + 16f), buttons[2].IsHovering ? new Color(255, 120, 0) : new Color(212, 212, 212), 0f, TextAlign.RightCenter, 0.6f);
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din018, "DONE", new Vector2(startpos.X + WIDTH / 2, startpos.Y + HEIGHT / 2 + 16f), buttons[2].IsHovering ? new Color(255, 120, 0) : new Color(212, 212, 212), 0f, TextAlign.RightCenter, 0.6f);
 
             return;
         }

@@ -292,18 +292,18 @@ namespace TalnoNo
             }
 
             //CREDIT BLOCK
-            Vector2 dragPos = Helpers.GetScreenCenter() + new Vector2(-440, -305);
-            dragPos.Y += Helpers.PopLerp(-200, 20, 0, Transition);
-            Assets.screenManager.drawmanager.Draw(Sprites.menu.nuevosCrest, dragPos, Color.White);
-            dragPos.X += 40;
-            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.fette054, "MERCENARY ROSTER", dragPos + new Vector2(2, 2), Color.Black, 0, TextAlign.leftCenter, 1.4f);
-            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.fette054, "MERCENARY ROSTER", dragPos, new Color(224, 224, 224), 0, TextAlign.leftCenter, 1.4f);
+            Vector2 titlePos = Helpers.GetScreenCenter() + new Vector2(-440, -305);
+            titlePos.Y += Helpers.PopLerp(-200, 20, 0, Transition);
+            Assets.screenManager.drawmanager.Draw(Sprites.menu.nuevosCrest, titlePos, Color.White);
+            titlePos.X += 40;
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.fette054, "MERCENARY ROSTER", titlePos + new Vector2(2, 2), Color.Black, 0, TextAlign.leftCenter, 1.4f);
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.fette054, "MERCENARY ROSTER", titlePos, new Color(224, 224, 224), 0, TextAlign.leftCenter, 1.4f);
 
-            dragPos.Y -= 5;
-            dragPos.X += 700;
-            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.dustismoi018, "Nuevos Aires Dept.", dragPos, new Color(212, 212, 212), 0, TextAlign.leftCenter, 0.6f);
-            dragPos.Y += 20;
-            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.dustismoi018, "of Hearts & Minds", dragPos, new Color(212, 212, 212), 0, TextAlign.leftCenter, 0.6f);
+            titlePos.Y -= 5;
+            titlePos.X += 700;
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.dustismoi018, "Nuevos Aires Dept.", titlePos, new Color(212, 212, 212), 0, TextAlign.leftCenter, 0.6f);
+            titlePos.Y += 20;
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.dustismoi018, "of Hearts & Minds", titlePos, new Color(212, 212, 212), 0, TextAlign.leftCenter, 0.6f);
         }
 
         /// <summary>
@@ -342,8 +342,7 @@ namespace TalnoNo
             float xOffset = 0;
             if (Transition < 1.0f)
             {
-                int tempOut = Constants.optionsData.VideoWidth - (int)leftTopCorner.X;
-                xOffset = Helpers.PopLerp(tempOut, -40, 0, Transition);
+                xOffset = Helpers.PopLerp(Constants.optionsData.VideoWidth - (int)leftTopCorner.X, -40, 0, Transition);
                 topLeft.X += xOffset;
             }
             this.ScreenManager.drawmanager.DrawPaper(topLeft.X, topLeft.Y, PANELWIDTH, PANELHEIGHT, Constants.PAPERCOLOR);
@@ -433,12 +432,12 @@ namespace TalnoNo
             buttonPos.X += offset;
             if (player.controlmodes[index].AvailableUpgradePoints > 0)
             {
-                string numberGraphic = player.controlmodes[index].AvailableUpgradePoints.ToString();
+                string pointsText = player.controlmodes[index].AvailableUpgradePoints.ToString();
                 string availableUpgradesTextString = string.Format("Available {0} upgrade points:", player.controlmodes[index].AssociatedGoodie.shortname);
                 ScreenManager.drawmanager.DrawString(Assets.Fonts.veteran018, availableUpgradesTextString, buttonPos, Color.Black, 0, TextAlign.CenterCenter, 0.6f);
                 float textLength = Assets.screenManager.drawmanager.GetStringWidth(availableUpgradesTextString, Assets.Fonts.veteran018, 0.6f);
                 Color numberColor = ((int)(Constants.worldTimer * 3) % 2 == 0) ? Color.Black : new Color(0, 0, 0, 160);
-                ScreenManager.drawmanager.DrawString(Assets.Fonts.veteran018, numberGraphic, buttonPos + new Vector2(textLength / 2 + 8, 0), numberColor, 0, TextAlign.leftCenter, 0.6f);
+                ScreenManager.drawmanager.DrawString(Assets.Fonts.veteran018, pointsText, buttonPos + new Vector2(textLength / 2 + 8, 0), numberColor, 0, TextAlign.leftCenter, 0.6f);
             }
             if (player.controlmodes[index].Upgradeables != null)
             {
@@ -452,12 +451,12 @@ namespace TalnoNo
         {
             if (squadButtons == null)
                 return;
-            Vector2 zero = new Vector2(0, 0);
-            zero.X = Helpers.PopLerp(-300, 30, 0, Transition);
+            Vector2 slideOffset = new Vector2(0, 0);
+            slideOffset.X = Helpers.PopLerp(-300, 30, 0, Transition);
             for (int i = 0; i < squadButtons.Length; i++)
             {
-                squadButtons[i].Draw(zero, 1f);
-                DrawSquadButton(i, zero);
+                squadButtons[i].Draw(slideOffset, 1f);
+                DrawSquadButton(i, slideOffset);
             }
         }
         private void DrawSquadButton(int index, Vector2 buttonOffset)
@@ -473,16 +472,15 @@ namespace TalnoNo
                 Assets.screenManager.drawmanager.Draw(Sprites.menu.circle24, arrowPos, Constants.UICOLOR, 0, 0.9f);
                 Assets.screenManager.drawmanager.Draw(Sprites.menu.arrow, arrowPos, Color.Black, 3.14f, 0.8f);
             }
-            string loc = player.controlmodes[index].SquadName;
+            string squadName = player.controlmodes[index].SquadName;
             baseLoc.X -= squadButtons[index].Width / 2;
             baseLoc.X += 25;
             if (player.controlmodes[index].AssociatedGoodie!=null)
             {
-                SpriteData explode = player.controlmodes[index].AssociatedGoodie.iconimage;
-                ScreenManager.drawmanager.Draw(explode, baseLoc, baseColor); //Icon
+                ScreenManager.drawmanager.Draw(player.controlmodes[index].AssociatedGoodie.iconimage, baseLoc, baseColor); //Icon
             }
             baseLoc.X += 19;
-            ScreenManager.drawmanager.DrawString(Assets.Fonts.accid027, loc, baseLoc+new Vector2(0,-5), baseColor, 0, TextAlign.leftCenter, 0.9f);
+            ScreenManager.drawmanager.DrawString(Assets.Fonts.accid027, squadName, baseLoc+new Vector2(0,-5), baseColor, 0, TextAlign.leftCenter, 0.9f);
             if (player.controlmodes[index].AvailableUpgradePoints>0)
             {
                 //Draw the plus button if we have points left to distribute

@@ -273,8 +273,8 @@ namespace TalnoNo
                 }
 
                 //strip off "shadername {"
-                string toRemove = fileContents.Substring(0, argsbegin);
-                toRemove = toRemove.Trim();
+                string cueName = fileContents.Substring(0, argsbegin);
+                cueName = cueName.Trim();
                 fileContents = fileContents.Remove(0, argsbegin + 1);
 
                 int argsend = fileContents.IndexOf("}", StringComparison.CurrentCultureIgnoreCase);
@@ -290,7 +290,7 @@ namespace TalnoNo
                 //strip off }\n
                 fileContents = fileContents.Remove(0, argsend + 1 );
 
-                soundNames.Add(toRemove);
+                soundNames.Add(cueName);
 
                 List<int> bufferIndexes = new List<int>();
 
@@ -303,7 +303,7 @@ namespace TalnoNo
                     }
                     else
                     {
-                        string msg = String.Format("Audio error: sound shader \"{0}\" cannot find audio file \"{1}\"", toRemove, args[i]);
+                        string msg = String.Format("Audio error: sound shader \"{0}\" cannot find audio file \"{1}\"", cueName, args[i]);
                         Assets.screenManager.console.AddMessage(msg);
                     }
                 }
@@ -352,28 +352,28 @@ namespace TalnoNo
 
             this.PlaySound(bufferIndex, pitch);
         }
-        private int GetSoundCueHistory(int bufferIndex)
+        private int GetSoundCueHistory(int cueIndex)
         {
-            int length = this.soundCues[bufferIndex].Sounds.Length;
+            int length = this.soundCues[cueIndex].Sounds.Length;
 
             if ( length <= 0 )
                 return -1;
 
             if ( length <= 1 )
-                return this.soundCues[bufferIndex].Sounds[0];
+                return this.soundCues[cueIndex].Sounds[0];
 
             //shuffle array and begin a new play sequence
-            if (this.soundCues[bufferIndex].PlayHistory >= this.soundCues[bufferIndex].Sounds.Length - 1)
+            if (this.soundCues[cueIndex].PlayHistory >= this.soundCues[cueIndex].Sounds.Length - 1)
             {
-                soundCues[bufferIndex].ShuffleArray();
+                soundCues[cueIndex].ShuffleArray();
             }
             else //advance play sequence
             {
-                this.soundCues[bufferIndex].UpdateHistory();
+                this.soundCues[cueIndex].UpdateHistory();
             }
 
             //return next buffer index
-            return this.soundCues[bufferIndex].Sounds[this.soundCues[bufferIndex].PlayHistory];
+            return this.soundCues[cueIndex].Sounds[this.soundCues[cueIndex].PlayHistory];
         }
         //just call this function directly to play a specific audio buffer and not a cue (like music)
         private void PlaySound(int bufferIndex, float pitch)
@@ -457,8 +457,7 @@ namespace TalnoNo
             if (levelMusicIndexes[currentLevelMusicIndex] < 0 || levelMusicIndexes[currentLevelMusicIndex] > musicCues.Length - 1)
                 return;
 
-            string name = musicCues[levelMusicIndexes[currentLevelMusicIndex]].Name;
-            this.PlayMusic(name);
+            this.PlayMusic(musicCues[levelMusicIndexes[currentLevelMusicIndex]].Name);
         }
         public void LevelMusicIncrement()
         {
@@ -489,8 +488,7 @@ namespace TalnoNo
             if ( index > musicCues.Length-1 )
                 return;
 
-            string name = musicCues[index].Name;
-            PlayMusic(name);
+            PlayMusic(musicCues[index].Name);
         }
         private void PlayMusic(string musicName)
         {
