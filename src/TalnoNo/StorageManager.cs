@@ -736,6 +736,7 @@ namespace TalnoNo
 				using (FileStream s = File.Open(fullpath, FileMode.OpenOrCreate, FileAccess.Read))
 				{
 					var formatter = new BinaryFormatter();
+					formatter.Binder = new SaveFileBinder();
 					returnValue = (DataFormat)(formatter.Deserialize(s));
 				}
 			}

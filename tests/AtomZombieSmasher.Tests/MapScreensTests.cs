@@ -101,6 +101,21 @@ namespace AtomZombieSmasher.Tests
             Assert.Equal(1, loaded.Territories[outbreak].ZombieLevel);
         }
 
+        [Fact]
+        public void ASaveHoldingATypeTheGameNeverWritesDoesNotLoad()
+        {
+            StartGame();
+            Play.NewProfile("Commander");
+            string folder = Path.Combine(StorageManager.GetSettingsDirectory(), StorageManager.PROFILEDIR, "Commander");
+            using (FileStream file = File.Create(Path.Combine(folder, "stranger" + StorageManager.SAVESUFFIX)))
+                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(file, new StrangerSave());
+
+            Assert.Null(StorageManager.LoadCampaignData("stranger" + StorageManager.SAVESUFFIX));
+        }
+
+        [Serializable]
+        class StrangerSave : CampaignData { }
+
         /// <summary>
         /// Starts the game as Program.Go and LoadScreen do (the window and the assets once).
         /// </summary>
