@@ -1,8 +1,11 @@
+using System;
+
 namespace TalnoNo
 {
     /// <summary>
     /// A tile position (or any pair of ints). A class, so a missing position is null.
     /// </summary>
+    [Serializable]
     public class Point
     {
         public int X;

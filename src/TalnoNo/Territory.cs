@@ -225,6 +225,13 @@ namespace TalnoNo {
             this.scientistCount = (int) info.GetValue("scientistCount", typeof(int));
             this.neighbors = (int[]) info.GetValue("neighbors", typeof(int[]));
             this.territorySeed = (int) info.GetValue("territorySeed", typeof(int));
+            try {
+                this.isZombieBase = (bool) info.GetValue("isZombieBase", typeof(bool));
+                this.territoryIndex = (int) info.GetValue("territoryIndex", typeof(int));
+                this.artyLocations = (Point[]) info.GetValue("artyLocations", typeof(Point[]));
+                this.labLocations = (Point[]) info.GetValue("labLocations", typeof(Point[]));
+            }
+            catch (SerializationException) { }
         }
 
         public void GetObjectData(SerializationInfo info, StreamingContext ctxt) {
@@ -238,6 +245,10 @@ namespace TalnoNo {
             info.AddValue("scientistCount", this.scientistCount);
             info.AddValue("neighbors", this.neighbors);
             info.AddValue("territorySeed", this.territorySeed);
+            info.AddValue("isZombieBase", this.isZombieBase);
+            info.AddValue("territoryIndex", this.territoryIndex);
+            info.AddValue("artyLocations", this.artyLocations);
+            info.AddValue("labLocations", this.labLocations);
         }
 
         public void SetResearchFactor(float amount) {

@@ -84,6 +84,13 @@ namespace AtomZombieSmasher.Tests
             StartGame();
             GeoScape map = NewCampaign();
             int outbreak = Outbreak(map, 1);
+            map.Territories[outbreak].SetZombieBase(true);
+            map.Territories[outbreak].SetResearchLab(3, 4); // as the Laboratory and the Artillery are built
+            map.Territories[outbreak].SetArtyLocation(5, 6);
+            // Besides the outbreak, each territory keeps its index, zombie base, lab and artillery.
+            Func<Territory, string> held = t => string.Join(" ", t.TerritoryIndex, t.IsZombieBase,
+                t.LabLocations?[0].X, t.LabLocations?[0].Y, t.ArtyLocations?[0].X, t.ArtyLocations?[0].Y);
+            string[] started = map.Territories.Select(held).ToArray();
             map = ContinueFromAutosave(map, -1);
             Run(1f); // the menu bar rolls down
 
@@ -99,6 +106,7 @@ namespace AtomZombieSmasher.Tests
             Assert.Equal(map.SaveFilename, loaded.SaveFilename);
             Assert.Equal(map.player1.Name, loaded.player1.Name);
             Assert.Equal(1, loaded.Territories[outbreak].ZombieLevel);
+            Assert.Equal(started, loaded.Territories.Select(held));
         }
 
         [Fact]
