@@ -227,7 +227,6 @@ namespace TalnoNo {
             this.territorySeed = (int) info.GetValue("territorySeed", typeof(int));
             try {
                 this.isZombieBase = (bool) info.GetValue("isZombieBase", typeof(bool));
-                this.territoryIndex = (int) info.GetValue("territoryIndex", typeof(int));
                 this.artyLocations = (Point[]) info.GetValue("artyLocations", typeof(Point[]));
                 this.labLocations = (Point[]) info.GetValue("labLocations", typeof(Point[]));
             }
@@ -246,7 +245,6 @@ namespace TalnoNo {
             info.AddValue("neighbors", this.neighbors);
             info.AddValue("territorySeed", this.territorySeed);
             info.AddValue("isZombieBase", this.isZombieBase);
-            info.AddValue("territoryIndex", this.territoryIndex);
             info.AddValue("artyLocations", this.artyLocations);
             info.AddValue("labLocations", this.labLocations);
         }
@@ -351,6 +349,7 @@ namespace TalnoNo {
         }
 
         public void Initialize(int[,] regions, int territoryIndex) {
+            this.territoryIndex = territoryIndex;
             int smallX = Int32.MaxValue;
             int smallY = Int32.MaxValue;
             int bigX = 0;
